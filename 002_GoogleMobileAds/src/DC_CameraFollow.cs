@@ -1,0 +1,16 @@
+using UnityEngine;
+public class DC_CameraFollow : MonoBehaviour {
+	
+	public GameObject target;
+	public bool isFollowing = true;
+	
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Keeps the camera 700 above the target and at z 1200; x is always 0.
+		transform.localPosition = new Vector3(0f, target.transform.localPosition.y + 700f, 1200f);
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class FD_Mark : MonoBehaviour {
+    public int id;
+    public bool isClick;
+    
+    void Start () {
+    }
+    
+    void Update () {
+    
+    }
+
+    /// <summary>
+    /// Marks this spot as found: shows its sprite and plays its scale tween; both components must
+    /// be on the object.
+    /// </summary>
+    public void click() {
+        isClick = true;
+        UISprite obj = gameObject.GetComponent<UISprite>();
+        obj.enabled = true;
+        TweenScale tween = gameObject.GetComponent<TweenScale>();
+        tween.enabled = true;
+    }
+}
+
+public class FD_TotalMark: MonoBehaviour {
+    public int totalMark = 5;
+
+    void Start () {
+    }
+    
+    void Update () {
+    
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class TC_CameraFollow : MonoBehaviour {
+	public GameObject target;
+	public bool isFollowing = true;
+	// Use this for initialization
+	void Start () 
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+        // Follows the target only on x, so height and depth stay where they were set.
+        gameObject.transform.position = new Vector3(target.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
+	}
+}
