@@ -26,7 +26,7 @@ public class APIUtil {
 	/// every released build.
 	/// </summary>
 	public int currentVersionCode = 40;
-	private string APIServerUrl = "https://api.gamestudio.example/pat_pat_battle/";
+	private string APIServerUrl = System.Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://api.gamestudio.example/pat_pat_battle/";
 	public string myNickname = string.Empty;
 
 	#region CheckUpdate

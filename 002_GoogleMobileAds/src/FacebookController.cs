@@ -101,34 +101,34 @@ public class FacebookController : MonoBehaviour
 			// The token's user id is read only after IsLoggedIn is true.
 			PrefsUtil.SaveValue("fbi", Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
 			
-			gameUtil.TrackEvent("Facebook Login - Success");
+			gameUtil.TrackEvent("Facebook Login - Success", null);
 			if(guiMainMenu != null)
 			{
-				guiMainMenu.LoginCallback(true);
+				guiMainMenu.LoginCallback(true, true);
 			}
 			else if(guiResultLeaderboard != null)
 			{
-				guiResultLeaderboard.LoginCallback(true, shareScreenShot);
+				guiResultLeaderboard.LoginCallback(true, shareScreenShot, true);
 			}
 			else if(guiGlobalLeaderBoard != null)
 			{
-				guiGlobalLeaderBoard.LoginCallback(true);
+				guiGlobalLeaderBoard.LoginCallback(true, true);
 			}
 		}
 		else
 		{
-			gameUtil.TrackEvent("Facebook Login - Failed");
+			gameUtil.TrackEvent("Facebook Login - Failed", null);
 			if(guiMainMenu != null)
 			{
-				guiMainMenu.LoginCallback(false);
+				guiMainMenu.LoginCallback(false, true);
 			}
 			else if(guiResultLeaderboard != null)
 			{
-				guiResultLeaderboard.LoginCallback(false, shareScreenShot);
+				guiResultLeaderboard.LoginCallback(false, shareScreenShot, true);
 			}
 			else if(guiGlobalLeaderBoard != null)
 			{
-				guiGlobalLeaderBoard.LoginCallback(false);
+				guiGlobalLeaderBoard.LoginCallback(false, true);
 			}
 		}
 	}

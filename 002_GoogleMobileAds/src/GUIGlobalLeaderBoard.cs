@@ -316,7 +316,7 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 			fc.SetReferences(null, null, this);
 			fc.Login();
 		}
-		gameUtil.TrackEvent("Global Leaderboard - Facebook Login");
+		gameUtil.TrackEvent("Global Leaderboard - Facebook Login", null);
 	}
 	public void LoginCallback(bool success, bool isFacebook)
 	{

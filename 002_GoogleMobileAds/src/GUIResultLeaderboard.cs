@@ -723,6 +723,6 @@ public class GUIResultLeaderboard : MonoBehaviour {
             controller.SetReferences(null, this, null, false);
             controller.Login();
         }
-		gameUtil.TrackEvent("Result Leaderboard - Facebook Login");
+		gameUtil.TrackEvent("Result Leaderboard - Facebook Login", null);
 	}
 }

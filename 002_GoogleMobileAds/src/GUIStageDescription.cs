@@ -144,7 +144,7 @@ public class GUIStageDescription : MonoBehaviour {
 			case TutorialType.None:
 				gameUtil.LoadGame();
 				break;
-			case TutorialType.Normally:
+			case TutorialType.Mutil:
 			default:
 				if (gameUtil.GetGameUtilScoreAllGrade((int)gameUtil.gameLevel) == 0) {
 					gameUtil.GoToPage(gameObject, dialogTutorial.gameObject);

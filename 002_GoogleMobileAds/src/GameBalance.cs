@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using com.shephertz.app42.gaming.multiplayer.client;
-using com.shephertz.app42.gaming.multiplayer.client.events;
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.listener;
-using com.shephertz.app42.gaming.multiplayer.client.message;
 
 /// <summary>
 /// Tilt mini-game: tilting the device rotates the bone, and the round ends once the angle leaves

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using com.shephertz.app42.gaming.multiplayer.client;
-using com.shephertz.app42.gaming.multiplayer.client.events;
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.listener;
-using com.shephertz.app42.gaming.multiplayer.client.message;
 
 /// <summary>
 /// Shake mini-game: shake rate raises a target charge that the shown battery eases toward within

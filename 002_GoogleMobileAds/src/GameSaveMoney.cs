@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// One counting game of five waves. Coins drop into the pig one after another, and the player picks

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// A can-shooting game. Each wave builds a row of cans whose count comes from canAmounts, and every

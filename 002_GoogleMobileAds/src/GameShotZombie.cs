@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// A timed game lasting 20 seconds. Figures queue in three lanes, and only the front one

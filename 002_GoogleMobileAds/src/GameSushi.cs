@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 public class GameSushi : GameBase
 {
@@ -450,7 +449,7 @@ public class GameSushi : GameBase
 		if(!hasFailed){
 			// The score is the real total time, found by undoing the randomInt scaling.
 			gameUtil.gameScore = totalTimeSpent/randomInt;
-			gameUtil.checkScoreHackForTimer1(gameUtil.gameScore,totalTimeSpent,randomInt);
+			gameUtil.checkScoreHackForTimer1(gameUtil.gameScore,totalTimeSpent,randomInt,0);
 		}else{
 			// A failed run records a fixed 9999.
 			gameUtil.gameScore = 9999f;

@@ -212,7 +212,7 @@ public class MainController : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 
 		//Query IAP products
-		ShopUtil.GetInstance().InitProducts();
+		ShopUtil.GetInstance().InitProducts(false);
 		yield return new WaitForSeconds(1f);
 
 		//Cache first full screen ad

@@ -1,0 +1,123 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// Plays the engine's part: starts the server stand-in, builds the first scene and plays frames
+	/// as the commands read from standard input say.
+	/// </summary>
+	public class Program
+	{
+		public bool Quit { get; private set; }
+		public GameServer.GameServer Server { get; private set; }
+
+		public static int Main(string[] args)
+		{
+			Program host = new Program();
+			host.Start(args.Length > 0 ? args[0] : "MainMenu");
+			string line;
+			while (!host.Quit && (line = Console.ReadLine()) != null)
+			{
+				try { Console.Write(host.Execute(line)); }
+				catch (Exception e) { Console.WriteLine("Exception: " + e); }
+			}
+			host.Server.Stop();
+			return 0;
+		}
+
+		/// <summary>Starts the server stand-in, points APIUtil at it and builds the scene.</summary>
+		public void Start(string scene)
+		{
+			Server = GameServer.GameServer.Start();
+			Environment.SetEnvironmentVariable("GAME_API_URL", Server.BaseUrl);
+			Engine.SceneBuilder = SceneBuilder.Build;
+			Engine.QuitHandler = () => Quit = true;
+			Engine.LoadScene(scene);
+			Engine.Step();
+		}
+
+		static GameObject Find(string name)
+		{
+			GameObject go = GameObject.Find(name);
+			if (go == null) go = Engine.All().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+			if (go == null) throw new ArgumentException("No active object " + name);
+			return go;
+		}
+
+		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		/// <summary>Runs one command; returns what it prints.</summary>
+		public string Execute(string line)
+		{
+			string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (a.Length == 0) return "";
+			switch (a[0])
+			{
+				case "click":
+					if (a.Length > 3) Find(a[1]).SendMessage(a[2], int.Parse(a[3]));
+					else Find(a[1]).SendMessage(a[2]);
+					Engine.Step();
+					break;
+				case "key":
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+					Engine.Step();
+					Engine.Step();
+					break;
+				case "mouse":
+					Input.SetMouse(new Vector3(F(a[1]), F(a[2]), 0));
+					if (a.Length > 3) Input.MouseButton(a[3] == "down");
+					Engine.Step();
+					break;
+				case "tilt":
+					Input.acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3]));
+					Engine.Step();
+					break;
+				case "touch":
+					Physics.Touch(Find(a[1]), Find(a[2]));
+					Engine.Step();
+					break;
+				case "answer":
+					NativeDialogs.Instance.Answer(string.Join(" ", a.Skip(1)));
+					Engine.Step();
+					break;
+				case "wait":
+					Engine.Run(F(a[1]));
+					break;
+				case "show":
+					return Show();
+				case "quit":
+					Quit = true;
+					break;
+				default:
+					return "Unknown command " + a[0] + "\n";
+			}
+			return "";
+		}
+
+		/// <summary>The active objects, indented by depth, with their label texts and sprite names.</summary>
+		public static string Show()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject go in Engine.All().Where(o => o.transform.parent == null && o.activeInHierarchy))
+				Show(go.transform, 0, sb);
+			return sb.ToString();
+		}
+
+		static void Show(Transform t, int depth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeSelf) return;
+			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+			UILabel label = t.gameObject.GetComponents<UILabel>().FirstOrDefault();
+			if (label != null) sb.Append(" \"").Append(label.text).Append('"');
+			UISprite sprite = t.gameObject.GetComponents<UISprite>().FirstOrDefault();
+			if (sprite != null) sb.Append(" [").Append(sprite.spriteName).Append(']');
+			sb.Append('\n');
+			foreach (Transform c in t) Show(c, depth + 1, sb);
+		}
+	}
+}

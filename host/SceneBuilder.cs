@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// Builds a scene from its table: the scene's root scripts and named objects, with every
+	/// inspector field filled by a blank placeholder of the field's type, named after the field.
+	/// </summary>
+	public static class SceneBuilder
+	{
+		const int MaxDepth = 5;
+
+		public static void Build(string sceneName)
+		{
+			SceneTable.Scene scene;
+			if (!SceneTable.Scenes.TryGetValue(sceneName, out scene))
+			{
+				Debug.LogError("No scene named " + sceneName);
+				return;
+			}
+			List<GameObject> roots = new List<GameObject>();
+			List<Component> scripts = new List<Component>();
+			foreach (string entry in scene.Roots)
+			{
+				string name = entry.TrimEnd('-');
+				string[] parts = name.Split(':');
+				GameObject go = new GameObject(parts[0]);
+				go.SetActive(false);
+				string typeName = parts.Length > 1 ? parts[1] : parts[0];
+				foreach (string t in typeName.Split('+'))
+				{
+					Component c = go.AddComponent(FindType(t));
+					scripts.Add(c);
+					if (c is AudioSource) ((AudioSource)c).clip = new AudioClip { name = "BGM" };
+				}
+				roots.Add(go);
+			}
+			foreach (Component c in scripts.ToArray()) Fill(c, scripts, 0);
+			for (int i = 0; i < roots.Count; i++)
+				if (!scene.Roots[i].EndsWith("-")) roots[i].SetActive(true);
+		}
+
+		public static Type FindType(string name)
+		{
+			Type t = typeof(GameBase).Assembly.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
+			if (t == null) throw new ArgumentException("No type " + name);
+			return t;
+		}
+
+		static bool IsInspectorField(FieldInfo f)
+		{
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
+			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+			if (f.GetCustomAttribute<NonSerializedAttribute>() != null || f.GetCustomAttribute<HideInInspector>() != null) return false;
+			return IsObjectType(ElementType(f.FieldType));
+		}
+
+		static Type ElementType(Type t)
+		{
+			if (t.IsArray) return t.GetElementType();
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
+			return t;
+		}
+
+		static bool IsObjectType(Type t) { return typeof(UnityEngine.Object).IsAssignableFrom(t); }
+
+		static void Fill(Component owner, List<Component> scene, int depth)
+		{
+			Type ownerType = owner.GetType();
+			for (Type x = ownerType; x != null && x != typeof(MonoBehaviour); x = x.BaseType)
+			{
+				foreach (FieldInfo f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!IsInspectorField(f)) continue;
+					string key = SceneTable.KeyFor(ownerType, f.Name);
+					Type et = ElementType(f.FieldType);
+					if (f.FieldType == et)
+					{
+						object existing = f.GetValue(owner);
+						if (existing is UnityEngine.Object && (UnityEngine.Object)existing != null) continue;
+						f.SetValue(owner, Make(owner, f.Name, key, et, scene, depth, -1));
+						continue;
+					}
+					int count = SceneTable.CountFor(key);
+					Array arr = Array.CreateInstance(et, count);
+					for (int i = 0; i < count; i++) arr.SetValue(Make(owner, f.Name + i, key, et, scene, depth, i), i);
+					if (f.FieldType.IsArray) f.SetValue(owner, arr);
+					else
+					{
+						IList list = (IList)Activator.CreateInstance(f.FieldType);
+						foreach (object o in arr) list.Add(o);
+						f.SetValue(owner, list);
+					}
+				}
+			}
+		}
+
+		static object Make(Component owner, string name, string key, Type t, List<Component> scene, int depth, int index)
+		{
+			if (t == typeof(AudioClip)) return new AudioClip { name = name };
+			if (t == typeof(Texture) || t == typeof(Texture2D)) return new Texture2D(2, 2) { name = name };
+			if (t == typeof(Material)) return new Material { name = name };
+			if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return null;
+			// A field naming a script the scene holds, or one on the way down to this field, is
+			// joined to it.
+			if (t != typeof(GameObject) && t != typeof(Transform) && typeof(MonoBehaviour).IsAssignableFrom(t) && !SceneTable.IsAsset(key, name))
+			{
+				Component found = scene.FirstOrDefault(c => t.IsInstanceOfType(c) && c.gameObject.transform.parent == null);
+				if (found != null && index < 0) return found;
+				for (Transform p = owner.transform; p != null; p = p.parent)
+					foreach (Component c in p.GetComponents<Component>())
+						if (t.IsInstanceOfType(c) && index < 0) return c;
+			}
+			GameObject go = new GameObject(name);
+			go.isPlaceholder = true;
+			bool asset = SceneTable.IsAsset(key, name);
+			go.SetActive(!asset && !SceneTable.Inactive.Contains(key) && !SceneTable.Inactive.Contains(key + "[" + index + "]"));
+			go.transform.SetParent(owner.transform, false);
+			Vector3 pos;
+			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos)) go.transform.localPosition = pos;
+			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
+			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
+			if (made != null && made is MonoBehaviour && depth < MaxDepth) Fill(made, scene, depth + 1);
+			if (asset)
+			{
+				go.transform.SetParent(null, false);
+				Engine.MakeAsset(go);
+			}
+			return t == typeof(GameObject) ? (object)go : made;
+		}
+	}
+}
