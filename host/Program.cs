@@ -30,10 +30,10 @@ namespace Host
 			return 0;
 		}
 
-		/// <summary>Starts the server stand-in, points APIUtil at it and builds the scene.</summary>
-		public void Start(string scene)
+		/// <summary>Starts the server stand-in (or uses the one given), points APIUtil at it and builds the scene.</summary>
+		public void Start(string scene, GameServer.GameServer server = null)
 		{
-			Server = GameServer.GameServer.Start();
+			Server = server ?? GameServer.GameServer.Start();
 			Environment.SetEnvironmentVariable("GAME_API_URL", Server.BaseUrl);
 			Engine.SceneBuilder = SceneBuilder.Build;
 			Engine.QuitHandler = () => Quit = true;

@@ -40,9 +40,16 @@ namespace Host
 				}
 				roots.Add(go);
 			}
-			foreach (Component c in scripts.ToArray()) Fill(c, scripts, 0);
+			foreach (Component c in scripts.ToArray()) if (IsGameScript(c.GetType())) Fill(c, scripts, 0);
 			for (int i = 0; i < roots.Count; i++)
 				if (!scene.Roots[i].EndsWith("-")) roots[i].SetActive(true);
+		}
+
+		/// <summary>The game's own scripts get their fields filled; the stand-ins' components keep their defaults.</summary>
+		static bool IsGameScript(Type t)
+		{
+			return t.Namespace != "UnityEngine" && t.Namespace != "Holoville.HOTween" && !t.Name.StartsWith("UI") && !t.Name.StartsWith("Tween")
+				&& t != typeof(SpringPanel) && t != typeof(Localization);
 		}
 
 		public static Type FindType(string name)
@@ -50,6 +57,15 @@ namespace Host
 			Type t = typeof(GameBase).Assembly.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
 			if (t == null) throw new ArgumentException("No type " + name);
 			return t;
+		}
+
+		static HashSet<Type> rootTypes;
+		static HashSet<Type> RootTypes()
+		{
+			if (rootTypes == null)
+				rootTypes = new HashSet<Type>(SceneTable.Scenes.Values.SelectMany(s => s.Roots)
+					.Select(r => r.TrimEnd('-').Split(':').Last()).SelectMany(n => n.Split('+')).Select(FindType));
+			return rootTypes;
 		}
 
 		static bool IsInspectorField(FieldInfo f)
@@ -112,6 +128,8 @@ namespace Host
 			{
 				Component found = scene.FirstOrDefault(c => t.IsInstanceOfType(c) && c.gameObject.transform.parent == null);
 				if (found != null && index < 0) return found;
+				// A page of another scene is not in this one.
+				if (RootTypes().Any(r => t.IsAssignableFrom(r))) return null;
 				for (Transform p = owner.transform; p != null; p = p.parent)
 					foreach (Component c in p.GetComponents<Component>())
 						if (t.IsInstanceOfType(c) && index < 0) return c;
@@ -125,7 +143,7 @@ namespace Host
 			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos)) go.transform.localPosition = pos;
 			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
 			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
-			if (made != null && made is MonoBehaviour && depth < MaxDepth) Fill(made, scene, depth + 1);
+			if (made is MonoBehaviour && IsGameScript(made.GetType()) && depth < MaxDepth) Fill(made, scene, depth + 1);
 			if (asset)
 			{
 				go.transform.SetParent(null, false);

@@ -135,7 +135,7 @@ public static class ES2
 		{
 			Directory.CreateDirectory(dir);
 		}
-		string tmp = filePath + ".tmp";
+		string tmp = filePath + "." + Guid.NewGuid().ToString("N") + ".tmp";
 		File.WriteAllText(tmp, file.ToJsonString(new JsonSerializerOptions { WriteIndented = true }), new UTF8Encoding(false));
 		File.Move(tmp, filePath, true);
 	}

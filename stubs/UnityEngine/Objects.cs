@@ -251,10 +251,12 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type t)
+		public Component AddComponent(Type t) { return AddComponent(t, true); }
+		Component AddComponent(Type t, bool enabled)
 		{
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.go = this;
+			if (c is Behaviour) ((Behaviour)c).rawEnabled = enabled;
 			c.name = name;
 			components.Add(c);
 			if (c is MonoBehaviour && activeInHierarchy) Engine.Awaken((MonoBehaviour)c);
@@ -265,7 +267,8 @@ namespace UnityEngine
 		public Component GetComponent(Type t)
 		{
 			foreach (Component c in components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
-			if (isPlaceholder && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)) return AddComponent(t);
+			// Tweens a scene gives its objects wait until the code starts them.
+			if (isPlaceholder && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)) return AddComponent(t, !t.Name.StartsWith("Tween"));
 			return null;
 		}
 		public Component GetComponent(string type)
@@ -487,6 +490,7 @@ namespace UnityEngine
 		public void Translate(Vector3 d) { Translate(d, Space.Self); }
 		public void Translate(Vector3 d, Space s) { position += s == Space.Self ? rotation * d : d; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Translate(float x, float y, float z, Space s) { Translate(new Vector3(x, y, z), s); }
 		public void Rotate(Vector3 e) { Rotate(e, Space.Self); }
 		public void Rotate(Vector3 e, Space s)
 		{

@@ -32,7 +32,7 @@ namespace UnityEngine
 		internal static void Reset() { scale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; }
 	}
 
-	public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, Menu = 319, Mouse0 = 323 }
+	public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, F5 = 286, Menu = 319, Mouse0 = 323 }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -82,6 +82,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
 		public static bool GetKey(KeyCode k) { return held.Contains(k); }
+		public static bool GetKeyDown(string name) { return GetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouseUp; }
 		public static bool GetMouseButton(int b) { return b == 0 && mouseHeld; }
@@ -215,6 +216,9 @@ namespace UnityEngine
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = Color.white;
 		public void SetColor(string name, Color c) { color = c; }
+		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+		public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
+		public void SetTextureOffset(string name, Vector2 v) { offsets[name] = v; }
 	}
 
 	public class Renderer : Component
