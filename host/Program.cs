@@ -37,6 +37,20 @@ namespace Host
 			Environment.SetEnvironmentVariable("GAME_API_URL", Server.BaseUrl);
 			Engine.SceneBuilder = SceneBuilder.Build;
 			Engine.QuitHandler = () => Quit = true;
+			// A game scene started directly plays its own level with the saved scores read, as the
+			// stage page would leave them.
+			if (scene.StartsWith("Game"))
+			{
+				GameUtil gameUtil = GameUtil.GetInstance();
+				gameUtil.ReadGameScores();
+				for (int i = 0; i < GameUtil.levelCount; i++)
+					if (gameUtil.GetLevelName(i) == scene)
+					{
+						gameUtil.gameLevel = (Level)i;
+						gameUtil.gameScorePoint = GameDataUtil.GetInstance().gameDataList[i].scorePoint;
+						gameUtil.currentGameListIndex = Math.Max(0, Array.IndexOf(gameUtil.gameList, i));
+					}
+			}
 			Engine.LoadScene(scene);
 			Engine.Step();
 		}
@@ -59,8 +73,11 @@ namespace Host
 			switch (a[0])
 			{
 				case "click":
-					if (a.Length > 3) Find(a[1]).SendMessage(a[2], int.Parse(a[3]));
-					else Find(a[1]).SendMessage(a[2]);
+					// A whole number goes as an int, any other as a float (a slider's value).
+					int n;
+					if (a.Length > 3) Find(a[1]).SendMessage(a[2], int.TryParse(a[3], out n) ? (object)n : F(a[3]));
+					// Buttons joined by '+' are pressed in the same frame (two fingers).
+					else foreach (string m in a[2].Split('+')) Find(a[1]).SendMessage(m);
 					Engine.Step();
 					break;
 				case "key":
@@ -115,7 +132,7 @@ namespace Host
 			UILabel label = t.gameObject.GetComponents<UILabel>().FirstOrDefault();
 			if (label != null) sb.Append(" \"").Append(label.text).Append('"');
 			UISprite sprite = t.gameObject.GetComponents<UISprite>().FirstOrDefault();
-			if (sprite != null) sb.Append(" [").Append(sprite.spriteName).Append(']');
+			if (sprite != null) sb.Append(" [").Append(sprite.spriteName).Append(sprite.enabled ? "]" : "] off");
 			sb.Append('\n');
 			foreach (Transform c in t) Show(c, depth + 1, sb);
 		}

@@ -29,14 +29,19 @@ namespace Host
 			{
 				string name = entry.TrimEnd('-');
 				string[] parts = name.Split(':');
-				GameObject go = new GameObject(parts[0]);
+				// "Parent/Name" puts the object under a plain root of that name (a UI root).
+				string[] under = parts[0].Split('/');
+				GameObject go = new GameObject(under[under.Length - 1]);
 				go.SetActive(false);
-				string typeName = parts.Length > 1 ? parts[1] : parts[0];
+				if (under.Length > 1) go.transform.SetParent((roots.FirstOrDefault(r => r.name == under[0]) ?? new GameObject(under[0])).transform, false);
+				string typeName = parts.Length > 1 ? parts[1] : go.name;
 				foreach (string t in typeName.Split('+'))
 				{
-					Component c = go.AddComponent(FindType(t));
+					Component c = t == "Transform" ? go.transform : go.AddComponent(FindType(t));
 					scripts.Add(c);
 					if (c is AudioSource) ((AudioSource)c).clip = new AudioClip { name = "BGM" };
+					if (c is Collider && SceneTable.Triggers.Contains(parts[0])) ((Collider)c).isTrigger = true;
+					if (c is BoxCollider && SceneTable.Colliders.ContainsKey(parts[0])) ((BoxCollider)c).size = SceneTable.Colliders[parts[0]];
 				}
 				roots.Add(go);
 			}
@@ -92,8 +97,11 @@ namespace Host
 			{
 				foreach (FieldInfo f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!IsInspectorField(f)) continue;
 					string key = SceneTable.KeyFor(ownerType, f.Name);
+					// An array of values (scales, offsets) gets the table's count of defaults.
+					if (f.FieldType.IsArray && !IsObjectType(f.FieldType.GetElementType()) && SceneTable.Counts.ContainsKey(key) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
+						f.SetValue(owner, Array.CreateInstance(f.FieldType.GetElementType(), SceneTable.CountFor(key)));
+					if (!IsInspectorField(f)) continue;
 					Type et = ElementType(f.FieldType);
 					if (f.FieldType == et)
 					{
@@ -134,22 +142,89 @@ namespace Host
 					foreach (Component c in p.GetComponents<Component>())
 						if (t.IsInstanceOfType(c) && index < 0) return c;
 			}
-			GameObject go = new GameObject(name);
-			go.isPlaceholder = true;
+			// A GameObject field named after one of the scene's root objects (a page) is joined to it.
+			GameObject root = t == typeof(GameObject) && index < 0 ? scene.Select(c => c.gameObject)
+				.FirstOrDefault(g => g.transform.parent == null && string.Equals(g.name, SceneTable.Paths.ContainsKey(key) ? SceneTable.Paths[key] : name, StringComparison.OrdinalIgnoreCase)) : null;
+			if (root != null) return root;
+			// A placeholder with a path in the table sits under the ones named on its way (made when
+			// missing); fields with the same path share one object.
+			Transform parent = owner.transform;
+			string path;
+			if (SceneTable.Paths.TryGetValue(index < 0 ? key : key + "[" + index + "]", out path))
+			{
+				string[] parts = path.Split('/');
+				for (int i = 0; i < parts.Length - 1; i++) parent = Placeholder(parent, parts[i], true).transform;
+				name = parts[parts.Length - 1];
+			}
+			GameObject go = Placeholder(parent, name, path != null);
 			bool asset = SceneTable.IsAsset(key, name);
 			go.SetActive(!asset && !SceneTable.Inactive.Contains(key) && !SceneTable.Inactive.Contains(key + "[" + index + "]"));
-			go.transform.SetParent(owner.transform, false);
 			Vector3 pos;
 			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos)) go.transform.localPosition = pos;
 			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
-			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
+			if (SceneTable.Triggers.Contains(key)) go.AddComponent<BoxCollider>().isTrigger = true;
+			if (SceneTable.Colliders.ContainsKey(key)) go.AddComponent<BoxCollider>().size = SceneTable.Colliders[key];
+			Component extra = SceneTable.Components.ContainsKey(key) ? go.AddComponent(SceneTable.Components[key]) : null;
+			if (extra is MonoBehaviour && IsGameScript(extra.GetType()) && depth < MaxDepth) Fill(extra, scene, depth + 1);
+			string[] children;
+			if (SceneTable.Children.TryGetValue(key, out children))
+				foreach (string child in children)
+				{
+					Component c = Child(go.transform, child.Split(':'));
+					if (IsGameScript(c.GetType()) && depth < MaxDepth) Fill(c, scene, depth + 1);
+				}
+			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform
+				: go.GetComponents<Component>().FirstOrDefault(t.IsInstanceOfType) ?? go.AddComponent(t);
+			string values;
+			if (made != null && SceneTable.Values.TryGetValue(index < 0 ? key : key + "[" + index + "]", out values))
+				foreach (string v in values.Split(','))
+				{
+					FieldInfo f = made.GetType().GetField(v.Split('=')[0]);
+					f.SetValue(made, v.Split('=')[1] == ".." ? go.transform.parent.gameObject : Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				}
 			if (made is MonoBehaviour && IsGameScript(made.GetType()) && depth < MaxDepth) Fill(made, scene, depth + 1);
 			if (asset)
 			{
 				go.transform.SetParent(null, false);
 				Engine.MakeAsset(go);
+				// A prefab is active itself (its clones are), though never in the scene.
+				go.SetActive(!SceneTable.Inactive.Contains(key));
 			}
 			return t == typeof(GameObject) ? (object)go : made;
+		}
+
+		/// <summary>A child from "name:Type[+Type][:x,y,z[:field=value,...]]": its scripts, position and values; returns its first script.</summary>
+		static Component Child(Transform parent, string[] spec)
+		{
+			GameObject go = Placeholder(parent, spec[0], false);
+			Component first = null;
+			foreach (string t in spec[1].Split('+'))
+			{
+				Component c = go.AddComponent(FindType(t));
+				if (first == null) first = c;
+			}
+			if (spec.Length > 2)
+			{
+				float[] xyz = spec[2].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+			}
+			if (spec.Length > 3)
+				foreach (string v in spec[3].Split(','))
+				{
+					FieldInfo f = first.GetType().GetField(v.Split('=')[0]);
+					f.SetValue(first, Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				}
+			return first;
+		}
+
+		static GameObject Placeholder(Transform parent, string name, bool shared)
+		{
+			if (shared)
+				foreach (Transform c in parent) if (c.gameObject.name == name) return c.gameObject;
+			GameObject go = new GameObject(name);
+			go.isPlaceholder = true;
+			go.transform.SetParent(parent, false);
+			return go;
 		}
 	}
 }

@@ -25,10 +25,11 @@ namespace Host
 
 		public static readonly Dictionary<string, Scene> Scenes = new Dictionary<string, Scene>
 		{
-			{ "MainMenu", new Scene("GUIMainMenu", "GUISettings-", "GUIShop-", "GUIGlobalLeaderBoard-",
+			{ "MainMenu", new Scene("GUIMainMenu", "GUISettings-", "GUIShop:GUIShop+UIRoot-", "GUIGlobalLeaderBoard-",
 				"MainController", "FacebookController", "SinaWeiboController", "GoogleIABEventListener:Prime31.GoogleIABEventListener", "Audio:AudioSource") },
-			{ "UI_GameSelection", new Scene("SceneSelectionController", "GUIStageSelection-", "GUIStageName-", "GUIStageDescription-", "GUIArcade-", "Audio:AudioSource") },
-			{ "UI_GameResult", new Scene("GUIResult", "GUIResultLeaderboard-", "FacebookController", "GoogleIABEventListener:Prime31.GoogleIABEventListener", "Audio:AudioSource") },
+			{ "UI_GameSelection", new Scene("SceneSelectionController", "GUIStageSelection-", "GUIStageName-", "GUIStageDescription-", "DialogTutorial-", "GUIArcade-",
+				"GUIArcade/exit_trigger:GUIArcade_exit_trigger+BoxCollider", "GUIArcade/timeScale_trigger:GUIArcade_timeScale_trigger+BoxCollider", "Audio:AudioSource") },
+			{ "UI_GameResult", new Scene("GUIResult:GUIResult+UIRoot", "GUIResultLeaderboard-", "FacebookController", "GoogleIABEventListener:Prime31.GoogleIABEventListener", "Audio:AudioSource") },
 			{ "GameWhackAMole", Game("GameWhackAMole") },
 			{ "GameFootball", Game("GameFootball") },
 			{ "GameDaMo", Game("GameDaMo") },
@@ -38,17 +39,17 @@ namespace Host
 			{ "GameNose", Game("GameNose") },
 			{ "GameGlimpseMan", Game("GameGlimpseMan") },
 			{ "GameCockroach", Game("GameCockroach") },
-			{ "GameVegetable", Game("GameVegetable") },
+			{ "GameVegetable", new Scene("GameVegetable", "GameCommonController", "GameDialogsController", "Audio:AudioSource", "BtnSlide:BoxCollider") },
 			{ "GameBalance", Game("GameBalance") },
 			{ "GameSushi", Game("GameSushi") },
 			{ "GameF5", Game("GameF5") },
-			{ "GameBombBurning", Game("GameBombBurning") },
+			{ "GameBombBurning", new Scene("GameBombBurning", "GameCommonController", "GameDialogsController", "Audio:AudioSource", "deadLine:BoxCollider") },
 			{ "GameMonalisa", Game("GameMonalisa") },
 			{ "GameEmoji", Game("GameEmoji") },
 			{ "GameHoldButton", Game("GameHoldButton") },
 			{ "GameColor", Game("GameColor") },
-			{ "GameDice", Game("GameDice") },
-			{ "GameShootCan", Game("GameShootCan") },
+			{ "GameDice", new Scene("GameDice", "GameCommonController", "GameDialogsController", "Audio:AudioSource", "Top:BoxCollider", "Ground:BoxCollider") },
+			{ "GameShootCan", ShootCan() },
 			{ "GameFishBall", Game("GameFishBall") },
 			{ "GameBattery", Game("GameBattery") },
 			{ "GameTissue", Game("GameTissue") },
@@ -56,9 +57,11 @@ namespace Host
 			{ "GameSaveMoney", Game("GameSaveMoney") },
 			{ "GameSausageStick_2", Game("GameSausage_Stick") },
 			{ "GameHopscotch", Game("GameHopscotch") },
-			{ "GameEyetest", Game("GameEyetest") },
-			{ "GameHamburger", Game("GameHamburger") },
-			{ "GameMusicTap", Game("GameMusic_Tap") },
+			{ "GameEyetest", new Scene("GameEyetest", "GameCommonController", "GameDialogsController", "Audio:AudioSource", "GOEyetestPos:Transform") },
+			{ "GameHamburger", new Scene("UIRoot/GameHamburger:GameHamburger", "GameCommonController", "GameDialogsController", "Audio:AudioSource",
+				"GOHbgSample:Transform", "GOHbgDefaultPos:Transform") },
+			{ "GameMusicTap", new Scene("GameMusic_Tap:GameMusic_Tap+BoxCollider", "GameCommonController", "GameDialogsController", "Audio:AudioSource",
+				"posBlackLine:MT_BlackLine+BoxCollider") },
 			{ "GameGhostLeg", Game("GameGhostLeg") },
 			{ "GameClock12", Game("GameClock12") },
 			{ "GameNeurasthenia", Game("GameNeurasthenia") },
@@ -67,27 +70,168 @@ namespace Host
 			{ "GamePiano", Game("GamePiano") },
 		};
 
+		// The can spots that GameShootCan finds by name: Patt<pattern 0-9>pos<1-11>.
+		static Scene ShootCan()
+		{
+			List<string> roots = new List<string>(Game("GameShootCan").Roots);
+			for (int p = 0; p < 10; p++)
+				for (int n = 1; n <= 11; n++) roots.Add("Patt" + p + "pos" + n + ":Transform");
+			return new Scene(roots.ToArray());
+		}
+
+		// The leaderboard's stage icons, one a stage of the task order (GameUtil.gameList), ids from 1.
+		static string[] StageIcons()
+		{
+			string[] icons = new string[24];
+			for (int i = 0; i < icons.Length; i++) icons[i] = "Stage" + (i + 1) + ":GUIGLB_stage:0,0,0:id=" + (i + 1);
+			return icons;
+		}
+
 		public static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
 		{
+			// The shop's six products (ShopUtil.productIdList); ten rows a leaderboard list.
+			{ "GUIShop.lblPriceList", 6 }, { "GUIGlobalLeaderBoard.globalRows", 10 }, { "GUIGlobalLeaderBoard.friendRows", 10 },
+			{ "GUIStageSelection.buttonList", 24 }, { "GUIStageSelection.ImgGoalBar", 3 }, { "GUIStageSelection.dot", 4 },
+			{ "GUIStageDescription.ImgScore", 7 }, { "GUIStageDescription.lblScore", 6 },
+			{ "GameGlimpseMan.spriteUFO", 3 }, { "GameGlimpseMan.imgButtons", 3 },
+			{ "GameCockroach.ImgCockroach", 3 }, { "GameCockroach.cockroachStartPos", 3 }, { "GameCockroach.cockroachGoalPos", 3 },
+			{ "GameCockroach.cockroachTopGoalPos", 3 }, { "GameCockroach.ImgCatHand", 3 }, { "GameCockroach.SpriteExplosion", 3 },
+			{ "GameVegetable.SpriteSlash", 3 },
+			{ "GameSushi.ImgSushi", 3 }, { "GameSushi.spriteBtn", 3 }, { "GameSushi.frameBtn", 3 }, { "GameSushi.lblBtn", 3 }, { "GameSushi.sushiPos", 5 },
+			{ "GameBombBurning.fires", 2 }, { "GameMonalisa.prefab_pic", 2 }, { "GameMonalisa.tutorialPos", 2 }, { "GameEmoji.prefabEmoji", 3 },
+			{ "GameColor.PrefabsWord", 8 }, { "GameDice.dice", 3 }, { "GameDice.dice_projector", 3 }, { "GameDice.ImgCross", 3 },
+			{ "GameDice.dice_Material", 6 }, { "GameDice.dice_Face", 15 }, { "GameShootCan.ImgCan", 3 },
+			{ "GameSaveMoney.SpriteMoneyPrefab", 1 }, { "GameSaveMoney.showMoneyPos", 7 },
+			{ "DialogPause.Btn", 3 },
+			// The result dial's seven grade words (F to S) and the arcade mode's life icons, one a life of a new run (GameUtil.clearArcade).
+			{ "GUIResult.word", 7 }, { "GUIResult.arcadeLife", 10 },
+			{ "GameWhackAMole.tutorialPos", 3 }, { "GameWhackAMole.ImgMole", 3 }, { "GameWhackAMole.startPos", 3 }, { "GameWhackAMole.appearPos", 3 },
+			{ "GameWhackAMole.ImgHammer", 3 }, { "GameWhackAMole.prefabMiss", 3 },
+			{ "GameFootball.imgLifes", 3 }, { "GameFootball.ballsReserved", 10 }, { "GameDaMo.bricksReserved", 8 },
+			{ "GameCups.SpriteCup", 3 }, { "GameCups.cupsPos", 9 }, { "GameCups.coinsPos", 3 }, { "GameCups.ImgLight", 3 },
+			{ "GameSausage_Stick.chefFace", 3 }, { "GameHopscotch.gridPrefabs", 3 }, { "GameEyetest.eyetestPrefab", 3 }, { "GameEyetest.eyetestScale", 3 },
+			{ "GameHamburger.burgerLayerPrefab", 5 }, { "GameHamburger.burgerLayerScale", 5 },
 		};
 
 		public static readonly HashSet<string> Inactive = new HashSet<string>
 		{
 			"GameDialogsController.dialogOut", "GameDialogsController.dialogPause", "GameDialogsController.guiResultCalculating",
 			"GameDialogsController.guiLoading", "GameDialogsController.imgGo", "GameDialogsController.imgTimesUp", "GameDialogsController.scoreObj",
-			"GUIMainMenu.guiLoading",
+			"GUIMainMenu.guiLoading", "GUIStageDescription.arcadeTarget",
+			"GUIResult.guiLoading", "GUIResult.objFail", "GUIResult.objFailShadow", "GUIResult.imgStar1", "GUIResult.imgStar2", "GUIResult.ImgAlphaRed",
+			"GUIResult.ImgAlphaPurple", "GUIResult.dialogCheat", "GUIResult.arcadeLifeGrp", "GUIResult.BtnSkip", "GUIResultLeaderboard.guiLoading",
 		};
 
 		public static readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>
 		{
+			// Six stage buttons a page, three by two around the page's centre (the pages sit 200 apart in their grid).
+			{ "GUIStageSelection.buttonList[0]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[1]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[2]", new Vector3(250, 100, 0) },
+			{ "GUIStageSelection.buttonList[3]", new Vector3(-250, -100, 0) }, { "GUIStageSelection.buttonList[4]", new Vector3(0, -100, 0) }, { "GUIStageSelection.buttonList[5]", new Vector3(250, -100, 0) },
+			{ "GUIStageSelection.buttonList[6]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[7]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[8]", new Vector3(250, 100, 0) },
+			{ "GUIStageSelection.buttonList[9]", new Vector3(-250, -100, 0) }, { "GUIStageSelection.buttonList[10]", new Vector3(0, -100, 0) }, { "GUIStageSelection.buttonList[11]", new Vector3(250, -100, 0) },
+			{ "GUIStageSelection.buttonList[12]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[13]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[14]", new Vector3(250, 100, 0) },
+			{ "GUIStageSelection.buttonList[15]", new Vector3(-250, -100, 0) }, { "GUIStageSelection.buttonList[16]", new Vector3(0, -100, 0) }, { "GUIStageSelection.buttonList[17]", new Vector3(250, -100, 0) },
+			{ "GUIStageSelection.buttonList[18]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[19]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[20]", new Vector3(250, 100, 0) },
+			{ "GUIStageSelection.buttonList[21]", new Vector3(-250, -100, 0) }, { "GUIStageSelection.buttonList[22]", new Vector3(0, -100, 0) }, { "GUIStageSelection.buttonList[23]", new Vector3(250, -100, 0) },
+			// The grade marks F, E ... S under the stage description, left to right (F is the seventh).
+			{ "GUIStageDescription.ImgScore[6]", new Vector3(-300, -300, 0) }, { "GUIStageDescription.ImgScore[0]", new Vector3(-200, -300, 0) },
+			{ "GUIStageDescription.ImgScore[1]", new Vector3(-100, -300, 0) }, { "GUIStageDescription.ImgScore[2]", new Vector3(0, -300, 0) },
+			{ "GUIStageDescription.ImgScore[3]", new Vector3(100, -300, 0) }, { "GUIStageDescription.ImgScore[4]", new Vector3(200, -300, 0) },
+			{ "GUIStageDescription.ImgScore[5]", new Vector3(300, -300, 0) },
+			// The cockroaches' three lanes: they dash up from their starts to the goals.
+			{ "GameCockroach.cockroachStartPos[0]", new Vector3(-200, -250, 0) }, { "GameCockroach.cockroachGoalPos[0]", new Vector3(-200, 250, 0) }, { "GameCockroach.cockroachTopGoalPos[0]", new Vector3(-200, 250, 0) },
+			{ "GameCockroach.cockroachStartPos[1]", new Vector3(0, -250, 0) }, { "GameCockroach.cockroachGoalPos[1]", new Vector3(0, 250, 0) }, { "GameCockroach.cockroachTopGoalPos[1]", new Vector3(0, 250, 0) },
+			{ "GameCockroach.cockroachStartPos[2]", new Vector3(200, -250, 0) }, { "GameCockroach.cockroachGoalPos[2]", new Vector3(200, 250, 0) }, { "GameCockroach.cockroachTopGoalPos[2]", new Vector3(200, 250, 0) },
+			// The cups' slots 0-2, then the midpoints of their moves (0-1, 0-2, 1-2 above; 1-0, 2-0, 2-1 below).
+			{ "GameCups.cupsPos[0]", new Vector3(-250, 0, 0) }, { "GameCups.cupsPos[1]", new Vector3(0, 0, 0) }, { "GameCups.cupsPos[2]", new Vector3(250, 0, 0) },
+			{ "GameCups.cupsPos[3]", new Vector3(-125, 80, 0) }, { "GameCups.cupsPos[4]", new Vector3(0, 120, 0) }, { "GameCups.cupsPos[5]", new Vector3(125, 80, 0) },
+			{ "GameCups.cupsPos[6]", new Vector3(-125, -80, 0) }, { "GameCups.cupsPos[7]", new Vector3(0, -120, 0) }, { "GameCups.cupsPos[8]", new Vector3(125, -80, 0) },
+			{ "GameCups.coinsPos[0]", new Vector3(-250, -60, 0) }, { "GameCups.coinsPos[1]", new Vector3(0, -60, 0) }, { "GameCups.coinsPos[2]", new Vector3(250, -60, 0) },
+			{ "GameMath.startPos", new Vector3(600, 0, 0) }, { "GameMath.endPos", new Vector3(-600, 0, 0) },
+			{ "GameMath.formulaGrp1", new Vector3(600, 0, 0) }, { "GameMath.formulaGrp2", new Vector3(600, 0, 0) },
+			{ "GameWhackAMole.startPos[0]", new Vector3(-250, -80, 0) }, { "GameWhackAMole.startPos[1]", new Vector3(0, -80, 0) }, { "GameWhackAMole.startPos[2]", new Vector3(250, -80, 0) },
+			{ "GameWhackAMole.appearPos[0]", new Vector3(-250, 20, 0) }, { "GameWhackAMole.appearPos[1]", new Vector3(0, 20, 0) }, { "GameWhackAMole.appearPos[2]", new Vector3(250, 20, 0) },
+			{ "GameSausage_Stick.sausageStartPos", new Vector3(0, 400, 0) }, { "GameSausage_Stick.sausageEndPos", new Vector3(0, -400, 0) },
+			{ "GameSausage_Stick.canClickStartPos", new Vector3(0, 100, 0) }, { "GameSausage_Stick.canClickEndPos", new Vector3(0, -100, 0) },
+			{ "GameMusic_Tap.posRed", new Vector3(-200, 0, 0) }, { "GameMusic_Tap.posBlue", new Vector3(200, 0, 0) },
 		};
 
 		public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>
 		{
+			{ "GameGlimpseMan.spriteUFO", "tween" },
+			{ "GameMonalisa.prefab_pic", "clone" }, { "GameEmoji.prefabEmoji", "clone" }, { "GameColor.PrefabsWord", "clone" },
+			{ "GameShootCan.ImgCan", "clone" }, { "GameShootCan.ImgHole", "clone" }, { "GameSaveMoney.SpriteMoneyPrefab", "clone" },
+			{ "GameWhackAMole.prefabMiss", "clone" }, { "GameNose.prefabHair", "clone" }, { "GameCups.SpriteCup", "tween" },
+			{ "GameEyetest.eyetestPrefab", "clone" }, { "GameEyetest.degreePrefab", "clone" }, { "GameHamburger.burgerLayerPrefab", "clone" },
+			{ "GameMusic_Tap.redPrefab", "clone" }, { "GameMusic_Tap.greenPrefab", "clone" }, { "GameMusic_Tap.bluePrefab", "clone" },
+			{ "GUIArcade.prefabBubble", "clone" },
+		};
+
+		/// <summary>Placeholders that carry a trigger collider, and scene objects (by name) whose collider is one.</summary>
+		public static readonly HashSet<string> Triggers = new HashSet<string>
+		{
+			"GameBombBurning.fires", "Top", "GameMusic_Tap", "posBlackLine",
+			"GUIArcade.windFront", "GUIArcade.windBack", "GUIArcade.windLeft", "GUIArcade.windRight", "GUIArcade.windMid",
+			"GUIArcade/exit_trigger", "GUIArcade/timeScale_trigger",
+		};
+
+		/// <summary>Placeholders (or root objects, by name) that the code hit-tests by raycast: a box collider of this size.</summary>
+		public static readonly Dictionary<string, Vector3> Colliders = new Dictionary<string, Vector3>
+		{
+			{ "BtnSlide", new Vector3(600, 300, 1) },
+			{ "GameFootball.btnSlide", new Vector3(960, 640, 1) }, { "GameTissue.ImgTissueDragPart", new Vector3(1, 400, 1) },
+		};
+
+		/// <summary>Scripts that a placeholder (or prefab) carries besides its field's type.</summary>
+		public static readonly Dictionary<string, Type> Components = new Dictionary<string, Type>
+		{
+			{ "GUIGlobalLeaderBoard.stageListSpringPanel", typeof(UIDraggablePanel) }, { "GUIGlobalLeaderBoard.GUIGridStageUIGrid", typeof(UICenterOnChild) },
+			{ "GUIStageSelection.list", typeof(UIDraggablePanel) }, { "GUIStageSelection.uiGridGUIGridMenu", typeof(UICenterOnChild) },
+			{ "GUIStageSelection.ImgGoalBar", typeof(UISprite) },
+			{ "GameWhackAMole.prefabMiss", typeof(WAM_Miss) }, { "GameNose.prefabHair", typeof(NoseHair) },
+			{ "MT_BlackLine.ImgCrossRed", typeof(UISprite) }, { "MT_BlackLine.ImgCrossGreen", typeof(UISprite) }, { "MT_BlackLine.ImgCrossBlue", typeof(UISprite) },
+			{ "GUIArcade.prefabBubble", typeof(GUIArcade_bubble) },
+		};
+
+		/// <summary>
+		/// Placeholders nested as in the scene: the path under the field's owner; the objects on the
+		/// way are made when missing, and fields with one path share its object.
+		/// </summary>
+		public static readonly Dictionary<string, string> Paths = new Dictionary<string, string>
+		{
+			// The leaderboard's stage list: a draggable list holding a grid of stage icons.
+			{ "GUIGlobalLeaderBoard.stageListSpringPanel", "StageList" }, { "GUIGlobalLeaderBoard.GUIGridStageUIGrid", "StageList/Grid" },
+			// The stage pages: a draggable list holding a grid whose children are the pages.
+			{ "GUIStageSelection.list", "List" }, { "GUIStageSelection.springPanelList", "List" }, { "GUIStageSelection.uiGridGUIGridMenu", "List/Grid" },
+			{ "GUIStageSelection.pageEasy", "List/Grid/Page1" }, { "GUIStageSelection.pageNormal", "List/Grid/Page2" },
+			{ "GUIStageSelection.pageHard", "List/Grid/Page3" }, { "GUIStageSelection.pageInsane", "List/Grid/Page4" },
+			{ "GameTissue.ImgTissueDragPart", "ImgTissue_drag-part" },
+			// The notes are told apart by their prefabs' names; the judge line reports to the game.
+			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
+			{ "MT_BlackLine.mainGameScriptTarget", "GameMusic_Tap" },
+			// The arcade machine's bubble prefab, whose clones the exit trigger knows by name.
+			{ "GUIArcade.prefabBubble", "stage_bubble" },
+		};
+
+		/// <summary>Children ("name:Type") that each placeholder of a field carries, in order.</summary>
+		public static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
+		{
+			{ "GUIGlobalLeaderBoard.GUIGridStageUIGrid", StageIcons() },
+			// A stage button's sprites: icon, cover, grade, two stars, unlock badge, new mark.
+			{ "GUIStageSelection.buttonList", new[] { "icon:UISprite", "cover:UISprite", "grade:UISprite", "star1:UISprite", "star2:UISprite", "unlock:UISprite", "new:UISprite" } },
+			// A friend's row on the result leaderboard: name, score, rank and photo.
+			{ "GUIResultLeaderboard.rankItemPrefab", new[] { "LblName:UILabel", "LblScore:UILabel", "LblRank:UILabel", "Photo:UITexture" } },
+		};
+
+		/// <summary>Values the scene gives a placeholder's script ("field=value").</summary>
+		public static readonly Dictionary<string, string> Values = new Dictionary<string, string>
+		{
+			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>
 		{
+			"GameShootCan.ImgCan", "GameShootCan.ImgHole",
 		};
 
 		public static string KeyFor(Type owner, string field)

@@ -21,7 +21,8 @@ namespace Tests
 		public readonly string DataDir;
 		public static GameServer.GameServer Server { get { return server; } }
 
-		public Run(string scene = "MainMenu", string dataDir = null)
+		/// <summary>ownServer: a server stand-in of the test's own, for records no other test sees.</summary>
+		public Run(string scene = "MainMenu", string dataDir = null, GameServer.GameServer ownServer = null)
 		{
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test").FullName;
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
@@ -33,7 +34,7 @@ namespace Tests
 			GoogleMobileAds.Api.BannerView.ResetRecords();
 			GoogleMobileAds.Api.InterstitialAd.ResetRecords();
 			UnityEngine.Random.InitState(1);
-			Host.Start(scene, server);
+			Host.Start(scene, ownServer ?? server);
 		}
 
 		/// <summary>Runs host commands, one a line; returns what they printed.</summary>

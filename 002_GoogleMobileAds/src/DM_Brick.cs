@@ -6,13 +6,12 @@ public class DM_Brick : MonoBehaviour {
 	private int colour;
 
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		sprite = GetComponent<UISprite>();
 	}
 
 	/// <summary>
-	/// 1 is green and any other value red; a value set before Start has run is stored but not
-	/// shown.
+	/// 1 is green and any other value red.
 	/// </summary>
 	public int Colour {
 		get {

@@ -99,6 +99,7 @@ public class GUIStageDescription : MonoBehaviour {
 					lblScore[i].text = string.Format("{0:F0}", data.scoreForGrade[i]);
 					break;
 				}
+				lblScore[i].text += data.scoreUnit;
 			}
 		}
 		

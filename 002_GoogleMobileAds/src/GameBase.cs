@@ -408,6 +408,7 @@ public class GameBase : MonoBehaviour {
 				// between 1 and scoreForArcadeMode.Length or the index goes out of range.
 				if(scoreValue < scoreForArcadeModeArray[data.scoreForArcadeMode.Length - gameUtil.leftStageOfThisLevel]) {
 					gameUtil.isPassStage = false;
+					gameUtil.arcadeDecreaseLife();
 				} else {
 					gameUtil.isPassStage = true;
 					gameUtil.updateBestStage();
@@ -415,6 +416,7 @@ public class GameBase : MonoBehaviour {
 			} else {
 				if(scoreValue > scoreForArcadeModeArray[data.scoreForArcadeMode.Length - gameUtil.leftStageOfThisLevel]) {
 					gameUtil.isPassStage = false;
+					gameUtil.arcadeDecreaseLife();
 				} else {
 					gameUtil.isPassStage = true;
 					gameUtil.updateBestStage();

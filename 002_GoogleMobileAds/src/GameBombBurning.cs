@@ -5,8 +5,8 @@ using UnityEngine;
 /// a fire reaches the dead line.
 /// </summary>
 public class GameBombBurning : GameBase {
-	// The fires that run along the fuse, each carrying a BB_Fire.
-	public TweenPosition[] tweenFires;
+	// The fires that run along the fuse, each moved by its TweenPosition.
+	public BB_Fire[] fires;
 
 	int totalScore;
 
@@ -25,9 +25,9 @@ public class GameBombBurning : GameBase {
 
 	protected override void StartGame() {
 		isPlaying = true;
-		for (int i = 0; i < tweenFires.Length; i++) {
-			tweenFires[i].Reset();
-			tweenFires[i].enabled = true;
+		for (int i = 0; i < fires.Length; i++) {
+			fires[i].GetComponent<TweenPosition>().Reset();
+			fires[i].GetComponent<TweenPosition>().enabled = true;
 		}
 	}
 
@@ -87,8 +87,8 @@ public class GameBombBurning : GameBase {
 
 		// The fires wait at the start of the fuse until StartGame lights it.
 		stopFires();
-		for (int i = 0; i < tweenFires.Length; i++) {
-			tweenFires[i].Reset();
+		for (int i = 0; i < fires.Length; i++) {
+			fires[i].GetComponent<TweenPosition>().Reset();
 		}
 	}
 
@@ -98,8 +98,8 @@ public class GameBombBurning : GameBase {
 	}
 
 	private void stopFires() {
-		for (int i = 0; i < tweenFires.Length; i++) {
-			tweenFires[i].enabled = false;
+		for (int i = 0; i < fires.Length; i++) {
+			fires[i].GetComponent<TweenPosition>().enabled = false;
 		}
 	}
 }

@@ -183,7 +183,7 @@ public class GameTissue: GameBase
 	}
 	
 	/// <summary>
-	/// Reads touch y, waits 0.01 s, then compares. Only a touch in the Began phase that hits the
+	/// Reads touch y, waits 0.01 s, then compares. Only a touch in the Moved phase that hits the
 	/// object named "ImgTissue_drag-part" counts. Dividing by Screen.height makes the pull a
 	/// fraction of the screen.
 	/// </summary>
@@ -201,7 +201,7 @@ public class GameTissue: GameBase
         {
             if (iPhoneInput.touchCount > 0)
             {
-                if (iPhoneInput.GetTouch(0).phase == iPhoneTouchPhase.Began )
+                if (iPhoneInput.GetTouch(0).phase == iPhoneTouchPhase.Moved )
                 {
                     // construct a ray from the current touch coordinates
                     ray = mainCamera.ScreenPointToRay(iPhoneInput.GetTouch(0).position);

@@ -1492,7 +1492,7 @@ public class GameUtil
 		{
 			// Turns a decimal score into an integer for storage. Example: 12.34 with
 			// gameScorePoint 2 becomes 1234. GetConvertedScoreFromDB reverses this.
-			return (int)(gameScore * Mathf.Pow(10, gameScorePoint));
+			return Mathf.RoundToInt(gameScore * Mathf.Pow(10, gameScorePoint));
 		}
 		return (int)gameScore;
 	}
@@ -1589,7 +1589,7 @@ public class GameUtil
     
     public void AddGotSTimes()
     {
-		int gst = PrefsUtil.GetInt("gst", 1, false);
+		int gst = PrefsUtil.GetInt("gst", 0, false);
 		bool isCommented = PrefsUtil.GetBool("com", false, false);
 		
 		if (!isCommented)

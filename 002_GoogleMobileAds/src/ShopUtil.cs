@@ -22,7 +22,8 @@ public class ShopUtil
 			"patpatbattle.coin2",
 			"patpatbattle.coin3",
 			"patpatbattle.cheat_all",
-			removeAds
+			removeAds,
+			"patpatbattle.arcade"
 		};
 	}
 

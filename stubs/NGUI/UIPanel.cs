@@ -105,6 +105,35 @@ public class UIDraggablePanel : MonoBehaviour
 	/// <summary>Which axes the panel scrolls along.</summary>
 	public Vector3 scale = new Vector3(1f, 0f, 0f);
 	public Vector3 currentMomentum = Vector3.zero;
+
+	bool mPressed;
+	Vector3 mLast;
+
+	// A press dragged across the screen moves the panel along its axes (a pixel a unit); on release
+	// the UICenterOnChild below it recenters, as NGUI's onDragFinished makes it do.
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			mPressed = true;
+			mLast = Input.mousePosition;
+		}
+		if (!mPressed) return;
+		Vector3 delta = Vector3.Scale(Input.mousePosition - mLast, scale);
+		mLast = Input.mousePosition;
+		if (delta != Vector3.zero)
+		{
+			foreach (SpringPanel sp in GetComponents<SpringPanel>()) sp.enabled = false;
+			transform.localPosition += delta;
+			foreach (UIPanel panel in GetComponents<UIPanel>())
+				panel.clipRange = new Vector4(panel.clipRange.x - delta.x, panel.clipRange.y - delta.y, panel.clipRange.z, panel.clipRange.w);
+		}
+		if (!Input.GetMouseButton(0))
+		{
+			mPressed = false;
+			foreach (UICenterOnChild c in GetComponentsInChildren<UICenterOnChild>()) if (c.enabled) c.Recenter();
+		}
+	}
 }
 
 /// <summary>Springs the panel's position towards target (unscaled time), shifting its clip area to match.</summary>

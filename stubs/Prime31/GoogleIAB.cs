@@ -23,12 +23,14 @@ namespace Prime31
 		}
 
 		/// <summary>
-		/// For tests: withdraws approvals not yet used.
+		/// For tests: withdraws approvals not yet used and drops the listeners of an earlier run,
+		/// whose objects were dropped without OnDisable.
 		/// </summary>
 		public static void reset()
 		{
 			approvedPurchases = 0;
 			orderCount = 0;
+			GoogleIABManager.RemoveAllHandlers();
 		}
 
 		public static void init(string publicKey)
@@ -95,6 +97,19 @@ namespace Prime31
 		public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 
 		public static event Action<string> consumePurchaseFailedEvent;
+
+		internal static void RemoveAllHandlers()
+		{
+			billingSupportedEvent = null;
+			billingNotSupportedEvent = null;
+			queryInventorySucceededEvent = null;
+			queryInventoryFailedEvent = null;
+			purchaseCompleteAwaitingVerificationEvent = null;
+			purchaseSucceededEvent = null;
+			purchaseFailedEvent = null;
+			consumePurchaseSucceededEvent = null;
+			consumePurchaseFailedEvent = null;
+		}
 
 		internal static void RaiseBillingSupported()
 		{

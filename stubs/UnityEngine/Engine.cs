@@ -144,7 +144,7 @@ namespace UnityEngine
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
-			Collect(go.transform, all);
+			Collect(go.transform, all, true);
 			foreach (MonoBehaviour mb in all)
 			{
 				if (mb.destroyed) continue;
@@ -160,9 +160,10 @@ namespace UnityEngine
 				}
 			}
 		}
-		static void Collect(Transform t, List<MonoBehaviour> l)
+		static void Collect(Transform t, List<MonoBehaviour> l, bool changed = false)
 		{
-			if (!t.go.active) return;
+			// The object whose activation changed is visited even when it has just been deactivated.
+			if (!t.go.active && !changed) return;
 			foreach (Component c in t.go.components.ToArray()) if (c is MonoBehaviour) l.Add((MonoBehaviour)c);
 			foreach (Transform ch in t.children.ToArray()) Collect(ch, l);
 		}

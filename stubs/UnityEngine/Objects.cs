@@ -280,6 +280,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
+			// A placeholder stands in for the object and its unwritten children alike.
+			if (all.Length == 0 && isPlaceholder) return GetComponent<T>();
 			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -242,7 +242,8 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			Vector3 w = ScreenToWorldPoint(new Vector3(p.x, p.y, 0));
-			return new Ray(new Vector3(w.x, w.y, transform.position.z - 10000f), Vector3.forward);
+			// From the near plane of NGUI's UI camera (-10), so the games' short rays (15) reach z 0.
+			return new Ray(new Vector3(w.x, w.y, transform.position.z - 10f), Vector3.forward);
 		}
 	}
 }

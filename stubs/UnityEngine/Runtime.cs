@@ -183,8 +183,10 @@ namespace UnityEngine
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
+		/// <summary>The clips played at a point, in order (what the player heard).</summary>
+		public static readonly System.Collections.Generic.List<AudioClip> Heard = new System.Collections.Generic.List<AudioClip>();
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { Heard.Add(c); }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { Heard.Add(c); }
 	}
 
 	public class Texture : Object
@@ -224,10 +226,12 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material mat;
+		Material[] mats;
 		public bool enabled { get; set; } = true;
-		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
+		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; if (mats != null && mats.Length > 0) mats[0] = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+		// A copy, as Unity gives: changing it changes nothing until it is assigned back.
+		public Material[] materials { get { return mats != null ? (Material[])mats.Clone() : new[] { material }; } set { mats = (Material[])value.Clone(); mat = value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class MeshRenderer : Renderer { }

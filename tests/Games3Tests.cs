@@ -1,0 +1,328 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Levels 13-25, each played from its scene with the host's commands.</summary>
+	public class Games3Tests
+	{
+		static readonly string[] Btn = { "BtnRedClicked", "BtnGreenClicked", "BtnBlueClicked" };
+
+		static bool Until(Run run, Func<bool> done, float seconds = 30f)
+		{
+			for (int i = 0; i < seconds * 60 && !done(); i++) run.Do("wait 0.016");
+			return done();
+		}
+
+		static string Wait(float s) { return "wait " + s.ToString(System.Globalization.CultureInfo.InvariantCulture); }
+
+		static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+		static string Text(Run run, string name) { return run.Find<UILabel>(name).text; }
+
+		/// <summary>The graded result: the result scene loaded, the grade and best score saved for the level.</summary>
+		static void Graded(Run run, Level level, Grade grade, float min, float max)
+		{
+			Assert.True(Until(run, () => Engine.CurrentScene == "UI_GameResult"));
+			float best = PrefsUtil.GetFloatArray("sap", true)[(int)level];
+			Assert.True((int)grade == PrefsUtil.GetIntArray("sag", true)[(int)level], "grade " + (Grade)PrefsUtil.GetIntArray("sag", true)[(int)level] + " for " + best);
+			Assert.InRange(best, min, max);
+		}
+
+		/// <summary>The failure dialog with the game's message; nothing saved.</summary>
+		static void Failed(Run run, Level level, string message)
+		{
+			Assert.True(Until(run, () => run.Find<DialogOut>() != null, 3f));
+			Assert.Equal(message, Text(run, "lblInstantFailMessage"));
+			Assert.Equal(0f, PrefsUtil.GetFloatArray("sap", true)[(int)level]);
+		}
+
+		// Presses before Go and after the fire reaches the line do not count.
+		[Theory]
+		[InlineData(170, Grade.S)]
+		[InlineData(140, Grade.E)]
+		public void BombBurningCountsPressesUntilAFireReachesTheDeadLine(int presses, Grade grade)
+		{
+			using (Run run = new Run("GameBombBurning"))
+			{
+				run.Do("click GameBombBurning BtnRedClicked", "wait 2.2");
+				for (int i = 0; i < presses; i++) run.Do("click GameBombBurning " + Btn[i % 3]);
+				run.Do("touch fires1 deadLine", "click GameBombBurning BtnRedClicked");
+				Assert.Equal(presses.ToString("D3"), Text(run, "lblTimer1"));
+				Graded(run, Level.BombBurning, grade, presses, presses);
+			}
+		}
+
+		// Red turns the picture until the light shows it upright, blue confirms; a pause before
+		// each confirm makes the time longer.
+		[Theory]
+		[InlineData(0f, Grade.S, 9f, 10f)]
+		[InlineData(0.5f, Grade.C, 16.5f, 17.5f)]
+		public void MonalisaTimesFifteenUprightPictures(float pause, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameMonalisa"))
+			{
+				run.Do("wait 2.2");
+				for (int pic = 0; pic < 15; pic++)
+				{
+					while (!Shown("ImgLightOn"))
+					{
+						run.Do("click GameMonalisa BtnRedClicked");
+						Until(run, () => Shown("ImgLightOn"), pic == 0 ? 1.1f : 0.2f);
+					}
+					run.Do(Wait(pause), "click GameMonalisa BtnBlueClicked", "wait 0.25");
+				}
+				Graded(run, Level.Monalisa, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void MonalisaConfirmingATurnedPictureFails()
+		{
+			using (Run run = new Run("GameMonalisa"))
+			{
+				run.Do("wait 2.2");
+				if (Shown("ImgLightOn")) run.Do("click GameMonalisa BtnRedClicked", "wait 1.1");
+				run.Do("click GameMonalisa BtnBlueClicked");
+				Failed(run, Level.Monalisa, "That picture was not upright!");
+			}
+		}
+
+		/// <summary>The sprites of the three newest eggs, left to right.</summary>
+		static string[] Eggs()
+		{
+			return Engine.All().Where(g => g.activeInHierarchy && g.name.StartsWith("prefabEmoji"))
+				.Select(g => g.GetComponent<UISprite>().spriteName).Reverse().Take(3).Reverse().ToArray();
+		}
+
+		// Once the eggs have arrived (the timer runs) the matching ones are pressed after a delay.
+		[Theory]
+		[InlineData(0.1f, Grade.S, 150f, 250f)]
+		[InlineData(0.55f, Grade.E, 640f, 680f)]
+		public void EmojiAveragesTheTimeToPressTheMatchingEggs(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameEmoji"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 9; wave++)
+				{
+					Assert.True(Until(run, () => Text(run, "lblTimer1") == "0000"));
+					Assert.True(Until(run, () => Text(run, "lblTimer1") != "0000"));
+					string[] eggs = Eggs();
+					run.Do(Wait(delay));
+					for (int i = 0; i < 3; i++)
+						if (eggs.Count(e => e == eggs[i]) > 1) run.Do("click GameEmoji " + Btn[i]);
+				}
+				Graded(run, Level.Emoji, grade, min, max);
+			}
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void EmojiFailsOnTheOddEggOrAPressBeforeTheEggsArrive(bool odd)
+		{
+			using (Run run = new Run("GameEmoji"))
+			{
+				run.Do("wait 2.2");
+				if (odd)
+				{
+					Assert.True(Until(run, () => Text(run, "lblTimer1") != "0000"));
+					string[] eggs = Eggs();
+					run.Do("click GameEmoji " + Btn[Enumerable.Range(0, 3).First(i => eggs.Count(e => e == eggs[i]) == 1)]);
+				}
+				else run.Do("wait 0.5", "click GameEmoji BtnGreenClicked");
+				Failed(run, Level.Emoji, "You tapped the wrong one!");
+			}
+		}
+
+		// Hold, wait for the red light, let go after a delay; six waves.
+		[Theory]
+		[InlineData(0.2f, Grade.S, 200f, 240f)]
+		[InlineData(0.7f, Grade.C, 700f, 740f)]
+		public void HoldButtonAveragesTheReactionToTheRedLight(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameHoldButton"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 6; wave++)
+				{
+					Assert.True(Until(run, () => run.Find<UISprite>("trafficLight").spriteName == "traffic_light_green"));
+					run.Do("click GameHoldButton BtnGreenPressed");
+					Assert.True(Until(run, () => run.Find<UISprite>("trafficLight").spriteName == "traffic_light_red", 6f));
+					run.Do(Wait(delay), "click GameHoldButton BtnGreenReleased");
+				}
+				Graded(run, Level.HoldButton, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void HoldButtonLettingGoBeforeTheRedLightFails()
+		{
+			using (Run run = new Run("GameHoldButton"))
+			{
+				run.Do("wait 2.2", "click GameHoldButton BtnGreenPressed", "wait 0.5", "click GameHoldButton BtnGreenReleased");
+				Failed(run, Level.HoldButton, "You let go too early! Wait for the red light.");
+			}
+		}
+
+		static readonly Color[] WordColors = { Color.white, new Color(0.4f, 0f, 0f), Color.red, new Color(1f, 0.5f, 0f), Color.yellow,
+			Color.green, new Color(0f, 0.517f, 1f), new Color(0.6f, 0.18f, 0.86f) };
+
+		/// <summary>Whether the word shown is written in its own colour.</summary>
+		static bool WordMatches()
+		{
+			GameObject word = GameObject.FindGameObjectsWithTag("clone").FirstOrDefault(g => g.name.StartsWith("PrefabsWord"));
+			return word != null && word.GetComponent<UISprite>().color.Equals(WordColors[word.name[11] - '0']);
+		}
+
+		// A press as soon as (or a while after) the word matches its colour; six waves.
+		[Theory]
+		[InlineData(0.2f, Grade.S, 200f, 240f)]
+		[InlineData(0.62f, Grade.D, 605f, 640f)]
+		public void ColorAveragesTheTimeToPressOnAMatch(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameColor"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 6; wave++)
+				{
+					Assert.True(Until(run, WordMatches));
+					run.Do(Wait(delay), "click GameColor BtnBlueClicked");
+					Assert.True(Until(run, () => !WordMatches()));
+				}
+				Graded(run, Level.Color, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void ColorAPressBeforeTheMatchFails()
+		{
+			using (Run run = new Run("GameColor"))
+			{
+				run.Do("wait 2.5");
+				Assert.False(WordMatches());
+				run.Do("click GameColor BtnRedClicked");
+				Failed(run, Level.Color, "That word did not match its color!");
+			}
+		}
+
+		/// <summary>The number a landed die shows: a painted face, else the face up.</summary>
+		static int Die(Run run, int i)
+		{
+			Material face = run.Find<Renderer>("dice" + i).materials.FirstOrDefault(m => m.name.StartsWith("dice_Face"));
+			return face != null ? int.Parse(face.name.Substring(9)) + 1 : run.Find<DC_dice>("dice" + i).finalFace;
+		}
+
+		// The dice land, then the highest is picked after a delay; twelve waves. A wrong pick shows a
+		// cross and blocks picks for 0.4 s, without ending the wave.
+		[Theory]
+		[InlineData(0.3f, false, Grade.S, 380f, 420f)]
+		[InlineData(0.3f, true, Grade.A, 800f, 830f)]
+		public void DiceAveragesTheTimeToPickTheHighest(float delay, bool wrongFirst, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameDice"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 12; wave++)
+				{
+					Assert.True(Until(run, () => run.Find<DC_dice>("dice0").isRolling));
+					for (int i = 0; i < 3; i++) run.Do("touch dice" + i + " Top", "touch dice" + i + " Ground");
+					int[] shown = { Die(run, 0), Die(run, 1), Die(run, 2) };
+					int best = Array.IndexOf(shown, shown.Max());
+					run.Do(Wait(delay));
+					if (wrongFirst)
+					{
+						run.Do("click GameDice " + Btn[(best + 1) % 3], "click GameDice " + Btn[best]);
+						Assert.True(Shown("ImgCross" + (best + 1) % 3));
+						run.Do("wait 0.4");
+					}
+					run.Do("click GameDice " + Btn[best]);
+				}
+				Graded(run, Level.Dice, grade, min, max);
+			}
+		}
+
+		/// <summary>The cans still standing (a shot can drops to depth 0).</summary>
+		static int Cans()
+		{
+			return GameObject.FindGameObjectsWithTag("clone").Count(g => g.name.StartsWith("ImgCan") && g.GetComponent<UISprite>().depth > 0);
+		}
+
+		static void ShootCans(Run run, float delay)
+		{
+			Assert.True(Until(run, () => Cans() > 0));
+			run.Do(Wait(delay));
+			for (int n = Cans(); n > 0; n--) run.Do("click GameShootCan " + Btn[n % 3]);
+		}
+
+		// One shot a standing can, after a delay; twelve waves.
+		[Theory]
+		[InlineData(0f, Grade.S, 90f, 120f)]
+		[InlineData(1.6f, Grade.C, 1650f, 1750f)]
+		public void ShootCanAveragesTheTimeToShootEveryCan(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameShootCan"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 12; wave++) ShootCans(run, delay);
+				Graded(run, Level.ShootCan, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void ShootCanAShotMoreThanTheCansFails()
+		{
+			using (Run run = new Run("GameShootCan"))
+			{
+				run.Do("wait 2.2");
+				ShootCans(run, 0f);
+				run.Do("click GameShootCan BtnRedClicked");
+				Failed(run, Level.ShootCan, "Too many shots! One shot per can.");
+			}
+		}
+
+		/// <summary>Drops as many blocks a column as its shape is tall (plus extra in the first), once the shapes show.</summary>
+		static void BuildShapes(Run run, float delay, int extra)
+		{
+			Func<string, GameObject[]> shapes = n => Engine.All().Where(g => g.activeInHierarchy && g.name == n + "(Clone)").ToArray();
+			Assert.True(Until(run, () => shapes("shape2Prefab").Length == 3));
+			GameObject[] tops = shapes("shape2Prefab");
+			float[] xs = { -212f, 0f, 208f };
+			run.Do(Wait(delay));
+			for (int col = 0; col < 3; col++)
+			{
+				int blocks = shapes("shape1Prefab").Count(g => g.transform.localPosition.x == xs[col]) + 1 + (col == 0 ? extra : 0);
+				for (int i = 0; i < blocks; i++) run.Do("click GameFishBall " + Btn[col]);
+			}
+			Until(run, () => !tops[0].activeInHierarchy, 3f);
+		}
+
+		// Each wave's shape built column by column, after a delay; eight waves.
+		[Theory]
+		[InlineData(0f, Grade.S, 3.5f, 3.6f)]
+		[InlineData(1f, Grade.A, 11.5f, 11.6f)]
+		public void FishBallTimesBuildingEachWavesShape(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameFishBall"))
+			{
+				run.Do("wait 2.2");
+				for (int wave = 0; wave < 8; wave++) BuildShapes(run, delay, 0);
+				Graded(run, Level.FishBall, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void FishBallABlockTooManyFails()
+		{
+			using (Run run = new Run("GameFishBall"))
+			{
+				run.Do("wait 2.2");
+				BuildShapes(run, 0f, 1);
+				Failed(run, Level.FishBall, "Too many ice blocks in a column!");
+			}
+		}
+	}
+}
