@@ -160,12 +160,15 @@ namespace Host
 			bool asset = SceneTable.IsAsset(key, name);
 			go.SetActive(!asset && !SceneTable.Inactive.Contains(key) && !SceneTable.Inactive.Contains(key + "[" + index + "]"));
 			Vector3 pos;
-			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos)) go.transform.localPosition = pos;
+			// An array's entry without an index places each element.
+			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos) || SceneTable.Positions.TryGetValue(key, out pos)) go.transform.localPosition = pos;
 			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
 			if (SceneTable.Triggers.Contains(key)) go.AddComponent<BoxCollider>().isTrigger = true;
 			if (SceneTable.Colliders.ContainsKey(key)) go.AddComponent<BoxCollider>().size = SceneTable.Colliders[key];
 			Component extra = SceneTable.Components.ContainsKey(key) ? go.AddComponent(SceneTable.Components[key]) : null;
 			if (extra is MonoBehaviour && IsGameScript(extra.GetType()) && depth < MaxDepth) Fill(extra, scene, depth + 1);
+			Action<GameObject, int> setup;
+			if (SceneTable.Setups.TryGetValue(key, out setup)) setup(go, index);
 			string[] children;
 			if (SceneTable.Children.TryGetValue(key, out children))
 				foreach (string child in children)

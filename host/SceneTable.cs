@@ -62,7 +62,7 @@ namespace Host
 				"GOHbgSample:Transform", "GOHbgDefaultPos:Transform") },
 			{ "GameMusicTap", new Scene("GameMusic_Tap:GameMusic_Tap+BoxCollider", "GameCommonController", "GameDialogsController", "Audio:AudioSource",
 				"posBlackLine:MT_BlackLine+BoxCollider") },
-			{ "GameGhostLeg", Game("GameGhostLeg") },
+			{ "GameGhostLeg", new Scene("GameGhostLeg:GameGhostLeg+UIRoot", "GameCommonController", "GameDialogsController", "Audio:AudioSource") },
 			{ "GameClock12", Game("GameClock12") },
 			{ "GameNeurasthenia", Game("GameNeurasthenia") },
 			{ "GameFindDifferences", Game("GameFindDifferences") },
@@ -111,6 +111,11 @@ namespace Host
 			{ "GameCups.SpriteCup", 3 }, { "GameCups.cupsPos", 9 }, { "GameCups.coinsPos", 3 }, { "GameCups.ImgLight", 3 },
 			{ "GameSausage_Stick.chefFace", 3 }, { "GameHopscotch.gridPrefabs", 3 }, { "GameEyetest.eyetestPrefab", 3 }, { "GameEyetest.eyetestScale", 3 },
 			{ "GameHamburger.burgerLayerPrefab", 5 }, { "GameHamburger.burgerLayerScale", 5 },
+			{ "GameGhostLeg.Step", 10 }, { "GameGhostLeg.StepLeft", 10 }, { "GameGhostLeg.StepMid", 10 }, { "GameGhostLeg.StepRight", 10 },
+			{ "GameGhostLeg.startPos", 3 }, { "GameGhostLeg.endPos", 3 }, { "GameGhostLeg.mainBlackLine", 3 },
+			{ "GameNeurasthenia.cardPos", 16 }, { "GameNeurasthenia.original_card_face", 1 }, { "GameNeurasthenia.card_face", 8 },
+			{ "GameFindDifferences.prefabMark", 5 }, { "GameFindDifferences.picA", 5 }, { "GameFindDifferences.picB", 5 },
+			{ "GameBoxClear.startPos", 3 }, { "GamePiano.audioPiano", 7 }, { "GamePiano.BtnTween", 7 },
 		};
 
 		public static readonly HashSet<string> Inactive = new HashSet<string>
@@ -154,16 +159,29 @@ namespace Host
 			{ "GameSausage_Stick.sausageStartPos", new Vector3(0, 400, 0) }, { "GameSausage_Stick.sausageEndPos", new Vector3(0, -400, 0) },
 			{ "GameSausage_Stick.canClickStartPos", new Vector3(0, 100, 0) }, { "GameSausage_Stick.canClickEndPos", new Vector3(0, -100, 0) },
 			{ "GameMusic_Tap.posRed", new Vector3(-200, 0, 0) }, { "GameMusic_Tap.posBlue", new Vector3(200, 0, 0) },
+			// The ladder's three columns: the rungs sit at a step's left or middle point.
+			{ "GameGhostLeg.StepLeft", new Vector3(-150, 0, 0) }, { "GameGhostLeg.StepRight", new Vector3(150, 0, 0) },
+			{ "GameGhostLeg.startPos[0]", new Vector3(-150, 300, 0) }, { "GameGhostLeg.startPos[1]", new Vector3(0, 300, 0) }, { "GameGhostLeg.startPos[2]", new Vector3(150, 300, 0) },
+			{ "GameGhostLeg.endPos[0]", new Vector3(-150, -300, 0) }, { "GameGhostLeg.endPos[1]", new Vector3(0, -300, 0) }, { "GameGhostLeg.endPos[2]", new Vector3(150, -300, 0) },
+			{ "GameBoxClear.startPos[0]", new Vector3(-200, 300, 0) }, { "GameBoxClear.startPos[1]", new Vector3(0, 300, 0) }, { "GameBoxClear.startPos[2]", new Vector3(200, 300, 0) },
+			{ "GameFindDifferences.GrpPicA", new Vector3(-240, 0, 0) }, { "GameFindDifferences.GrpPicB", new Vector3(240, 0, 0) },
+			// The memory cards, four by four.
+			{ "GameNeurasthenia.cardPos[0]", new Vector3(-225, 225, 0) }, { "GameNeurasthenia.cardPos[1]", new Vector3(-75, 225, 0) }, { "GameNeurasthenia.cardPos[2]", new Vector3(75, 225, 0) }, { "GameNeurasthenia.cardPos[3]", new Vector3(225, 225, 0) },
+			{ "GameNeurasthenia.cardPos[4]", new Vector3(-225, 75, 0) }, { "GameNeurasthenia.cardPos[5]", new Vector3(-75, 75, 0) }, { "GameNeurasthenia.cardPos[6]", new Vector3(75, 75, 0) }, { "GameNeurasthenia.cardPos[7]", new Vector3(225, 75, 0) },
+			{ "GameNeurasthenia.cardPos[8]", new Vector3(-225, -75, 0) }, { "GameNeurasthenia.cardPos[9]", new Vector3(-75, -75, 0) }, { "GameNeurasthenia.cardPos[10]", new Vector3(75, -75, 0) }, { "GameNeurasthenia.cardPos[11]", new Vector3(225, -75, 0) },
+			{ "GameNeurasthenia.cardPos[12]", new Vector3(-225, -225, 0) }, { "GameNeurasthenia.cardPos[13]", new Vector3(-75, -225, 0) }, { "GameNeurasthenia.cardPos[14]", new Vector3(75, -225, 0) }, { "GameNeurasthenia.cardPos[15]", new Vector3(225, -225, 0) },
 		};
 
 		public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>
 		{
+			{ "GameSushi.ImgSushi", "clone" },
 			{ "GameGlimpseMan.spriteUFO", "tween" },
 			{ "GameMonalisa.prefab_pic", "clone" }, { "GameEmoji.prefabEmoji", "clone" }, { "GameColor.PrefabsWord", "clone" },
 			{ "GameShootCan.ImgCan", "clone" }, { "GameShootCan.ImgHole", "clone" }, { "GameSaveMoney.SpriteMoneyPrefab", "clone" },
 			{ "GameWhackAMole.prefabMiss", "clone" }, { "GameNose.prefabHair", "clone" }, { "GameCups.SpriteCup", "tween" },
 			{ "GameEyetest.eyetestPrefab", "clone" }, { "GameEyetest.degreePrefab", "clone" }, { "GameHamburger.burgerLayerPrefab", "clone" },
 			{ "GameMusic_Tap.redPrefab", "clone" }, { "GameMusic_Tap.greenPrefab", "clone" }, { "GameMusic_Tap.bluePrefab", "clone" },
+			{ "GameGhostLeg.prefabcommonLine", "clone" }, { "GameFindDifferences.prefabMark", "clone" }, { "GameBoxClear.prefabBox", "clone" }, { "GameNeurasthenia.perfabCard", "clone" }, { "GameNeurasthenia.perfabParticle", "clone" },
 			{ "GUIArcade.prefabBubble", "clone" },
 		};
 
@@ -179,6 +197,8 @@ namespace Host
 		public static readonly Dictionary<string, Vector3> Colliders = new Dictionary<string, Vector3>
 		{
 			{ "BtnSlide", new Vector3(600, 300, 1) },
+			{ "GameNeurasthenia.perfabCard", new Vector3(100, 140, 1) },
+			{ "GameFindDifferences.UITexturePicA", new Vector3(400, 400, 1) }, { "GameFindDifferences.UITexturePicB", new Vector3(400, 400, 1) },
 			{ "GameFootball.btnSlide", new Vector3(960, 640, 1) }, { "GameTissue.ImgTissueDragPart", new Vector3(1, 400, 1) },
 		};
 
@@ -189,8 +209,10 @@ namespace Host
 			{ "GUIStageSelection.list", typeof(UIDraggablePanel) }, { "GUIStageSelection.uiGridGUIGridMenu", typeof(UICenterOnChild) },
 			{ "GUIStageSelection.ImgGoalBar", typeof(UISprite) },
 			{ "GameWhackAMole.prefabMiss", typeof(WAM_Miss) }, { "GameNose.prefabHair", typeof(NoseHair) },
+			{ "GameNeurasthenia.perfabCard", typeof(NU_card) }, { "GameFindDifferences.prefabMark", typeof(FD_TotalMark) },
+			{ "GameBoxClear.prefabBox", typeof(BC_Box) },
 			{ "MT_BlackLine.ImgCrossRed", typeof(UISprite) }, { "MT_BlackLine.ImgCrossGreen", typeof(UISprite) }, { "MT_BlackLine.ImgCrossBlue", typeof(UISprite) },
-			{ "GUIArcade.prefabBubble", typeof(GUIArcade_bubble) },
+			{ "GUIArcade.prefabBubble", typeof(GUIArcade_bubble) }, { "GameShootCan.ImgHole", typeof(SC_Hole) },
 		};
 
 		/// <summary>
@@ -205,20 +227,28 @@ namespace Host
 			{ "GUIStageSelection.list", "List" }, { "GUIStageSelection.springPanelList", "List" }, { "GUIStageSelection.uiGridGUIGridMenu", "List/Grid" },
 			{ "GUIStageSelection.pageEasy", "List/Grid/Page1" }, { "GUIStageSelection.pageNormal", "List/Grid/Page2" },
 			{ "GUIStageSelection.pageHard", "List/Grid/Page3" }, { "GUIStageSelection.pageInsane", "List/Grid/Page4" },
+			{ "GUIStageDescription.txt_targetPts", "arcadeTarget/txt_targetPts" },
 			{ "GameTissue.ImgTissueDragPart", "ImgTissue_drag-part" },
 			// The notes are told apart by their prefabs' names; the judge line reports to the game.
 			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
-			{ "MT_BlackLine.mainGameScriptTarget", "GameMusic_Tap" },
+			{ "MT_BlackLine.mainGameScriptTarget", "GameMusic_Tap" }, { "GameNeurasthenia.perfabCard", "NU_card" },
+			{ "GameFindDifferences.UITexturePicA", "GrpPicA/PicBG" }, { "GameFindDifferences.UITexturePicB", "GrpPicB/PicBG" },
 			// The arcade machine's bubble prefab, whose clones the exit trigger knows by name.
 			{ "GUIArcade.prefabBubble", "stage_bubble" },
 		};
 
-		/// <summary>Children ("name:Type") that each placeholder of a field carries, in order.</summary>
+		/// <summary>
+		/// Children that each placeholder of a field carries, in order: "name:Type[+Type]", then
+		/// optionally ":x,y,z" (its position) and ":field=value,..." (its first script's values).
+		/// </summary>
 		public static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
 		{
 			{ "GUIGlobalLeaderBoard.GUIGridStageUIGrid", StageIcons() },
 			// A stage button's sprites: icon, cover, grade, two stars, unlock badge, new mark.
 			{ "GUIStageSelection.buttonList", new[] { "icon:UISprite", "cover:UISprite", "grade:UISprite", "star1:UISprite", "star2:UISprite", "unlock:UISprite", "new:UISprite" } },
+			// A picture's five differences, just in front of it.
+			{ "GameFindDifferences.prefabMark", new[] { "Mark:FD_Mark+BoxCollider:-120,120,-1:id=0", "Mark:FD_Mark+BoxCollider:120,120,-1:id=1",
+				"Mark:FD_Mark+BoxCollider:0,0,-1:id=2", "Mark:FD_Mark+BoxCollider:-120,-120,-1:id=3", "Mark:FD_Mark+BoxCollider:120,-120,-1:id=4" } },
 			// A friend's row on the result leaderboard: name, score, rank and photo.
 			{ "GUIResultLeaderboard.rankItemPrefab", new[] { "LblName:UILabel", "LblScore:UILabel", "LblRank:UILabel", "Photo:UITexture" } },
 		};
@@ -227,10 +257,32 @@ namespace Host
 		public static readonly Dictionary<string, string> Values = new Dictionary<string, string>
 		{
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
+			// The ghost's moves end in the game's next step.
+			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=.." },
+		};
+
+		/// <summary>What else the scene gives a field's placeholder (with its index in an array), where the tables above cannot say it.</summary>
+		public static readonly Dictionary<string, Action<GameObject, int>> Setups = new Dictionary<string, Action<GameObject, int>>
+		{
+			// A can waits until its shot enables it.
+			{ "GameShootCan.ImgCan", (go, i) => go.AddComponent<SC_Can>().enabled = false },
+			// A sushi rides the belt from right to left and is removed at its end; its sprite tells its kind.
+			{ "GameSushi.ImgSushi", (go, i) =>
+				{
+					go.AddComponent<UISprite>().spriteName = "sushi_" + i;
+					TweenPosition belt = go.AddComponent<TweenPosition>();
+					belt.from = new Vector3(600, 0, 0);
+					belt.to = new Vector3(-600, 0, 0);
+					belt.ignoreTimeScale = false;
+					belt.eventReceiver = go;
+					belt.callWhenFinished = "destroy";
+					go.AddComponent<GameSushiDestroy>();
+				} },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>
 		{
+			"GameSushi.ImgSushi",
 			"GameShootCan.ImgCan", "GameShootCan.ImgHole",
 		};
 

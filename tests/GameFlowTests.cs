@@ -43,7 +43,8 @@ namespace Tests
 			{
 				run.Do("wait 2.1");
 				Assert.Equal("10.", Play.Text(run, "lblTime1"));
-				run.Do("wait 0.1");
+				run.Do("wait 0.2");
+				Assert.Equal("09.", Play.Text(run, "lblTime1"));
 				Assert.True(GoogleMobileAds.Api.BannerView.IsShowing);
 				string[] buttons = { "BtnRedClicked", "BtnGreenClicked", "BtnBlueClicked" };
 				Assert.True(Play.Until(run, () =>
@@ -63,11 +64,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PauseStopsTheTimerAndResumeOrEscapeGoesOn()
+		public void PauseStopsTheTimerAndItsButtonsResumeReplayOrLeave()
 		{
 			using (Run run = new Run("GameWhackAMole"))
 			{
-				run.Do("wait 3", "click GameCommonController BtnPauseClicked");
+				run.Do("wait 1", "click GameCommonController BtnPauseClicked");
+				Assert.Equal(1f, Time.timeScale);
+				run.Do("wait 2", "click GameCommonController BtnPauseClicked");
 				Assert.Equal(0f, Time.timeScale);
 				Assert.NotNull(run.Find<DialogPause>());
 				string shown = Play.Text(run, "lblTime1") + Play.Text(run, "lblTime2");
@@ -83,6 +86,14 @@ namespace Tests
 				run.Do("key Escape");
 				Assert.Equal(1f, Time.timeScale);
 				Assert.Null(run.Find<DialogPause>());
+				run.Do("key Escape", "click dialogPause BtnReplayClicked");
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Null(run.Find<DialogPause>());
+				Assert.Equal(49, PrefsUtil.GetInt("tir", 0, true));
+				Assert.Equal("10.", Play.Text(run, "lblTime1"));
+				run.Do("wait 3", "click GameCommonController BtnPauseClicked", "click dialogPause BtnMenuClicked");
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Equal("UI_GameSelection", Engine.CurrentScene);
 			}
 		}
 

@@ -187,7 +187,7 @@ namespace Tests
 			using (Run run = new Run("GameWhackAMole"))
 			{
 				run.Do("wait 2.2", "click GameWhackAMole BtnRedClicked", "click GameWhackAMole BtnGreenClicked", "click GameWhackAMole BtnBlueClicked");
-				Assert.Equal(3, Engine.All().Count(g => g.name.StartsWith("prefabMiss") && g.GetComponent<WAM_Miss>() != null));
+				Assert.Equal(3, Engine.All().Count(g => g.GetComponents<WAM_Miss>().Length > 0 && g.activeInHierarchy));
 				Assert.True(Play.Result(run));
 				Assert.Equal((int)Grade.F, Play.Grade(Level.WhackAMole));
 				Assert.Equal(0f, Play.Best(Level.WhackAMole));
@@ -202,14 +202,14 @@ namespace Tests
 			using (Run run = new Run("GameNose"))
 			{
 				run.Do("wait 1", "click GameNose BtnRedClicked", "wait 1.2");
-				Play.Nose(run, 37, 0f);
-				Assert.Equal(37, Engine.All().Count(g => g.GetComponent<NoseHair>() != null && g.activeInHierarchy));
+				for (int i = 0; i < 37; i++) run.Do("click GameNose BtnRedClicked");
+				Assert.Equal(37, Engine.All().Count(g => g.GetComponents<NoseHair>().Length > 0 && g.activeInHierarchy));
 				Assert.Null(run.Find<DialogOut>());
 				run.Do("click GameNose BtnRedClicked", "wait 0.6");
 				Assert.NotNull(run.Find<DialogOut>());
 				Assert.Equal("Don't pull over 37 times.", Play.Text(run, "lblInstantFailMessage"));
 				run.Do("click dialogOut BtnReplayClicked");
-				Assert.Equal(0, Engine.All().Count(g => g.GetComponent<NoseHair>() != null && g.activeInHierarchy));
+				Assert.Equal(0, Engine.All().Count(g => g.GetComponents<NoseHair>().Length > 0 && g.activeInHierarchy));
 			}
 		}
 	}

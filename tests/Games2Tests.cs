@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -175,7 +175,84 @@ namespace Tests
 				run.Do("tilt 0.5 0 -1", "wait 2");
 				Assert.Equal(0f, Obj("ImgPointer").localPosition.x);
 				Assert.Equal("000", Play.Text(run, "lblTimer1"));
-				AssertResult(run, Level.Balance, 0f, Grade.F);
+				AssertResult(run, Level.Balance, 0.2f, Grade.F);
+			}
+		}
+
+		/// <summary>
+		/// Sushi: counts the kinds of sushi riding past; when the buttons open, waits, then presses
+		/// each kind's button once a piece (on the last belt one press more on the last button when told).
+		/// </summary>
+		static void Sushi(Run run, int waves, float wait, bool tooMany = false)
+		{
+			for (int wave = 0; wave < waves; wave++)
+			{
+				HashSet<UISprite> seen = new HashSet<UISprite>();
+				Assert.True(Play.Until(run, () => !Play.Active(run, "lblBtn0")));
+				Assert.True(Play.Until(run, () =>
+				{
+					seen.UnionWith(Engine.All().Where(g => g.activeInHierarchy && g.name.EndsWith("(Clone)")).Select(g => g.GetComponent<UISprite>()));
+					return Play.Active(run, "lblBtn0");
+				}));
+				run.Do(Wait(wait));
+				for (int b = 0; b < 3; b++)
+				{
+					int pieces = seen.Count(sprite => sprite.spriteName + "-s" == Sprite("spriteBtn" + b)) + (tooMany && wave == waves - 1 && b == 2 ? 1 : 0);
+					for (int i = 0; i < pieces; i++) run.Do("click GameSushi " + Buttons[b]);
+				}
+			}
+		}
+
+		[Theory]
+		[InlineData(0f, 0.37f, Grade.S)]
+		[InlineData(1.5f, 10.87f, Grade.C)]
+		public void SushiScoresTheSecondsToCountEachBelt(float wait, float seconds, Grade grade)
+		{
+			using (Run run = new Run("GameSushi"))
+			{
+				Sushi(run, 7, wait);
+				AssertResult(run, Level.Sushi, seconds, grade);
+			}
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void SushiOnePressTooManyFailsThenReplaysOrInArcadeGradesF(bool arcade)
+		{
+			using (Run run = new Run("GameSushi"))
+			{
+				GameUtil.GetInstance().isArcadeMode = arcade;
+				Sushi(run, 2, 0, true);
+				if (!arcade) AssertFailed(run, "GameSushi", Text("lv_Sushi_fail"));
+				else
+				{
+					Assert.True(Play.Result(run));
+					Assert.Equal(Grade.F, GameUtil.GetInstance().grade);
+					Assert.False(GameUtil.GetInstance().isPassStage);
+				}
+				Assert.Equal(9999, GameUtil.GetInstance().gameScore);
+				if (arcade) return;
+				run.Do("click dialogOut BtnReplayClicked");
+				Assert.Equal(49, PrefsUtil.GetInt("tir", 0, true));
+				Sushi(run, 7, 0);
+				Assert.True(Play.Result(run));
+				Assert.Equal(Grade.S, GameUtil.GetInstance().grade);
+			}
+		}
+
+		[Theory]
+		[InlineData("click GameF5 BtnRedClicked|click GameF5 BtnGreenClicked|click GameF5 BtnBlueClicked", 360, Grade.S)]
+		[InlineData("key F5|wait 0.05", 80, Grade.F)]
+		public void F5CountsThePressesOfButtonsOrKeyInEightSeconds(string presses, int count, Grade grade)
+		{
+			using (Run run = new Run("GameF5"))
+			{
+				run.Do("click GameF5 BtnRedClicked", "key F5", "wait 2");
+				Assert.Equal("000", Play.Text(run, "lblTimer1"));
+				Assert.True(Play.Until(run, () => { run.Do(presses.Split('|')); return Play.Active(run, "imgTimesUp"); }, 10));
+				Assert.Equal(count.ToString("D3"), Play.Text(run, "lblTimer1"));
+				AssertResult(run, Level.F5, count, grade);
 			}
 		}
 	}

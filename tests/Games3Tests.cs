@@ -27,7 +27,8 @@ namespace Tests
 		{
 			Assert.True(Until(run, () => Engine.CurrentScene == "UI_GameResult"));
 			float best = PrefsUtil.GetFloatArray("sap", true)[(int)level];
-			Assert.True((int)grade == PrefsUtil.GetIntArray("sag", true)[(int)level], "grade " + (Grade)PrefsUtil.GetIntArray("sag", true)[(int)level] + " for " + best);
+			int saved = PrefsUtil.GetIntArray("sag", true)[(int)level];
+			Assert.True((int)grade == saved, (Grade)saved + " for " + best);
 			Assert.InRange(best, min, max);
 		}
 
@@ -322,6 +323,106 @@ namespace Tests
 				run.Do("wait 2.2");
 				BuildShapes(run, 0f, 1);
 				Failed(run, Level.FishBall, "Too many ice blocks in a column!");
+			}
+		}
+
+		// The device tilted one way and back every frame (or every other frame) for 8 s; a tilt of
+		// 0.2 or less is no shake.
+		[Theory]
+		[InlineData("1", 1, Grade.S, 100f)]
+		[InlineData("1", 2, Grade.D, 66f)]
+		[InlineData("0.05", 1, Grade.F, 0f)]
+		public void BatteryChargesWithShakesForEightSeconds(string tilt, int every, Grade grade, float percent)
+		{
+			using (Run run = new Run("GameBattery"))
+			{
+				run.Do("wait 2.2");
+				for (int f = 0; !Shown("imgTimesUp"); f++)
+					run.Do(f % every > 0 ? "wait 0.016" : "tilt " + (f / every % 2 == 0 ? "" : "-") + tilt + " 0 0");
+				Assert.Equal(percent.ToString(), Text(run, "lblPercentage"));
+				Graded(run, Level.Battery, grade, percent, percent);
+			}
+		}
+
+		// A swipe down the tissue (screen y 560 to 130) pulls it out, at once or after a delay.
+		[Theory]
+		[InlineData(0f, Grade.S, 2.5f, 3.5f)]
+		[InlineData(8f, Grade.B, 10.5f, 11.5f)]
+		public void TissueTimesPullingTheTissueOut(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameTissue"))
+			{
+				run.Do("wait 2.2", Wait(delay), "mouse 420 560 down", "mouse 420 130", "mouse 420 130 up");
+				Graded(run, Level.Tissue, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void TissueMovesOnlyForASwipeDownOnIt()
+		{
+			using (Run run = new Run("GameTissue"))
+			{
+				Func<float> x = () => run.Find<Transform>("ImgTissue_drag-part").localPosition.x;
+				run.Do("wait 2.2", "mouse 420 150 down", "mouse 420 500", "mouse 420 500 up");
+				run.Do("mouse 800 560 down", "mouse 800 130", "mouse 800 130 up", "wait 1");
+				Assert.Equal(-64.5f, x());
+				run.Do("mouse 420 400 down", "mouse 420 300", "mouse 420 300 up", "wait 1");
+				Assert.InRange(x(), -118f, -65f);
+			}
+		}
+
+		// Red and blue in turn; a second red in a row or a green does not count, nor presses after 8 s.
+		[Theory]
+		[InlineData(new[] { "Red", "Blue" }, 48, Grade.S, 96f)]
+		[InlineData(new[] { "Red", "Red", "Green", "Blue" }, 24, Grade.E, 48f)]
+		public void PushupCountsAlternatePressesForEightSeconds(string[] presses, int times, Grade grade, float count)
+		{
+			using (Run run = new Run("GamePushup"))
+			{
+				run.Do("wait 2.2");
+				for (int i = 0; i < times; i++)
+					foreach (string p in presses) run.Do("click GamePushup Btn" + p + "Clicked");
+				run.Do("wait 6.5", "click GamePushup BtnRedClicked");
+				Assert.Equal(count.ToString(), Text(run, "lblScore"));
+				Graded(run, Level.PushUp, grade, count, count);
+			}
+		}
+
+		/// <summary>Once the timer runs, picks the label showing the coins' total (a "22" coin doubles it), or another one.</summary>
+		static void PickTotal(Run run, float delay, bool right)
+		{
+			Func<string> timer = () => Text(run, "lblTimer1") + Text(run, "lblTimer2");
+			Assert.True(Until(run, () => timer() == "0000"));
+			Assert.True(Until(run, () => timer() != "0000"));
+			int total = 0;
+			for (int i = 0; Shown("coin" + i); i++)
+				total = Text(run, "coin" + i) == "22" ? total * 2 : total + int.Parse(Text(run, "coin" + i));
+			string[] labels = { "lblBtnRed", "lblBtnGreen", "lblBtnBlue" };
+			run.Do(Wait(delay), "click GameSaveMoney " + Btn[Enumerable.Range(0, 3).First(b => (Text(run, labels[b]) == total.ToString()) == right)]);
+		}
+
+		// Five waves of coins, each total picked at once or after a delay; the score is the time in hundredths.
+		[Theory]
+		[InlineData(0f, Grade.S, 5f, 10f)]
+		[InlineData(1.5f, Grade.C, 750f, 760f)]
+		public void SaveMoneyTimesPickingEachTotal(float delay, Grade grade, float min, float max)
+		{
+			using (Run run = new Run("GameSaveMoney"))
+			{
+				run.Do("wait 2.2", "click GameSaveMoney BtnRedClicked");
+				for (int wave = 0; wave < 5; wave++) PickTotal(run, delay, true);
+				Graded(run, Level.SaveMoney, grade, min, max);
+			}
+		}
+
+		[Fact]
+		public void SaveMoneyAWrongTotalFails()
+		{
+			using (Run run = new Run("GameSaveMoney"))
+			{
+				run.Do("wait 2.2");
+				PickTotal(run, 0f, false);
+				Failed(run, Level.SaveMoney, "Choose the right number.");
 			}
 		}
 	}

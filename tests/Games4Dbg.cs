@@ -12,11 +12,13 @@ namespace Tests
 		[Fact]
 		public void Dbg()
 		{
-			using (Run run = new Run("GameSausageStick_2"))
+			using (Run run = new Run("GameGhostLeg"))
 			{
-				Transform s = Engine.All().First(g => g.name == "SpriteSausage").transform;
-				bool done=false; for (int i = 0; i < 200; i++) { if (!done && s.localPosition.y < 90) { done=true; o.WriteLine(run.Do("click GameSausage_Stick BtnRedClicked", "click GameSausage_Stick BtnBlueClicked")); } o.WriteLine(Engine.FrameCount + " " + s.localPosition+run.Find<GameSausage_Stick>().lblScore.text); run.Do("wait 0.0167"); }
-				o.WriteLine(run.Do("show"));
+				bool done = false; var lbl = run.Find<GameCommonController>().lblTimer1;
+				for (int i = 0; i < 1500; i++) {
+					if (i % 10 == 0 || (done && i % 2 == 0 && i < 400)) o.WriteLine(Engine.FrameCount + " " + lbl.text + " ghost " + Engine.All().First(g => g.name=="ImgGhost").transform.localPosition + " dlg " + (run.Find<DialogOut>()!=null));
+					if (!done && lbl.text != "0000") { done = true; { var e = typeof(Games4Tests).GetMethod("GhostExit", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Static).Invoke(null,null); o.WriteLine("exit " + e); run.Do("click GameGhostLeg " + new[]{"BtnRedClicked","BtnGreenClicked","BtnBlueClicked"}[(int)e]); } }
+					run.Do("wait 0.0167"); }
 			}
 		}
 	}

@@ -45,7 +45,8 @@ namespace Tests
 			return Until(run, () => run.Find<GUIResult>() != null && run.Find<GUIResult>().rotateZ >= 30 * (int)GameUtil.GetInstance().grade);
 		}
 
-		static bool Leaderboard(Run run) { return Until(run, () => run.Find<GUIResultLeaderboard>() != null); }
+		/// <summary>Waits until the leaderboard page has opened and started.</summary>
+		static bool Leaderboard(Run run) { return Until(run, () => run.Find<GUIResultLeaderboard>() != null) && run.Do("wait 0.05") != null; }
 
 		static bool Active(Run run, string name) { return run.Find<Transform>(name) != null; }
 
@@ -207,6 +208,108 @@ namespace Tests
 				Assert.Equal("UI_GameSelection", Engine.CurrentScene);
 				Assert.Equal(namePage, Active(run, "GUIStageName"));
 				Assert.Equal(namePage, GameUtil.GetInstance().isRetryGame);
+			}
+		}
+
+		// A signed-in player's 1000 moles are the global top that a signed-out player's page fetches.
+		[Fact]
+		public void TheLeaderboardShowsTheGlobalTopAndOwnScoreAndOffersTheSignIn()
+		{
+			WithFacebook("r8top", null, () =>
+			{
+				using (Run run = new Run("GameWhackAMole"))
+				{
+					PrefsUtil.SaveValue("pdd", "r8-top", true);
+					PrefsUtil.SaveValue("fbi", "r8top");
+					Finish(Level.WhackAMole, 1000, Grade.S);
+					Assert.True(Leaderboard(run));
+				}
+			});
+			using (Run run = new Run("GameWhackAMole"))
+			{
+				Finish(Level.WhackAMole, 20, Grade.E);
+				Assert.True(Leaderboard(run));
+				Assert.Equal("Player r8-top", Text(run, "lblRank1Name"));
+				Assert.Equal("1000pts", Text(run, "lblRank1Score"));
+				Assert.Equal("20pts", Text(run, "lblMyScore"));
+				Assert.Equal("?pts", Text(run, "lblUnknownFriendScore"));
+				Assert.Equal("Log in with Facebook to compare scores with your friends!", NativeDialogs.Instance.Pending.Message);
+			}
+		}
+
+		// Sharing signed out signs in first (cancelled when no Facebook user is set).
+		[Theory]
+		[InlineData(null, false, "Could not share your score. Please try again.")]
+		[InlineData("r8share", false, "Your score has been shared!")]
+		[InlineData("r8share", true, "Your score has been shared!")]
+		public void ShareSignsInWhenNeededThenSharesTheScore(string user, bool signedIn, string message)
+		{
+			WithFacebook(user, null, () =>
+			{
+				using (Run run = new Run("GameWhackAMole"))
+				{
+					PrefsUtil.SaveValue("pdd", "r8-share", true);
+					if (signedIn) PrefsUtil.SaveValue("fbi", user);
+					Finish(Level.WhackAMole, 20, Grade.E);
+					Assert.True(Leaderboard(run));
+					while (Box() != null) run.Do("answer 0");
+					run.Do("click GUIResultLeaderboard BtnFBShareClicked");
+					Assert.Equal(message, NativeDialogs.Instance.PendingBoxes.Last().Message);
+					Assert.Equal(user ?? "", PrefsUtil.GetString("fbi"));
+				}
+			});
+		}
+
+		// "gst" counts S grades (none saved: none yet) until "com" (rated) is set; leaving the
+		// leaderboard after an S that makes it a multiple of five asks for a rating first.
+		[Theory]
+		[InlineData(0, false, "BtnMainMenuClicked", false)]
+		[InlineData(4, false, "BtnMainMenuClicked", true)]
+		[InlineData(9, false, "BtnReplayClicked", true)]
+		[InlineData(4, true, "BtnMainMenuClicked", false)]
+		public void AnSGradeCountsTowardsTheRatePromptShownAfterEveryFifth(int before, bool rated, string button, bool asked)
+		{
+			using (Run run = new Run("GameWhackAMole"))
+			{
+				if (before > 0) PrefsUtil.SaveValue("gst", before);
+				PrefsUtil.SaveValue("com", rated);
+				Finish(Level.WhackAMole, 31, Grade.S);
+				Assert.True(Leaderboard(run));
+				Assert.Equal(rated ? before : before + 1, PrefsUtil.GetInt("gst"));
+				while (Box() != null) run.Do("answer 0");
+				run.Do("click GUIResultLeaderboard " + button);
+				Assert.Equal(asked ? "Rate us" : null, Box());
+				if (asked) run.Do("answer Rate now");
+				run.Do("wait 0.5");
+				Assert.Equal("UI_GameSelection", Engine.CurrentScene);
+				Assert.Equal(button == "BtnReplayClicked", Active(run, "GUIStageName"));
+				Assert.Equal(asked || rated, PrefsUtil.GetBool("com"));
+			}
+		}
+
+		[Fact]
+		public void OnceAdsAreRemovedNoBannerOrInterstitialShows()
+		{
+			string dir;
+			using (Run run = new Run("GameNose"))
+			{
+				dir = run.DataDir;
+				PrefsUtil.SaveValue("dsa", 0);
+			}
+			using (Run run = new Run("GameNose", dir))
+			{
+				run.Do("wait 3");
+				Assert.Equal(0, BannerView.ShownCount);
+			}
+			using (Run run = new Run("MainMenu", dir))
+			{
+				run.Do("wait 4");
+				for (int i = 0; i < 2; i++)
+				{
+					Finish(Level.Nose, 11, Grade.F);
+					Assert.True(Until(run, () => Active(run, "objFailShadow")));
+				}
+				Assert.Equal(0, InterstitialAd.ShowCount);
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace Tests
 		static void Tap(Run run, int i)
 		{
 			Vector3 p = Host.SceneTable.Positions["GUIStageSelection.buttonList[" + i + "]"];
-			run.Do("mouse " + (480 + p.x) + " " + (320 + p.y), "click Page" + (i / 6 + 1) + " OnClick");
+			run.Do("mouse " + (int)(480 + p.x) + " " + (int)(320 + p.y), "click Page" + (i / 6 + 1) + " OnClick");
 		}
 
 		/// <summary>Drags the stage list by dx pixels (200 a page) and lets it settle.</summary>
@@ -45,6 +45,7 @@ namespace Tests
 				run.Do("click GUIMainMenu BtnPlayClicked", "wait 1");
 				Assert.Equal("icon_dice", Sprite(run, 1, "icon").spriteName);
 				Assert.Equal("stage_cover", Sprite(run, 0, "cover").spriteName);
+				Assert.True(Sprite(run, 0, "new").enabled);
 				Assert.All(Enumerable.Range(1, 23), i => Assert.Equal("stage_cover_lock", Sprite(run, i, "cover").spriteName));
 				Assert.Equal(new[] { 1 }, Enumerable.Range(0, 24).Where(i => Sprite(run, i, "unlock").enabled));
 				Assert.True(Shown(run, "dragTur"));
@@ -182,6 +183,8 @@ namespace Tests
 			{
 				run.Do("wait 1");
 				Assert.Equal(tier, GameUtil.GetInstance().currentPlayerLevel);
+				Assert.True(Sprite(run, 0, "star1").enabled && Sprite(run, 0, "star2").enabled && !Sprite(run, 0, "new").enabled);
+				Assert.Equal("score_e", Sprite(run, lastOfPage, "grade").spriteName);
 				Assert.Equal("stage_cover", Sprite(run, lastOfPage + 1, "cover").spriteName);
 				Assert.True(Sprite(run, lastOfPage + 2, "unlock").enabled);
 				Assert.Equal(new[] { tier < PlayerLevel.Normal, tier < PlayerLevel.Hard, tier < PlayerLevel.Insane },
@@ -205,6 +208,26 @@ namespace Tests
 				run.Do("wait 1");
 				Assert.Equal(new[] { page }, new[] { "GUIStageSelection", "GUIStageName", "GUIArcade" }.Where(n => Shown(run, n)));
 				Assert.False(namePage ? GameUtil.GetInstance().isGoingToGameNamePage : GameUtil.GetInstance().isGoingToArcadePage);
+			}
+		}
+
+		[Theory]
+		[InlineData(2, false, "GameFootball")]
+		[InlineData(0, true, "GameWhackAMole")]
+		public void UntutoredStageOrArcadeModeLoadsTheGameAtOnce(int index, bool arcade, string scene)
+		{
+			using (Run run = new Run("UI_GameSelection"))
+			{
+				run.Do("wait 1");
+				GameUtil u = GameUtil.GetInstance();
+				u.currentGameListIndex = index;
+				u.gameLevel = (Level)u.gameList[index];
+				u.GoToGameNamePage(null, run.Find<Transform>("guiLoading").gameObject, arcade);
+				run.Do("wait 4");
+				Assert.Equal(arcade, Shown(run, "arcadeTarget"));
+				Assert.Equal(!arcade, Shown(run, "scorePlate"));
+				run.Do("click GUIStageDescription BtnPlayClicked");
+				Assert.Equal(scene, Engine.CurrentScene);
 			}
 		}
 

@@ -288,9 +288,9 @@ public class GUIArcade : MonoBehaviour {
 			windRight.force = new Vector3 (0, 0, 0);
 			windMid.force = new Vector3 (0, 0, 0);
 
-			// The bottom door is hidden whenever the wind is off, so it is also hidden during
-			// bubble building.
-			botDoor.SetActive (false);
+			// The bottom door stays closed whenever the wind is off, so the bubbles stay in while
+			// they are built; buildBubble opens it once they have been mixed.
+			botDoor.SetActive (true);
 		}
 	}
 

@@ -327,6 +327,7 @@ public class GameSushi : GameBase
             }else{
 				btnClickAmount[num]++;
 				lblBtn[num].text = btnClickAmount[num].ToString();
+				hasFailed = true;
 				isStartGame = false;
 				isCountingTime = false;
 				isPlaying = false;

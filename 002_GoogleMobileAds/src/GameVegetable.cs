@@ -225,7 +225,7 @@ public class GameVegetable : GameBase {
 		if (isStartGame && !isEndGame){
 			
 			if(iPhoneInput.touchCount>0){
-				if (iPhoneInput.GetTouch(0).phase != iPhoneTouchPhase.Ended){
+				if (iPhoneInput.GetTouch(0).phase == iPhoneTouchPhase.Moved){
 						ray  = mainCamera.ScreenPointToRay(iPhoneInput.GetTouch(0).position);
 						// A cut only counts when the ray, limited to 15 units, hits the object
 						// named BtnSlide.
