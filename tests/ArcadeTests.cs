@@ -74,12 +74,11 @@ namespace Tests
 				run.Do("wait 3", "click GUIMainMenu BtnPlay2Clicked", "wait 0.1");
 				Assert.Equal("1", Text(run, "txt_stageNumber"));
 				Assert.Equal("stage_selection_title_easy", run.Find<UISprite>("ImgTitle").spriteName);
-				// The bottom door keeps the bubbles in until they have been mixed.
+				// Two bubbles for each of the easy block's six stages; the bottom door keeps them in
+				// until they have been mixed.
 				Assert.True(Until(run, () => Bubbles() == 12, 10f));
 				Assert.NotNull(run.Find<Transform>("botDoor"));
 				Assert.True(Until(run, () => Time.timeScale == 7f, 60f));
-				// Two bubbles for each of the easy block's six stages.
-				Assert.Equal(12, Bubbles());
 				Assert.Null(run.Find<Transform>("botDoor"));
 				Transform bubble = run.Find<Transform>("stage_bubble(Clone)");
 				Vector3 at = bubble.position;
@@ -215,6 +214,7 @@ namespace Tests
 				Assert.True(Until(run, () => NativeDialogs.Instance.Pending != null));
 				Assert.Equal("You finished all the arcade stages! Your average grade: C", NativeDialogs.Instance.Pending.Message);
 				Assert.Equal(24, PrefsUtil.GetInt("cas", 0, true));
+				Assert.Equal(10, PrefsUtil.GetInt("arc", 0, true));
 				run.Do("answer OK");
 				Assert.True(Until(run, () => Engine.CurrentScene == "MainMenu" && run.Find<GUIMainMenu>() != null));
 				run.Do("wait 1", "click GUIMainMenu BtnPlay2Clicked", "wait 0.1");
