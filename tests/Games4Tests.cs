@@ -54,13 +54,15 @@ namespace Tests
 				AssertResult(run, Level.SausageStick, sticks, grade);
 			}
 		}
-			[Theory]
+
+		[Theory]
 		[InlineData(0f, false, 35f, Grade.S)]
 		[InlineData(2f, true, 1056f, Grade.C)]
 		public void HopscotchRetracesThePathEachWave(float pause, bool slip, float score, Grade grade)
 		{
 			using (Run run = new Run("GameHopscotch"))
 			{
+				// A press before Go is not taken.
 				run.Do("click GameHopscotch BtnRedClicked", "wait 2.2");
 				for (int w = 0; w < 6; w++)
 				{
@@ -144,7 +146,8 @@ namespace Tests
 				Assert.Equal("Choose the right food.", run.Find<GameDialogsController>().lblInstantFailMessage.text);
 			}
 		}
-			[Fact]
+
+		[Fact]
 		public void MusicTapAveragesTheHitNotes()
 		{
 			using (Run run = new Run("GameMusicTap"))
@@ -179,7 +182,8 @@ namespace Tests
 				AssertFailed(run);
 			}
 		}
-			static readonly string[] Colours = { "BtnRedClicked", "BtnGreenClicked", "BtnBlueClicked" };
+
+		static readonly string[] Colours = { "BtnRedClicked", "BtnGreenClicked", "BtnBlueClicked" };
 
 		/// <summary>The exit the ghost reaches: from its start column down the steps, across each rung it meets.</summary>
 		static int GhostExit()
@@ -251,7 +255,8 @@ namespace Tests
 				AssertResult(run, Level.Clock12, score, grade);
 			}
 		}
-			static void Tap(Run run, Transform t) { Tap(run, t.position); }
+
+		static void Tap(Run run, Transform t) { Tap(run, t.position); }
 
 		static void Tap(Run run, Vector3 world)
 		{
@@ -288,13 +293,14 @@ namespace Tests
 				AssertResult(run, Level.Neurasthenia, score, grade);
 			}
 		}
-			static Transform[] Marks()
+
+		static Transform[] Marks()
 		{
 			return Obj("GrpPicA").GetComponentsInChildren<FD_Mark>().Where(m => !m.isClick).Select(m => m.transform).ToArray();
 		}
 
 		[Theory]
-		[InlineData(0f, 1.4f, Grade.S)]
+		[InlineData(0f, 0.7f, Grade.S)]
 		[InlineData(1.5f, 34.6f, Grade.B)]
 		public void FindDifferencesTapsTheFiveMarksOfFivePictures(float pause, float score, Grade grade)
 		{
@@ -304,7 +310,7 @@ namespace Tests
 				for (int w = 0; w < 5; w++)
 				{
 					Until(run, () => Marks().Length == 5);
-					if (w == 1)
+					if (pause > 0 && w == 1)
 					{
 						// A tap on the picture away from the marks shows the cross there and finds nothing.
 						Tap(run, Obj("PicBG").transform.position + new Vector3(60, 60, 0));
@@ -317,7 +323,8 @@ namespace Tests
 				AssertResult(run, Level.FindDifferences, score, grade);
 			}
 		}
-			[Theory]
+
+		[Theory]
 		[InlineData(0f, false, 0.21f, Grade.S)]
 		[InlineData(0.4f, true, 6.05f, Grade.D)]
 		public void BoxClearClearsTheBoxesInOrder(float pause, bool wrongFirst, float score, Grade grade)
