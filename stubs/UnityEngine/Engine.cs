@@ -38,6 +38,7 @@ namespace UnityEngine
 			Physics.Reset();
 			Time.Reset();
 			Input.Reset();
+			AudioSource.Heard.Clear();
 			CurrentScene = null;
 			FrameCount = 0;
 		}
