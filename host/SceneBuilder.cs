@@ -45,7 +45,7 @@ namespace Host
 				}
 				roots.Add(go);
 			}
-			foreach (Component c in scripts.ToArray()) if (IsGameScript(c.GetType())) Fill(c, scripts, 0);
+			foreach (Component c in scripts.ToArray()) Fill(c, scripts, 0);
 			for (int i = 0; i < roots.Count; i++)
 				if (!scene.Roots[i].EndsWith("-")) roots[i].SetActive(true);
 		}
@@ -93,6 +93,7 @@ namespace Host
 		static void Fill(Component owner, List<Component> scene, int depth)
 		{
 			Type ownerType = owner.GetType();
+			if (!IsGameScript(ownerType) || depth > MaxDepth) return;
 			for (Type x = ownerType; x != null && x != typeof(MonoBehaviour); x = x.BaseType)
 			{
 				foreach (FieldInfo f in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -149,8 +150,9 @@ namespace Host
 			// A placeholder with a path in the table sits under the ones named on its way (made when
 			// missing); fields with the same path share one object.
 			Transform parent = owner.transform;
+			string itemKey = index < 0 ? key : key + "[" + index + "]";
 			string path;
-			if (SceneTable.Paths.TryGetValue(index < 0 ? key : key + "[" + index + "]", out path))
+			if (SceneTable.Paths.TryGetValue(itemKey, out path))
 			{
 				string[] parts = path.Split('/');
 				for (int i = 0; i < parts.Length - 1; i++) parent = Placeholder(parent, parts[i], true).transform;
@@ -158,34 +160,24 @@ namespace Host
 			}
 			GameObject go = Placeholder(parent, name, path != null);
 			bool asset = SceneTable.IsAsset(key, name);
-			go.SetActive(!asset && !SceneTable.Inactive.Contains(key) && !SceneTable.Inactive.Contains(key + "[" + index + "]"));
+			go.SetActive(!asset && !SceneTable.Inactive.Contains(key) && !SceneTable.Inactive.Contains(itemKey));
 			Vector3 pos;
 			// An array's entry without an index places each element.
-			if (SceneTable.Positions.TryGetValue(index < 0 ? key : key + "[" + index + "]", out pos) || SceneTable.Positions.TryGetValue(key, out pos)) go.transform.localPosition = pos;
+			if (SceneTable.Positions.TryGetValue(itemKey, out pos) || SceneTable.Positions.TryGetValue(key, out pos)) go.transform.localPosition = pos;
 			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
 			if (SceneTable.Triggers.Contains(key)) go.AddComponent<BoxCollider>().isTrigger = true;
 			if (SceneTable.Colliders.ContainsKey(key)) go.AddComponent<BoxCollider>().size = SceneTable.Colliders[key];
-			Component extra = SceneTable.Components.ContainsKey(key) ? go.AddComponent(SceneTable.Components[key]) : null;
-			if (extra is MonoBehaviour && IsGameScript(extra.GetType()) && depth < MaxDepth) Fill(extra, scene, depth + 1);
+			if (SceneTable.Components.ContainsKey(key)) Fill(go.AddComponent(SceneTable.Components[key]), scene, depth + 1);
 			Action<GameObject, int> setup;
 			if (SceneTable.Setups.TryGetValue(key, out setup)) setup(go, index);
 			string[] children;
 			if (SceneTable.Children.TryGetValue(key, out children))
-				foreach (string child in children)
-				{
-					Component c = Child(go.transform, child.Split(':'));
-					if (IsGameScript(c.GetType()) && depth < MaxDepth) Fill(c, scene, depth + 1);
-				}
+				foreach (string child in children) Fill(Child(go.transform, child.Split(':')), scene, depth + 1);
 			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform
 				: go.GetComponents<Component>().FirstOrDefault(t.IsInstanceOfType) ?? go.AddComponent(t);
 			string values;
-			if (made != null && SceneTable.Values.TryGetValue(index < 0 ? key : key + "[" + index + "]", out values))
-				foreach (string v in values.Split(','))
-				{
-					FieldInfo f = made.GetType().GetField(v.Split('=')[0]);
-					f.SetValue(made, v.Split('=')[1] == ".." ? go.transform.parent.gameObject : Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-				}
-			if (made is MonoBehaviour && IsGameScript(made.GetType()) && depth < MaxDepth) Fill(made, scene, depth + 1);
+			if (made != null && SceneTable.Values.TryGetValue(itemKey, out values)) SetValues(made, values);
+			if (made is MonoBehaviour) Fill(made, scene, depth + 1);
 			if (asset)
 			{
 				go.transform.SetParent(null, false);
@@ -211,13 +203,18 @@ namespace Host
 				float[] xyz = spec[2].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 				go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
 			}
-			if (spec.Length > 3)
-				foreach (string v in spec[3].Split(','))
-				{
-					FieldInfo f = first.GetType().GetField(v.Split('=')[0]);
-					f.SetValue(first, Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-				}
+			if (spec.Length > 3) SetValues(first, spec[3]);
 			return first;
+		}
+
+		/// <summary>Sets fields from "field=value,...": ".." names the object's parent.</summary>
+		static void SetValues(Component c, string values)
+		{
+			foreach (string v in values.Split(','))
+			{
+				FieldInfo f = c.GetType().GetField(v.Split('=')[0]);
+				f.SetValue(c, v.Split('=')[1] == ".." ? c.transform.parent.gameObject : Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 
 		static GameObject Placeholder(Transform parent, string name, bool shared)

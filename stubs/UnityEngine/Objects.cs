@@ -118,15 +118,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-
-		internal virtual void CopyTo(Component c)
-		{
-			foreach (FieldInfo f in Engine.Fields(GetType()))
-			{
-				object v = f.GetValue(this);
-				f.SetValue(c, v);
-			}
-		}
 	}
 
 	public class Behaviour : Component
