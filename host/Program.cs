@@ -55,10 +55,19 @@ namespace Host
 			Engine.Step();
 		}
 
+		/// <summary>The active objects of a name, in the order that "name#k" counts them.</summary>
+		static GameObject[] Named(string name)
+		{
+			return Engine.All().Where(o => o.name == name && o.activeInHierarchy).ToArray();
+		}
+
+		/// <summary>An active object by name; "name#k" is the k-th of several that share the name, as `show` numbers them.</summary>
 		static GameObject Find(string name)
 		{
-			GameObject go = GameObject.Find(name);
-			if (go == null) go = Engine.All().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+			int hash = name.LastIndexOf('#'), k;
+			GameObject go = hash > 0 && int.TryParse(name.Substring(hash + 1), out k) ? Named(name.Substring(0, hash)).ElementAtOrDefault(k - 1) : null;
+			if (go == null) go = GameObject.Find(name);
+			if (go == null) go = Named(name).FirstOrDefault();
 			if (go == null) throw new ArgumentException("No active object " + name);
 			return go;
 		}
@@ -98,6 +107,10 @@ namespace Host
 					Physics.Touch(Find(a[1]), Find(a[2]));
 					Engine.Step();
 					break;
+				case "untouch":
+					Physics.Separate(Find(a[1]), Find(a[2]));
+					Engine.Step();
+					break;
 				case "answer":
 					NativeDialogs.Instance.Answer(string.Join(" ", a.Skip(1)));
 					Engine.Step();
@@ -116,7 +129,10 @@ namespace Host
 			return "";
 		}
 
-		/// <summary>The active objects, indented by depth, with their label texts and sprite names.</summary>
+		/// <summary>
+		/// The active objects, indented by depth, with their label texts, sprite names, screen
+		/// positions (where not at their parent's place), colours (where not white) and materials.
+		/// </summary>
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -129,10 +145,24 @@ namespace Host
 		{
 			if (!t.gameObject.activeSelf) return;
 			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+			GameObject[] named = Named(t.gameObject.name);
+			if (named.Length > 1) sb.Append('#').Append(Array.IndexOf(named, t.gameObject) + 1);
 			UILabel label = t.gameObject.GetComponents<UILabel>().FirstOrDefault();
 			if (label != null) sb.Append(" \"").Append(label.text).Append('"');
 			UISprite sprite = t.gameObject.GetComponents<UISprite>().FirstOrDefault();
 			if (sprite != null) sb.Append(" [").Append(sprite.spriteName).Append(sprite.enabled ? "]" : "] off");
+			UIWidget widget = (UIWidget)label ?? sprite;
+			Color colour = widget != null ? widget.color : Color.white;
+			if (colour.r != 1 || colour.g != 1 || colour.b != 1) sb.Append(" #").Append(string.Concat(new[] { colour.r, colour.g, colour.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2"))));
+			if (t.localPosition.x != 0 || t.localPosition.y != 0)
+			{
+				// In the pixels that `mouse` takes: the cameras look at the world's origin, one unit a pixel.
+				Vector3 p = t.position;
+				sb.Append(" @").Append(Math.Round(p.x + Screen.width / 2f)).Append(',').Append(Math.Round(p.y + Screen.height / 2f));
+			}
+			Renderer renderer = t.gameObject.GetComponents<Renderer>().FirstOrDefault();
+			string[] materials = renderer == null ? new string[0] : renderer.materials.Where(m => m != null && !string.IsNullOrEmpty(m.name)).Select(m => m.name).ToArray();
+			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
 			sb.Append('\n');
 			foreach (Transform c in t) Show(c, depth + 1, sb);
 		}

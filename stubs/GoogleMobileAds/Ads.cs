@@ -134,6 +134,7 @@ namespace GoogleMobileAds.Api
 			{
 				showing = this;
 				ShownCount++;
+				Console.WriteLine("[Banner] shown: " + AdUnitId);
 			}
 		}
 
@@ -143,6 +144,7 @@ namespace GoogleMobileAds.Api
 			if (showing == this)
 			{
 				showing = null;
+				Console.WriteLine("[Banner] hidden: " + AdUnitId);
 			}
 		}
 

@@ -183,10 +183,14 @@ namespace UnityEngine
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volume) { }
-		/// <summary>The clips played at a point, in order (what the player heard).</summary>
+		/// <summary>The clips played at a point, in order (what the player heard); each is printed.</summary>
 		public static readonly System.Collections.Generic.List<AudioClip> Heard = new System.Collections.Generic.List<AudioClip>();
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { Heard.Add(c); }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { Heard.Add(c); }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { PlayClipAtPoint(c, position, 1f); }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume)
+		{
+			Heard.Add(c);
+			if (c != null && volume > 0) Console.WriteLine("[Sound] " + c.name);
+		}
 	}
 
 	public class Texture : Object
