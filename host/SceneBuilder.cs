@@ -35,14 +35,18 @@ namespace Host
 				go.SetActive(false);
 				if (under.Length > 1) go.transform.SetParent((roots.FirstOrDefault(r => r.name == under[0]) ?? new GameObject(under[0])).transform, false);
 				string typeName = parts.Length > 1 ? parts[1] : go.name;
+				Component first = null;
 				foreach (string t in typeName.Split('+'))
 				{
 					Component c = t == "Transform" ? go.transform : go.AddComponent(FindType(t));
 					scripts.Add(c);
+					if (first == null) first = c;
 					if (c is AudioSource) ((AudioSource)c).clip = new AudioClip { name = "BGM" };
 					if (c is Collider && SceneTable.Triggers.Contains(parts[0])) ((Collider)c).isTrigger = true;
 					if (c is BoxCollider && SceneTable.Colliders.ContainsKey(parts[0])) ((BoxCollider)c).size = SceneTable.Colliders[parts[0]];
 				}
+				if (SceneTable.Values.ContainsKey(parts[0])) SetValues(first, SceneTable.Values[parts[0]]);
+				if (SceneTable.Positions.ContainsKey(parts[0])) go.transform.localPosition = SceneTable.Positions[parts[0]];
 				roots.Add(go);
 			}
 			foreach (Component c in scripts.ToArray()) Fill(c, scripts, 0);
@@ -152,7 +156,9 @@ namespace Host
 			Transform parent = owner.transform;
 			string itemKey = index < 0 ? key : key + "[" + index + "]";
 			string path;
-			if (SceneTable.Paths.TryGetValue(itemKey, out path))
+			// An array's entry without an index puts each element, numbered, under the same parents.
+			if (!SceneTable.Paths.TryGetValue(itemKey, out path) && index >= 0 && SceneTable.Paths.TryGetValue(key, out path)) path += index;
+			if (path != null)
 			{
 				string[] parts = path.Split('/');
 				for (int i = 0; i < parts.Length - 1; i++) parent = Placeholder(parent, parts[i], true).transform;
@@ -172,7 +178,7 @@ namespace Host
 			if (SceneTable.Setups.TryGetValue(key, out setup)) setup(go, index);
 			string[] children;
 			if (SceneTable.Children.TryGetValue(key, out children))
-				foreach (string child in children) Fill(Child(go.transform, child.Split(':')), scene, depth + 1);
+				foreach (string child in children) Fill(Child(go.transform, child.Split(':'), key), scene, depth + 1);
 			Component made = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform
 				: go.GetComponents<Component>().FirstOrDefault(t.IsInstanceOfType) ?? go.AddComponent(t);
 			string values;
@@ -188,8 +194,11 @@ namespace Host
 			return t == typeof(GameObject) ? (object)go : made;
 		}
 
-		/// <summary>A child from "name:Type[+Type][:x,y,z[:field=value,...]]": its scripts, position and values; returns its first script.</summary>
-		static Component Child(Transform parent, string[] spec)
+		/// <summary>
+		/// A child from "name:Type[+Type][:x,y,z[:field=value,...]]": its scripts, position and values,
+		/// and its collider's size from the table ("Class.field/name"); returns its first script.
+		/// </summary>
+		static Component Child(Transform parent, string[] spec, string key)
 		{
 			GameObject go = Placeholder(parent, spec[0], false);
 			Component first = null;
@@ -197,6 +206,7 @@ namespace Host
 			{
 				Component c = go.AddComponent(FindType(t));
 				if (first == null) first = c;
+				if (c is BoxCollider && SceneTable.Colliders.ContainsKey(key + "/" + spec[0])) ((BoxCollider)c).size = SceneTable.Colliders[key + "/" + spec[0]];
 			}
 			if (spec.Length > 2)
 			{
@@ -207,13 +217,16 @@ namespace Host
 			return first;
 		}
 
-		/// <summary>Sets fields from "field=value,...": ".." names the object's parent.</summary>
+		/// <summary>Sets fields from "field=value,...": ".." names the object's parent, "x y" is a Vector2.</summary>
 		static void SetValues(Component c, string values)
 		{
 			foreach (string v in values.Split(','))
 			{
 				FieldInfo f = c.GetType().GetField(v.Split('=')[0]);
-				f.SetValue(c, v.Split('=')[1] == ".." ? c.transform.parent.gameObject : Convert.ChangeType(v.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				string value = v.Split('=')[1];
+				float[] xy = f.FieldType == typeof(Vector2) ? value.Split(' ').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : null;
+				f.SetValue(c, value == ".." ? (object)c.transform.parent.gameObject : xy != null ? new Vector2(xy[0], xy[1])
+					: Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 			}
 		}
 

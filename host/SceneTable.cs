@@ -122,9 +122,12 @@ namespace Host
 		{
 			"GameDialogsController.dialogOut", "GameDialogsController.dialogPause", "GameDialogsController.guiResultCalculating",
 			"GameDialogsController.guiLoading", "GameDialogsController.imgGo", "GameDialogsController.imgTimesUp", "GameDialogsController.scoreObj",
-			"GUIMainMenu.guiLoading", "GUIStageDescription.arcadeTarget",
+			"GUIMainMenu.guiLoading", "GUIStageSelection.ImgBlack", "GUIStageDescription.arcadeTarget",
 			"GUIResult.guiLoading", "GUIResult.objFail", "GUIResult.objFailShadow", "GUIResult.imgStar1", "GUIResult.imgStar2", "GUIResult.ImgAlphaRed",
 			"GUIResult.ImgAlphaPurple", "GUIResult.dialogCheat", "GUIResult.arcadeLifeGrp", "GUIResult.BtnSkip", "GUIResultLeaderboard.guiLoading",
+			// The crosses shown for a mistake.
+			"GameDaMo.imgCross", "GameCups.ImgCross", "GameMath.ImgCross", "GameColor.ImgCross", "GameClock12.ImgCross", "GameBoxClear.ImgCross",
+			"GameFindDifferences.ImgCross",
 		};
 
 		public static readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>
@@ -152,6 +155,8 @@ namespace Host
 			{ "GameCups.cupsPos[3]", new Vector3(-125, 80, 0) }, { "GameCups.cupsPos[4]", new Vector3(0, 120, 0) }, { "GameCups.cupsPos[5]", new Vector3(125, 80, 0) },
 			{ "GameCups.cupsPos[6]", new Vector3(-125, -80, 0) }, { "GameCups.cupsPos[7]", new Vector3(0, -120, 0) }, { "GameCups.cupsPos[8]", new Vector3(125, -80, 0) },
 			{ "GameCups.coinsPos[0]", new Vector3(-250, -60, 0) }, { "GameCups.coinsPos[1]", new Vector3(0, -60, 0) }, { "GameCups.coinsPos[2]", new Vector3(250, -60, 0) },
+			// The bomb's dead line, where both fuses end.
+			{ "deadLine", new Vector3(0, -150, 0) },
 			{ "GameMath.startPos", new Vector3(600, 0, 0) }, { "GameMath.endPos", new Vector3(-600, 0, 0) },
 			{ "GameMath.formulaGrp1", new Vector3(600, 0, 0) }, { "GameMath.formulaGrp2", new Vector3(600, 0, 0) },
 			{ "GameWhackAMole.startPos[0]", new Vector3(-250, -80, 0) }, { "GameWhackAMole.startPos[1]", new Vector3(0, -80, 0) }, { "GameWhackAMole.startPos[2]", new Vector3(250, -80, 0) },
@@ -193,12 +198,16 @@ namespace Host
 			"GUIArcade/exit_trigger", "GUIArcade/timeScale_trigger",
 		};
 
-		/// <summary>Placeholders (or root objects, by name) that the code hit-tests by raycast: a box collider of this size.</summary>
+		/// <summary>
+		/// Placeholders (or root objects, by name, or a placeholder's children, "Class.field/name") that
+		/// the code hit-tests by raycast: a box collider of this size.
+		/// </summary>
 		public static readonly Dictionary<string, Vector3> Colliders = new Dictionary<string, Vector3>
 		{
 			{ "BtnSlide", new Vector3(600, 300, 1) },
 			{ "GameNeurasthenia.perfabCard", new Vector3(100, 140, 1) },
 			{ "GameFindDifferences.UITexturePicA", new Vector3(400, 400, 1) }, { "GameFindDifferences.UITexturePicB", new Vector3(400, 400, 1) },
+			{ "GameFindDifferences.prefabMark/Mark", new Vector3(80, 80, 1) },
 			{ "GameFootball.btnSlide", new Vector3(960, 640, 1) }, { "GameTissue.ImgTissueDragPart", new Vector3(1, 400, 1) },
 		};
 
@@ -228,6 +237,8 @@ namespace Host
 			{ "GUIStageSelection.pageEasy", "List/Grid/Page1" }, { "GUIStageSelection.pageNormal", "List/Grid/Page2" },
 			{ "GUIStageSelection.pageHard", "List/Grid/Page3" }, { "GUIStageSelection.pageInsane", "List/Grid/Page4" },
 			{ "GUIStageDescription.txt_targetPts", "arcadeTarget/txt_targetPts" },
+			// The fail boy stands in the fail picture; the arcade mode's life icons in their group.
+			{ "GUIResult.objFailBoy", "objFail/objFailBoy" }, { "GUIResult.arcadeLife", "arcadeLifeGrp/arcadeLife" },
 			{ "GameTissue.ImgTissueDragPart", "ImgTissue_drag-part" },
 			// The notes are told apart by their prefabs' names; the judge line reports to the game.
 			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
@@ -253,9 +264,11 @@ namespace Host
 			{ "GUIResultLeaderboard.rankItemPrefab", new[] { "LblName:UILabel", "LblScore:UILabel", "LblRank:UILabel", "Photo:UITexture" } },
 		};
 
-		/// <summary>Values the scene gives a placeholder's script ("field=value").</summary>
+		/// <summary>Values the scene gives a placeholder's script, or a root object's first script by the object's name ("field=value").</summary>
 		public static readonly Dictionary<string, string> Values = new Dictionary<string, string>
 		{
+			// A stage button's frame, which a tap must fall in.
+			{ "GUIStageSelection", "frameSize=200 160" },
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 			// The ghost's moves end in the game's next step.
 			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=.." },
@@ -264,6 +277,16 @@ namespace Host
 		/// <summary>What else the scene gives a field's placeholder (with its index in an array), where the tables above cannot say it.</summary>
 		public static readonly Dictionary<string, Action<GameObject, int>> Setups = new Dictionary<string, Action<GameObject, int>>
 		{
+			// A fire burns along its fuse, from the left or the right, to the dead line in 10 s once lit.
+			{ "GameBombBurning.fires", (go, i) =>
+				{
+					TweenPosition fuse = go.AddComponent<TweenPosition>();
+					fuse.from = new Vector3(i == 0 ? -400 : 400, -150, 0);
+					fuse.to = Positions["deadLine"];
+					fuse.duration = 10;
+					fuse.ignoreTimeScale = false;
+					fuse.enabled = false;
+				} },
 			// A can waits until its shot enables it.
 			{ "GameShootCan.ImgCan", (go, i) => go.AddComponent<SC_Can>().enabled = false },
 			// A sushi rides the belt from right to left and is removed at its end; its sprite tells its kind.
