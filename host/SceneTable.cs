@@ -238,7 +238,7 @@ namespace Host
 			{ "GUIStageSelection.pageHard", "List/Grid/Page3" }, { "GUIStageSelection.pageInsane", "List/Grid/Page4" },
 			{ "GUIStageDescription.txt_targetPts", "arcadeTarget/txt_targetPts" },
 			// The fail boy stands in the fail picture; the arcade mode's life icons in their group.
-			{ "GUIResult.objFailBoy", "objFail/objFailBoy" }, { "GUIResult.arcadeLife", "arcadeLifeGrp/arcadeLife" },
+			{ "GUIResult.objFailBoy", "objFail/objFailBoy" }, { "GUIResult.imgFailBG", "objFail/imgFailBG" }, { "GUIResult.arcadeLife", "arcadeLifeGrp/arcadeLife" },
 			{ "GameTissue.ImgTissueDragPart", "ImgTissue_drag-part" },
 			// The notes are told apart by their prefabs' names; the judge line reports to the game.
 			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
@@ -287,6 +287,8 @@ namespace Host
 					fuse.ignoreTimeScale = false;
 					fuse.enabled = false;
 				} },
+			// The result dial's grade words, F to S.
+			{ "GUIResult.word", (go, i) => go.AddComponent<UISprite>().spriteName = "score_" + ((Grade)i).ToString().ToLower() },
 			// A can waits until its shot enables it.
 			{ "GameShootCan.ImgCan", (go, i) => go.AddComponent<SC_Can>().enabled = false },
 			// A sushi rides the belt from right to left and is removed at its end; its sprite tells its kind.
