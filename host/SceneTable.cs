@@ -152,6 +152,12 @@ namespace Host
 			{ "GameCups.cupsPos[3]", new Vector3(-125, 80, 0) }, { "GameCups.cupsPos[4]", new Vector3(0, 120, 0) }, { "GameCups.cupsPos[5]", new Vector3(125, 80, 0) },
 			{ "GameCups.cupsPos[6]", new Vector3(-125, -80, 0) }, { "GameCups.cupsPos[7]", new Vector3(0, -120, 0) }, { "GameCups.cupsPos[8]", new Vector3(125, -80, 0) },
 			{ "GameCups.coinsPos[0]", new Vector3(-250, -60, 0) }, { "GameCups.coinsPos[1]", new Vector3(0, -60, 0) }, { "GameCups.coinsPos[2]", new Vector3(250, -60, 0) },
+			// The UFOs wait right of the screen and fly across above the truck.
+			{ "GameGlimpseMan.spriteUFO", new Vector3(650, 150, 0) },
+			// The pointer of the bone's lean gauge, low on the screen.
+			{ "GameBalance.ImgPointer", new Vector3(0, -250, 0) },
+			// The keeper stands where the balls are caught (y 240-310); the spare balls wait off the field.
+			{ "GameFootball.goalkeeper", new Vector3(0, 275, 0) }, { "GameFootball.ballsReserved", new Vector3(-615, 71, 0) },
 			{ "GameMath.startPos", new Vector3(600, 0, 0) }, { "GameMath.endPos", new Vector3(-600, 0, 0) },
 			{ "GameMath.formulaGrp1", new Vector3(600, 0, 0) }, { "GameMath.formulaGrp2", new Vector3(600, 0, 0) },
 			{ "GameWhackAMole.startPos[0]", new Vector3(-250, -80, 0) }, { "GameWhackAMole.startPos[1]", new Vector3(0, -80, 0) }, { "GameWhackAMole.startPos[2]", new Vector3(250, -80, 0) },
@@ -229,6 +235,8 @@ namespace Host
 			{ "GUIStageSelection.pageHard", "List/Grid/Page3" }, { "GUIStageSelection.pageInsane", "List/Grid/Page4" },
 			{ "GUIStageDescription.txt_targetPts", "arcadeTarget/txt_targetPts" },
 			{ "GameTissue.ImgTissueDragPart", "ImgTissue_drag-part" },
+			// The keeper's picture moves with the keeper.
+			{ "GameFootball.imgGoalkeeper", "goalkeeper/imgGoalkeeper" },
 			// The notes are told apart by their prefabs' names; the judge line reports to the game.
 			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
 			{ "MT_BlackLine.mainGameScriptTarget", "GameMusic_Tap" }, { "GameNeurasthenia.perfabCard", "NU_card" },
@@ -264,6 +272,10 @@ namespace Host
 		/// <summary>What else the scene gives a field's placeholder (with its index in an array), where the tables above cannot say it.</summary>
 		public static readonly Dictionary<string, Action<GameObject, int>> Setups = new Dictionary<string, Action<GameObject, int>>
 		{
+			// UFO i looks as the button showing "et_i".
+			{ "GameGlimpseMan.spriteUFO", (go, i) => go.AddComponent<UISprite>().spriteName = "et_" + i },
+			// The keeper's sprite is 100 pixels wide (its scale).
+			{ "GameFootball.imgGoalkeeper", (go, i) => go.transform.localScale = new Vector3(100, 100, 1) },
 			// A can waits until its shot enables it.
 			{ "GameShootCan.ImgCan", (go, i) => go.AddComponent<SC_Can>().enabled = false },
 			// A sushi rides the belt from right to left and is removed at its end; its sprite tells its kind.

@@ -10,7 +10,7 @@ namespace Tests
 	{
 		static string N(float f) { return f.ToString(CultureInfo.InvariantCulture); }
 
-		// The keeper follows the nearest uncaught ball (good) or stays put (poor); three misses end it.
+		// The keeper follows the nearest uncaught ball up to 120 catches (good) or stays put (poor); three misses end it.
 		[Theory]
 		[InlineData(true)]
 		[InlineData(false)]
@@ -27,13 +27,13 @@ namespace Tests
 					FB_Ball next = run.Find<FB_Ball>() == null ? null : Engine.All().SelectMany(g => g.GetComponents<FB_Ball>())
 						.Where(b => !b.IsCatch && b.transform.localPosition.y < 300 && b.transform.localPosition.y > -415)
 						.OrderByDescending(b => b.transform.localPosition.y).FirstOrDefault();
-					if (follow && next != null) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
+					if (follow && next != null && int.Parse(Play.Text(run, "lblTimer1")) < 120) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
 					return Engine.CurrentScene == "UI_GameResult";
 				}, 200f));
 				int catches = (int)GameUtil.GetInstance().gameScore;
 				Assert.Equal(catches, Play.Best(Level.Football));
-				Assert.True(follow ? catches >= 20 : catches < 5, "catches " + catches);
-				Assert.Equal(follow ? (int)Grade.E : (int)Grade.F, Play.Grade(Level.Football));
+				Assert.True(follow ? catches >= 120 : catches < 15, "catches " + catches);
+				Assert.Equal(follow ? (int)Grade.S : (int)Grade.F, Play.Grade(Level.Football));
 			}
 		}
 		static DM_Brick BottomBrick(Run run)
