@@ -131,7 +131,7 @@ namespace Host
 
 		/// <summary>
 		/// The active objects, indented by depth, with their label texts, sprite names, screen
-		/// positions (where not at their parent's place), colours (where not white) and materials.
+		/// positions (where not at their parent's place), colours (where not white), transparency and materials.
 		/// </summary>
 		public static string Show()
 		{
@@ -154,6 +154,7 @@ namespace Host
 			UIWidget widget = (UIWidget)label ?? sprite;
 			Color colour = widget != null ? widget.color : Color.white;
 			if (colour.r != 1 || colour.g != 1 || colour.b != 1) sb.Append(" #").Append(string.Concat(new[] { colour.r, colour.g, colour.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2"))));
+			if (colour.a < 1) sb.Append(" alpha ").Append(Math.Round(colour.a, 2).ToString(CultureInfo.InvariantCulture));
 			if (t.localPosition.x != 0 || t.localPosition.y != 0)
 			{
 				// In the pixels that `mouse` takes: the cameras look at the world's origin, one unit a pixel.
