@@ -130,8 +130,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The active objects, indented by depth, with their label texts, sprite names, screen
-		/// positions (where not at their parent's place), colours (where not white) and materials.
+		/// The active objects (but those outside a panel's clip area), indented by depth, with their
+		/// label texts, sprite names, screen positions (where not at their parent's place), colours
+		/// (where not white) and materials.
 		/// </summary>
 		public static string Show()
 		{
@@ -143,7 +144,7 @@ namespace Host
 
 		static void Show(Transform t, int depth, StringBuilder sb)
 		{
-			if (!t.gameObject.activeSelf) return;
+			if (!t.gameObject.activeSelf || !Seen(t)) return;
 			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
 			GameObject[] named = Named(t.gameObject.name);
 			if (named.Length > 1) sb.Append('#').Append(Array.IndexOf(named, t.gameObject) + 1);
@@ -165,6 +166,22 @@ namespace Host
 			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
 			sb.Append('\n');
 			foreach (Transform c in t) Show(c, depth + 1, sb);
+		}
+
+		/// <summary>Whether an object, or one under it, lies inside the clip area of the panel above it (outside it NGUI draws nothing).</summary>
+		static bool Seen(Transform t)
+		{
+			for (Transform p = t.parent; p != null; p = p.parent)
+			{
+				UIPanel panel = p.gameObject.GetComponents<UIPanel>().FirstOrDefault();
+				if (panel == null || panel.clipRange.z <= 0 || panel.clipRange.w <= 0) continue;
+				Vector3 q = p.InverseTransformPoint(t.position);
+				Vector4 clip = panel.clipRange;
+				if (Math.Abs(q.x - clip.x) <= clip.z / 2 && Math.Abs(q.y - clip.y) <= clip.w / 2) return true;
+				foreach (Transform c in t) if (c.gameObject.activeSelf && Seen(c)) return true;
+				return false;
+			}
+			return true;
 		}
 	}
 }

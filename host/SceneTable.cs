@@ -158,9 +158,23 @@ namespace Host
 			{ "GameWhackAMole.appearPos[0]", new Vector3(-250, 20, 0) }, { "GameWhackAMole.appearPos[1]", new Vector3(0, 20, 0) }, { "GameWhackAMole.appearPos[2]", new Vector3(250, 20, 0) },
 			{ "GameSausage_Stick.sausageStartPos", new Vector3(0, 400, 0) }, { "GameSausage_Stick.sausageEndPos", new Vector3(0, -400, 0) },
 			{ "GameSausage_Stick.canClickStartPos", new Vector3(0, 100, 0) }, { "GameSausage_Stick.canClickEndPos", new Vector3(0, -100, 0) },
+			// The notes' lanes start at the line's height; their list starts above the screen.
 			{ "GameMusic_Tap.posRed", new Vector3(-200, 0, 0) }, { "GameMusic_Tap.posBlue", new Vector3(200, 0, 0) },
-			// The ladder's three columns: the rungs sit at a step's left or middle point.
-			{ "GameGhostLeg.StepLeft", new Vector3(-150, 0, 0) }, { "GameGhostLeg.StepRight", new Vector3(150, 0, 0) },
+			{ "GameMusic_Tap.patternsList", new Vector3(0, 400, 0) },
+			// The ladder: three columns and ten steps, Step0 at the top. The game stacks each step on the
+			// one below it (40 apart on this screen); a step's left, middle and right points lie level with
+			// it, and its rung sits at the left or middle point.
+			{ "GameGhostLeg.Step", new Vector3(0, 32, 0) }, { "GameGhostLeg.Step[9]", new Vector3(0, -188, 0) },
+			{ "GameGhostLeg.StepLeft[0]", new Vector3(-150, 180, 0) }, { "GameGhostLeg.StepMid[0]", new Vector3(0, 180, 0) }, { "GameGhostLeg.StepRight[0]", new Vector3(150, 180, 0) },
+			{ "GameGhostLeg.StepLeft[1]", new Vector3(-150, 140, 0) }, { "GameGhostLeg.StepMid[1]", new Vector3(0, 140, 0) }, { "GameGhostLeg.StepRight[1]", new Vector3(150, 140, 0) },
+			{ "GameGhostLeg.StepLeft[2]", new Vector3(-150, 100, 0) }, { "GameGhostLeg.StepMid[2]", new Vector3(0, 100, 0) }, { "GameGhostLeg.StepRight[2]", new Vector3(150, 100, 0) },
+			{ "GameGhostLeg.StepLeft[3]", new Vector3(-150, 60, 0) }, { "GameGhostLeg.StepMid[3]", new Vector3(0, 60, 0) }, { "GameGhostLeg.StepRight[3]", new Vector3(150, 60, 0) },
+			{ "GameGhostLeg.StepLeft[4]", new Vector3(-150, 20, 0) }, { "GameGhostLeg.StepMid[4]", new Vector3(0, 20, 0) }, { "GameGhostLeg.StepRight[4]", new Vector3(150, 20, 0) },
+			{ "GameGhostLeg.StepLeft[5]", new Vector3(-150, -20, 0) }, { "GameGhostLeg.StepMid[5]", new Vector3(0, -20, 0) }, { "GameGhostLeg.StepRight[5]", new Vector3(150, -20, 0) },
+			{ "GameGhostLeg.StepLeft[6]", new Vector3(-150, -60, 0) }, { "GameGhostLeg.StepMid[6]", new Vector3(0, -60, 0) }, { "GameGhostLeg.StepRight[6]", new Vector3(150, -60, 0) },
+			{ "GameGhostLeg.StepLeft[7]", new Vector3(-150, -100, 0) }, { "GameGhostLeg.StepMid[7]", new Vector3(0, -100, 0) }, { "GameGhostLeg.StepRight[7]", new Vector3(150, -100, 0) },
+			{ "GameGhostLeg.StepLeft[8]", new Vector3(-150, -140, 0) }, { "GameGhostLeg.StepMid[8]", new Vector3(0, -140, 0) }, { "GameGhostLeg.StepRight[8]", new Vector3(150, -140, 0) },
+			{ "GameGhostLeg.StepLeft[9]", new Vector3(-150, -180, 0) }, { "GameGhostLeg.StepMid[9]", new Vector3(0, -180, 0) }, { "GameGhostLeg.StepRight[9]", new Vector3(150, -180, 0) },
 			{ "GameGhostLeg.startPos[0]", new Vector3(-150, 300, 0) }, { "GameGhostLeg.startPos[1]", new Vector3(0, 300, 0) }, { "GameGhostLeg.startPos[2]", new Vector3(150, 300, 0) },
 			{ "GameGhostLeg.endPos[0]", new Vector3(-150, -300, 0) }, { "GameGhostLeg.endPos[1]", new Vector3(0, -300, 0) }, { "GameGhostLeg.endPos[2]", new Vector3(150, -300, 0) },
 			{ "GameBoxClear.startPos[0]", new Vector3(-200, 300, 0) }, { "GameBoxClear.startPos[1]", new Vector3(0, 300, 0) }, { "GameBoxClear.startPos[2]", new Vector3(200, 300, 0) },
@@ -232,6 +246,8 @@ namespace Host
 			// The notes are told apart by their prefabs' names; the judge line reports to the game.
 			{ "GameMusic_Tap.redPrefab", "mt_red" }, { "GameMusic_Tap.greenPrefab", "mt_green" }, { "GameMusic_Tap.bluePrefab", "mt_blue" },
 			{ "MT_BlackLine.mainGameScriptTarget", "GameMusic_Tap" }, { "GameNeurasthenia.perfabCard", "NU_card" },
+			// The notes' list moves in the lanes' panel.
+			{ "GameMusic_Tap.patternsList", "Lanes/patternsList" },
 			{ "GameFindDifferences.UITexturePicA", "GrpPicA/PicBG" }, { "GameFindDifferences.UITexturePicB", "GrpPicB/PicBG" },
 			// The arcade machine's bubble prefab, whose clones the exit trigger knows by name.
 			{ "GUIArcade.prefabBubble", "stage_bubble" },
@@ -278,6 +294,8 @@ namespace Host
 					belt.callWhenFinished = "destroy";
 					go.AddComponent<GameSushiDestroy>();
 				} },
+			// The notes scroll down a panel that shows only what is on the screen.
+			{ "GameMusic_Tap.patternsList", (go, i) => go.transform.parent.gameObject.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640) },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>
