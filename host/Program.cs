@@ -161,7 +161,10 @@ namespace Host
 				sb.Append(" @").Append(Math.Round(p.x + Screen.width / 2f)).Append(',').Append(Math.Round(p.y + Screen.height / 2f));
 			}
 			Renderer renderer = t.gameObject.GetComponents<Renderer>().FirstOrDefault();
-			string[] materials = renderer == null ? new string[0] : renderer.materials.Where(m => m != null && !string.IsNullOrEmpty(m.name)).Select(m => m.name).ToArray();
+			// A model whose faces the scene lays out shows only the face turned to the viewer.
+			FaceLayout faces = t.gameObject.GetComponents<FaceLayout>().FirstOrDefault();
+			int facing = faces != null ? faces.Facing() : -1;
+			string[] materials = renderer == null ? new string[0] : renderer.materials.Where((m, k) => m != null && !string.IsNullOrEmpty(m.name) && (faces == null || k == facing)).Select(m => m.name).ToArray();
 			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
 			sb.Append('\n');
 			foreach (Transform c in t) Show(c, depth + 1, sb);

@@ -129,6 +129,8 @@ namespace Host
 		{
 			if (t == typeof(AudioClip)) return new AudioClip { name = name };
 			if (t == typeof(Texture) || t == typeof(Texture2D)) return new Texture2D(2, 2) { name = name };
+			Func<int, string> naming;
+			if (SceneTable.Names.TryGetValue(key, out naming)) name = naming(index);
 			if (t == typeof(Material)) return new Material { name = name };
 			if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) return null;
 			// A field naming a script the scene holds, or one on the way down to this field, is
@@ -167,6 +169,7 @@ namespace Host
 			if (SceneTable.Tags.ContainsKey(key)) go.tag = SceneTable.Tags[key];
 			if (SceneTable.Triggers.Contains(key)) go.AddComponent<BoxCollider>().isTrigger = true;
 			if (SceneTable.Colliders.ContainsKey(key)) go.AddComponent<BoxCollider>().size = SceneTable.Colliders[key];
+			if (SceneTable.Faces.ContainsKey(key)) go.AddComponent<FaceLayout>().normals = SceneTable.Faces[key];
 			if (SceneTable.Components.ContainsKey(key)) Fill(go.AddComponent(SceneTable.Components[key]), scene, depth + 1);
 			Action<GameObject, int> setup;
 			if (SceneTable.Setups.TryGetValue(key, out setup)) setup(go, index);
@@ -225,6 +228,25 @@ namespace Host
 			go.isPlaceholder = true;
 			go.transform.SetParent(parent, false);
 			return go;
+		}
+	}
+
+	/// <summary>A model's faces: the outward normal of each of its renderer's material slots.</summary>
+	public class FaceLayout : Component
+	{
+		public Vector3[] normals;
+
+		/// <summary>The slot of the face turned most towards the viewer (who looks along +z), or -1 when none is.</summary>
+		public int Facing()
+		{
+			int best = -1;
+			float most = 0;
+			for (int k = 0; k < normals.Length; k++)
+			{
+				float towards = -(transform.rotation * normals[k]).z;
+				if (towards > most) { most = towards; best = k; }
+			}
+			return best;
 		}
 	}
 }

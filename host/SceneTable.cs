@@ -122,7 +122,7 @@ namespace Host
 		{
 			"GameDialogsController.dialogOut", "GameDialogsController.dialogPause", "GameDialogsController.guiResultCalculating",
 			"GameDialogsController.guiLoading", "GameDialogsController.imgGo", "GameDialogsController.imgTimesUp", "GameDialogsController.scoreObj",
-			"GUIMainMenu.guiLoading", "GUIStageDescription.arcadeTarget",
+			"GUIMainMenu.guiLoading", "GUIStageDescription.arcadeTarget", "GameCups.SpriteCoin",
 			"GUIResult.guiLoading", "GUIResult.objFail", "GUIResult.objFailShadow", "GUIResult.imgStar1", "GUIResult.imgStar2", "GUIResult.ImgAlphaRed",
 			"GUIResult.ImgAlphaPurple", "GUIResult.dialogCheat", "GUIResult.arcadeLifeGrp", "GUIResult.BtnSkip", "GUIResultLeaderboard.guiLoading",
 		};
@@ -152,6 +152,8 @@ namespace Host
 			{ "GameCups.cupsPos[3]", new Vector3(-125, 80, 0) }, { "GameCups.cupsPos[4]", new Vector3(0, 120, 0) }, { "GameCups.cupsPos[5]", new Vector3(125, 80, 0) },
 			{ "GameCups.cupsPos[6]", new Vector3(-125, -80, 0) }, { "GameCups.cupsPos[7]", new Vector3(0, -120, 0) }, { "GameCups.cupsPos[8]", new Vector3(125, -80, 0) },
 			{ "GameCups.coinsPos[0]", new Vector3(-250, -60, 0) }, { "GameCups.coinsPos[1]", new Vector3(0, -60, 0) }, { "GameCups.coinsPos[2]", new Vector3(250, -60, 0) },
+			// The spotlights hang high above the slots (their beams reach the coins' row).
+			{ "GameCups.ImgLight[0]", new Vector3(-250, 1100, 0) }, { "GameCups.ImgLight[1]", new Vector3(0, 1100, 0) }, { "GameCups.ImgLight[2]", new Vector3(250, 1100, 0) },
 			{ "GameMath.startPos", new Vector3(600, 0, 0) }, { "GameMath.endPos", new Vector3(-600, 0, 0) },
 			{ "GameMath.formulaGrp1", new Vector3(600, 0, 0) }, { "GameMath.formulaGrp2", new Vector3(600, 0, 0) },
 			{ "GameWhackAMole.startPos[0]", new Vector3(-250, -80, 0) }, { "GameWhackAMole.startPos[1]", new Vector3(0, -80, 0) }, { "GameWhackAMole.startPos[2]", new Vector3(250, -80, 0) },
@@ -249,6 +251,8 @@ namespace Host
 			// A picture's five differences, just in front of it.
 			{ "GameFindDifferences.prefabMark", new[] { "Mark:FD_Mark+BoxCollider:-120,120,-1:id=0", "Mark:FD_Mark+BoxCollider:120,120,-1:id=1",
 				"Mark:FD_Mark+BoxCollider:0,0,-1:id=2", "Mark:FD_Mark+BoxCollider:-120,-120,-1:id=3", "Mark:FD_Mark+BoxCollider:120,-120,-1:id=4" } },
+			// A spotlight's beam, which swings with it.
+			{ "GameCups.ImgLight", new[] { "beam:UITexture:0,-1160,0" } },
 			// A friend's row on the result leaderboard: name, score, rank and photo.
 			{ "GUIResultLeaderboard.rankItemPrefab", new[] { "LblName:UILabel", "LblScore:UILabel", "LblRank:UILabel", "Photo:UITexture" } },
 		};
@@ -259,6 +263,22 @@ namespace Host
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 			// The ghost's moves end in the game's next step.
 			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=.." },
+		};
+
+		/// <summary>Placeholders (by index in an array) that the scene names after what they show rather than after their field.</summary>
+		public static readonly Dictionary<string, Func<int, string>> Names = new Dictionary<string, Func<int, string>>
+		{
+			// The die model's faces by material slot, and the faces that are painted over them (1 to 15).
+			{ "GameDice.dice_Material", i => "face" + "162354"[i] }, { "GameDice.dice_Face", i => "face" + (i + 1) },
+		};
+
+		/// <summary>Models whose material slots are their faces: each slot's outward normal on the model (the viewer looks along +z).</summary>
+		public static readonly Dictionary<string, Vector3[]> Faces = new Dictionary<string, Vector3[]>
+		{
+			// A die's faces of 1, 6, 2, 3, 5 and 4, opposite faces adding up to seven.
+			{ "GameDice.dice", new[] { Vector3.back, Vector3.forward, Vector3.left, Vector3.down, Vector3.right, Vector3.up } },
+			// A card's picture is on its front.
+			{ "GameNeurasthenia.perfabCard", new[] { Vector3.back } },
 		};
 
 		/// <summary>What else the scene gives a field's placeholder (with its index in an array), where the tables above cannot say it.</summary>
@@ -278,6 +298,10 @@ namespace Host
 					belt.callWhenFinished = "destroy";
 					go.AddComponent<GameSushiDestroy>();
 				} },
+			// A word's sprite names it; the words follow the order of the game's colours.
+			{ "GameColor.PrefabsWord", (go, i) => go.AddComponent<UISprite>().spriteName = "word_" + new[] { "white", "brown", "red", "orange", "yellow", "green", "blue", "purple" }[i] },
+			// A card lies face down, as it is turned back.
+			{ "GameNeurasthenia.perfabCard", (go, i) => go.transform.localEulerAngles = new Vector3(0, 180, 90) },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>

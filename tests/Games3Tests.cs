@@ -210,11 +210,11 @@ namespace Tests
 			}
 		}
 
-		/// <summary>The number a landed die shows: a painted face, else the face up.</summary>
+		/// <summary>The number a landed die shows: the face that `show` prints for it.</summary>
 		static int Die(Run run, int i)
 		{
-			Material face = run.Find<Renderer>("dice" + i).materials.FirstOrDefault(m => m.name.StartsWith("dice_Face"));
-			return face != null ? int.Parse(face.name.Substring(9)) + 1 : run.Find<DC_dice>("dice" + i).finalFace;
+			string line = run.Do("show").Split('\n').First(l => l.TrimStart().StartsWith("dice" + i + " "));
+			return int.Parse(System.Text.RegularExpressions.Regex.Match(line, @"\(face(\d+)\)").Groups[1].Value);
 		}
 
 		// The dice land, then the highest is picked after a delay; twelve waves. A wrong pick shows a
