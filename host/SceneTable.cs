@@ -262,7 +262,7 @@ namespace Host
 		{
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 			// The ghost's moves end in the game's next step.
-			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=.." },
+			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=..,duration=0.5" },
 		};
 
 		/// <summary>Placeholders (by index in an array) that the scene names after what they show rather than after their field.</summary>
@@ -300,8 +300,14 @@ namespace Host
 				} },
 			// A word's sprite names it; the words follow the order of the game's colours.
 			{ "GameColor.PrefabsWord", (go, i) => go.AddComponent<UISprite>().spriteName = "word_" + new[] { "white", "brown", "red", "orange", "yellow", "green", "blue", "purple" }[i] },
-			// A card lies face down, as it is turned back.
-			{ "GameNeurasthenia.perfabCard", (go, i) => go.transform.localEulerAngles = new Vector3(0, 180, 90) },
+			// A card lies face down, as it is turned back; it turns in half a second (the game waits on its tween).
+			{ "GameNeurasthenia.perfabCard", (go, i) =>
+				{
+					go.transform.localEulerAngles = new Vector3(0, 180, 90);
+					TweenPosition turn = go.AddComponent<TweenPosition>();
+					turn.enabled = false;
+					turn.duration = 0.5f;
+				} },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>

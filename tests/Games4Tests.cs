@@ -265,8 +265,8 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(false, 19.65f, Grade.S)]
-		[InlineData(true, 28.51f, Grade.C)]
+		[InlineData(false, 18.65f, Grade.S)]
+		[InlineData(true, 27.51f, Grade.B)]
 		public void NeurastheniaClearsTheEightPairs(bool mismatchFirst, float score, Grade grade)
 		{
 			using (Run run = new Run("GameNeurasthenia"))
