@@ -122,7 +122,7 @@ namespace Host
 		{
 			"GameDialogsController.dialogOut", "GameDialogsController.dialogPause", "GameDialogsController.guiResultCalculating",
 			"GameDialogsController.guiLoading", "GameDialogsController.imgGo", "GameDialogsController.imgTimesUp", "GameDialogsController.scoreObj",
-			"GUIMainMenu.guiLoading", "GUIStageSelection.ImgBlack", "GUIStageDescription.arcadeTarget",
+			"GUIMainMenu.guiLoading", "GUIStageSelection.ImgBlack", "GUIStageDescription.arcadeTarget", "GameCups.SpriteCoin",
 			"GUIResult.guiLoading", "GUIResult.objFail", "GUIResult.objFailShadow", "GUIResult.imgStar1", "GUIResult.imgStar2", "GUIResult.ImgAlphaRed",
 			"GUIResult.ImgAlphaPurple", "GUIResult.dialogCheat", "GUIResult.arcadeLifeGrp", "GUIResult.BtnSkip", "GUIResultLeaderboard.guiLoading",
 			// The crosses shown for a mistake.
@@ -163,6 +163,8 @@ namespace Host
 			{ "GameBalance.ImgPointer", new Vector3(0, -250, 0) },
 			// The keeper stands where the balls are caught (y 240-310); the spare balls wait off the field.
 			{ "GameFootball.goalkeeper", new Vector3(0, 275, 0) }, { "GameFootball.ballsReserved", new Vector3(-615, 71, 0) },
+			// The spotlights hang high above the slots (their beams reach the coins' row).
+			{ "GameCups.ImgLight[0]", new Vector3(-250, 1100, 0) }, { "GameCups.ImgLight[1]", new Vector3(0, 1100, 0) }, { "GameCups.ImgLight[2]", new Vector3(250, 1100, 0) },
 			{ "GameMath.startPos", new Vector3(600, 0, 0) }, { "GameMath.endPos", new Vector3(-600, 0, 0) },
 			{ "GameMath.formulaGrp1", new Vector3(600, 0, 0) }, { "GameMath.formulaGrp2", new Vector3(600, 0, 0) },
 			{ "GameWhackAMole.startPos[0]", new Vector3(-250, -80, 0) }, { "GameWhackAMole.startPos[1]", new Vector3(0, -80, 0) }, { "GameWhackAMole.startPos[2]", new Vector3(250, -80, 0) },
@@ -284,6 +286,8 @@ namespace Host
 			// A picture's five differences, just in front of it.
 			{ "GameFindDifferences.prefabMark", new[] { "Mark:FD_Mark+BoxCollider:-120,120,-1:id=0", "Mark:FD_Mark+BoxCollider:120,120,-1:id=1",
 				"Mark:FD_Mark+BoxCollider:0,0,-1:id=2", "Mark:FD_Mark+BoxCollider:-120,-120,-1:id=3", "Mark:FD_Mark+BoxCollider:120,-120,-1:id=4" } },
+			// A spotlight's beam, which swings with it.
+			{ "GameCups.ImgLight", new[] { "beam:UITexture:0,-1160,0" } },
 			// A friend's row on the result leaderboard: name, score, rank and photo.
 			{ "GUIResultLeaderboard.rankItemPrefab", new[] { "LblName:UILabel", "LblScore:UILabel", "LblRank:UILabel", "Photo:UITexture" } },
 		};
@@ -295,7 +299,23 @@ namespace Host
 			{ "GUIStageSelection", "frameSize=200 160" },
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 			// The ghost's moves end in the game's next step.
-			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=.." },
+			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=..,duration=0.5" },
+		};
+
+		/// <summary>Placeholders (by index in an array) that the scene names after what they show rather than after their field.</summary>
+		public static readonly Dictionary<string, Func<int, string>> Names = new Dictionary<string, Func<int, string>>
+		{
+			// The die model's faces by material slot, and the faces that are painted over them (1 to 15).
+			{ "GameDice.dice_Material", i => "face" + "162354"[i] }, { "GameDice.dice_Face", i => "face" + (i + 1) },
+		};
+
+		/// <summary>Models whose material slots are their faces: each slot's outward normal on the model (the viewer looks along +z).</summary>
+		public static readonly Dictionary<string, Vector3[]> Faces = new Dictionary<string, Vector3[]>
+		{
+			// A die's faces of 1, 6, 2, 3, 5 and 4, opposite faces adding up to seven.
+			{ "GameDice.dice", new[] { Vector3.back, Vector3.forward, Vector3.left, Vector3.down, Vector3.right, Vector3.up } },
+			// A card's picture is on its front.
+			{ "GameNeurasthenia.perfabCard", new[] { Vector3.back } },
 		};
 
 		/// <summary>What else the scene gives a field's placeholder (with its index in an array), where the tables above cannot say it.</summary>
@@ -333,6 +353,16 @@ namespace Host
 				} },
 			// The notes scroll down a panel that shows only what is on the screen.
 			{ "GameMusic_Tap.patternsList", (go, i) => go.transform.parent.gameObject.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640) },
+			// A word's sprite names it; the words follow the order of the game's colours.
+			{ "GameColor.PrefabsWord", (go, i) => go.AddComponent<UISprite>().spriteName = "word_" + new[] { "white", "brown", "red", "orange", "yellow", "green", "blue", "purple" }[i] },
+			// A card lies face down, as it is turned back; it turns in half a second (the game waits on its tween).
+			{ "GameNeurasthenia.perfabCard", (go, i) =>
+				{
+					go.transform.localEulerAngles = new Vector3(0, 180, 90);
+					TweenPosition turn = go.AddComponent<TweenPosition>();
+					turn.enabled = false;
+					turn.duration = 0.5f;
+				} },
 		};
 
 		static readonly HashSet<string> Assets = new HashSet<string>
