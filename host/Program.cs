@@ -55,19 +55,19 @@ namespace Host
 			Engine.Step();
 		}
 
-		/// <summary>The active objects of a name, in the order that "name#k" counts them.</summary>
-		static GameObject[] Named(string name)
+		/// <summary>The active objects by name, each name's in the order that "name#k" counts them.</summary>
+		static ILookup<string, GameObject> Named()
 		{
-			return Engine.All().Where(o => o.name == name && o.activeInHierarchy).ToArray();
+			return Engine.All().Where(o => o.activeInHierarchy).ToLookup(o => o.name);
 		}
 
 		/// <summary>An active object by name; "name#k" is the k-th of several that share the name, as `show` numbers them.</summary>
 		static GameObject Find(string name)
 		{
 			int hash = name.LastIndexOf('#'), k;
-			GameObject go = hash > 0 && int.TryParse(name.Substring(hash + 1), out k) ? Named(name.Substring(0, hash)).ElementAtOrDefault(k - 1) : null;
+			GameObject go = hash > 0 && int.TryParse(name.Substring(hash + 1), out k) ? Named()[name.Substring(0, hash)].ElementAtOrDefault(k - 1) : null;
 			if (go == null) go = GameObject.Find(name);
-			if (go == null) go = Named(name).FirstOrDefault();
+			if (go == null) go = Named()[name].FirstOrDefault();
 			if (go == null) throw new ArgumentException("No active object " + name);
 			return go;
 		}
@@ -137,17 +137,18 @@ namespace Host
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
+			ILookup<string, GameObject> named = Named();
 			foreach (GameObject go in Engine.All().Where(o => o.transform.parent == null && o.activeInHierarchy))
-				Show(go.transform, 0, sb);
+				Show(go.transform, 0, sb, named);
 			return sb.ToString();
 		}
 
-		static void Show(Transform t, int depth, StringBuilder sb)
+		static void Show(Transform t, int depth, StringBuilder sb, ILookup<string, GameObject> named)
 		{
 			if (!t.gameObject.activeSelf || !Seen(t)) return;
 			sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
-			GameObject[] named = Named(t.gameObject.name);
-			if (named.Length > 1) sb.Append('#').Append(Array.IndexOf(named, t.gameObject) + 1);
+			GameObject[] same = named[t.gameObject.name].ToArray();
+			if (same.Length > 1) sb.Append('#').Append(Array.IndexOf(same, t.gameObject) + 1);
 			UILabel label = t.gameObject.GetComponents<UILabel>().FirstOrDefault();
 			if (label != null) sb.Append(" \"").Append(label.text).Append('"');
 			UISprite sprite = t.gameObject.GetComponents<UISprite>().FirstOrDefault();
@@ -169,7 +170,7 @@ namespace Host
 			string[] materials = renderer == null ? new string[0] : renderer.materials.Where((m, k) => m != null && !string.IsNullOrEmpty(m.name) && (faces == null || k == facing)).Select(m => m.name).ToArray();
 			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
 			sb.Append('\n');
-			foreach (Transform c in t) Show(c, depth + 1, sb);
+			foreach (Transform c in t) Show(c, depth + 1, sb, named);
 		}
 
 		/// <summary>Whether an object, or one under it, lies inside the clip area of the panel above it (outside it NGUI draws nothing).</summary>

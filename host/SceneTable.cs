@@ -130,7 +130,7 @@ namespace Host
 			"GameFindDifferences.ImgCross",
 		};
 
-		public static readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>
+		public static readonly Dictionary<string, Vector3> Positions = WithLadder(new Dictionary<string, Vector3>
 		{
 			// Six stage buttons a page, three by two around the page's centre (the pages sit 200 apart in their grid).
 			{ "GUIStageSelection.buttonList[0]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[1]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[2]", new Vector3(250, 100, 0) },
@@ -174,20 +174,8 @@ namespace Host
 			// The notes' lanes start at the line's height; their list starts above the screen.
 			{ "GameMusic_Tap.posRed", new Vector3(-200, 0, 0) }, { "GameMusic_Tap.posBlue", new Vector3(200, 0, 0) },
 			{ "GameMusic_Tap.patternsList", new Vector3(0, 400, 0) },
-			// The ladder: three columns and ten steps, Step0 at the top. The game stacks each step on the
-			// one below it (40 apart on this screen); a step's left, middle and right points lie level with
-			// it, and its rung sits at the left or middle point.
+			// The ladder's step bases (its points: WithLadder).
 			{ "GameGhostLeg.Step", new Vector3(0, 32, 0) }, { "GameGhostLeg.Step[9]", new Vector3(0, -188, 0) },
-			{ "GameGhostLeg.StepLeft[0]", new Vector3(-150, 180, 0) }, { "GameGhostLeg.StepMid[0]", new Vector3(0, 180, 0) }, { "GameGhostLeg.StepRight[0]", new Vector3(150, 180, 0) },
-			{ "GameGhostLeg.StepLeft[1]", new Vector3(-150, 140, 0) }, { "GameGhostLeg.StepMid[1]", new Vector3(0, 140, 0) }, { "GameGhostLeg.StepRight[1]", new Vector3(150, 140, 0) },
-			{ "GameGhostLeg.StepLeft[2]", new Vector3(-150, 100, 0) }, { "GameGhostLeg.StepMid[2]", new Vector3(0, 100, 0) }, { "GameGhostLeg.StepRight[2]", new Vector3(150, 100, 0) },
-			{ "GameGhostLeg.StepLeft[3]", new Vector3(-150, 60, 0) }, { "GameGhostLeg.StepMid[3]", new Vector3(0, 60, 0) }, { "GameGhostLeg.StepRight[3]", new Vector3(150, 60, 0) },
-			{ "GameGhostLeg.StepLeft[4]", new Vector3(-150, 20, 0) }, { "GameGhostLeg.StepMid[4]", new Vector3(0, 20, 0) }, { "GameGhostLeg.StepRight[4]", new Vector3(150, 20, 0) },
-			{ "GameGhostLeg.StepLeft[5]", new Vector3(-150, -20, 0) }, { "GameGhostLeg.StepMid[5]", new Vector3(0, -20, 0) }, { "GameGhostLeg.StepRight[5]", new Vector3(150, -20, 0) },
-			{ "GameGhostLeg.StepLeft[6]", new Vector3(-150, -60, 0) }, { "GameGhostLeg.StepMid[6]", new Vector3(0, -60, 0) }, { "GameGhostLeg.StepRight[6]", new Vector3(150, -60, 0) },
-			{ "GameGhostLeg.StepLeft[7]", new Vector3(-150, -100, 0) }, { "GameGhostLeg.StepMid[7]", new Vector3(0, -100, 0) }, { "GameGhostLeg.StepRight[7]", new Vector3(150, -100, 0) },
-			{ "GameGhostLeg.StepLeft[8]", new Vector3(-150, -140, 0) }, { "GameGhostLeg.StepMid[8]", new Vector3(0, -140, 0) }, { "GameGhostLeg.StepRight[8]", new Vector3(150, -140, 0) },
-			{ "GameGhostLeg.StepLeft[9]", new Vector3(-150, -180, 0) }, { "GameGhostLeg.StepMid[9]", new Vector3(0, -180, 0) }, { "GameGhostLeg.StepRight[9]", new Vector3(150, -180, 0) },
 			{ "GameGhostLeg.startPos[0]", new Vector3(-150, 300, 0) }, { "GameGhostLeg.startPos[1]", new Vector3(0, 300, 0) }, { "GameGhostLeg.startPos[2]", new Vector3(150, 300, 0) },
 			{ "GameGhostLeg.endPos[0]", new Vector3(-150, -300, 0) }, { "GameGhostLeg.endPos[1]", new Vector3(0, -300, 0) }, { "GameGhostLeg.endPos[2]", new Vector3(150, -300, 0) },
 			{ "GameBoxClear.startPos[0]", new Vector3(-200, 300, 0) }, { "GameBoxClear.startPos[1]", new Vector3(0, 300, 0) }, { "GameBoxClear.startPos[2]", new Vector3(200, 300, 0) },
@@ -197,7 +185,21 @@ namespace Host
 			{ "GameNeurasthenia.cardPos[4]", new Vector3(-225, 75, 0) }, { "GameNeurasthenia.cardPos[5]", new Vector3(-75, 75, 0) }, { "GameNeurasthenia.cardPos[6]", new Vector3(75, 75, 0) }, { "GameNeurasthenia.cardPos[7]", new Vector3(225, 75, 0) },
 			{ "GameNeurasthenia.cardPos[8]", new Vector3(-225, -75, 0) }, { "GameNeurasthenia.cardPos[9]", new Vector3(-75, -75, 0) }, { "GameNeurasthenia.cardPos[10]", new Vector3(75, -75, 0) }, { "GameNeurasthenia.cardPos[11]", new Vector3(225, -75, 0) },
 			{ "GameNeurasthenia.cardPos[12]", new Vector3(-225, -225, 0) }, { "GameNeurasthenia.cardPos[13]", new Vector3(-75, -225, 0) }, { "GameNeurasthenia.cardPos[14]", new Vector3(75, -225, 0) }, { "GameNeurasthenia.cardPos[15]", new Vector3(225, -225, 0) },
-		};
+		});
+
+		// The ladder: three columns and ten steps, Step0 at the top. The game stacks each step on the one
+		// below it (40 apart on this screen, from the step bases in Positions); a step's left, middle and right
+		// points lie level with it, and its rung sits at the left or middle point.
+		static Dictionary<string, Vector3> WithLadder(Dictionary<string, Vector3> positions)
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				positions["GameGhostLeg.StepLeft[" + i + "]"] = new Vector3(-150, 180 - 40 * i, 0);
+				positions["GameGhostLeg.StepMid[" + i + "]"] = new Vector3(0, 180 - 40 * i, 0);
+				positions["GameGhostLeg.StepRight[" + i + "]"] = new Vector3(150, 180 - 40 * i, 0);
+			}
+			return positions;
+		}
 
 		public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>
 		{
