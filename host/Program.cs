@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -132,7 +134,7 @@ namespace Host
 		/// <summary>
 		/// The active objects (but those outside a panel's clip area), indented by depth, with their
 		/// label texts, sprite names, screen positions (where not at their parent's place), colours
-		/// (where not white), transparency and materials.
+		/// (where not white), transparency, fill, turn, materials and the messages their buttons send.
 		/// </summary>
 		public static string Show()
 		{
@@ -157,6 +159,7 @@ namespace Host
 			Color colour = widget != null ? widget.color : Color.white;
 			if (colour.r != 1 || colour.g != 1 || colour.b != 1) sb.Append(" #").Append(string.Concat(new[] { colour.r, colour.g, colour.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2"))));
 			if (colour.a < 1) sb.Append(" alpha ").Append(Math.Round(colour.a, 2).ToString(CultureInfo.InvariantCulture));
+			if (sprite != null && sprite.fillAmount < 1) sb.Append(" fill ").Append(Math.Round(sprite.fillAmount, 2).ToString(CultureInfo.InvariantCulture));
 			if (t.localPosition.x != 0 || t.localPosition.y != 0)
 			{
 				// In the pixels that `mouse` takes: the cameras look at the world's origin, one unit a pixel.
@@ -164,13 +167,52 @@ namespace Host
 				sb.Append(" @").Append(Math.Round(p.x + Screen.width / 2f)).Append(',').Append(Math.Round(p.y + Screen.height / 2f));
 			}
 			Renderer renderer = t.gameObject.GetComponents<Renderer>().FirstOrDefault();
-			// A model whose faces the scene lays out shows only the face turned to the viewer.
+			// A model whose faces the scene lays out shows only the face turned to the viewer; another object its turn on the screen.
 			FaceLayout faces = t.gameObject.GetComponents<FaceLayout>().FirstOrDefault();
+			if (faces == null && Math.Round(t.localEulerAngles.z) % 360 != 0) sb.Append(" turn ").Append(Math.Round(t.localEulerAngles.z));
 			int facing = faces != null ? faces.Facing() : -1;
 			string[] materials = renderer == null ? new string[0] : renderer.materials.Where((m, k) => m != null && !string.IsNullOrEmpty(m.name) && (faces == null || k == facing)).Select(m => m.name).ToArray();
 			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
+			string[] messages = Messages(t.gameObject).ToArray();
+			if (messages.Length > 0) sb.Append(" {").Append(string.Join(", ", messages)).Append('}');
 			sb.Append('\n');
 			foreach (Transform c in t) Show(c, depth + 1, sb, named);
+		}
+
+		/// <summary>
+		/// The messages an object's buttons send it: its scripts' Btn… methods that take nothing and do
+		/// something, and OnClick where it listens for taps.
+		/// </summary>
+		static IEnumerable<string> Messages(GameObject go)
+		{
+			foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
+			{
+				if (c is UIEventListener && ((UIEventListener)c).onClick != null) yield return "OnClick";
+				HashSet<string> seen = new HashSet<string>();
+				for (Type x = c.GetType(); x != typeof(MonoBehaviour); x = x.BaseType)
+					foreach (MethodInfo m in x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (m.Name.StartsWith("Btn") && m.GetParameters().Length == 0 && seen.Add(m.Name) && Acts(m)) yield return m.Name;
+			}
+		}
+
+		/// <summary>Whether a method does something: more than return, or than call a method of its own that does nothing.</summary>
+		static bool Acts(MethodBase m)
+		{
+			byte[] il = m.GetMethodBody().GetILAsByteArray();
+			for (int i = 0; i < il.Length; i++)
+			{
+				byte op = il[i];
+				if (op == 0x1F) i++; // ldc.i4.s and its operand
+				else if (op == 0x28 || op == 0x6F) // call, callvirt
+				{
+					MethodBase callee = m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
+					if (!callee.DeclaringType.IsAssignableFrom(m.DeclaringType) || Acts(callee)) return true;
+					i += 4;
+				}
+				// Anything but nop, ldarg.0, ldc.i4.m1 to ldc.i4.8 and ret.
+				else if (op != 0x00 && op != 0x02 && (op < 0x15 || op > 0x1E) && op != 0x2A) return true;
+			}
+			return false;
 		}
 
 		/// <summary>Whether an object, or one under it, lies inside the clip area of the panel above it (outside it NGUI draws nothing).</summary>

@@ -132,7 +132,7 @@ namespace Host
 
 		public static readonly Dictionary<string, Vector3> Positions = WithLadder(new Dictionary<string, Vector3>
 		{
-			// Six stage buttons a page, three by two around the page's centre (the pages sit 200 apart in their grid).
+			// Six stage buttons a page, three by two around the page's centre (the pages, a screen wide, sit 960 apart in their grid).
 			{ "GUIStageSelection.buttonList[0]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[1]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[2]", new Vector3(250, 100, 0) },
 			{ "GUIStageSelection.buttonList[3]", new Vector3(-250, -100, 0) }, { "GUIStageSelection.buttonList[4]", new Vector3(0, -100, 0) }, { "GUIStageSelection.buttonList[5]", new Vector3(250, -100, 0) },
 			{ "GUIStageSelection.buttonList[6]", new Vector3(-250, 100, 0) }, { "GUIStageSelection.buttonList[7]", new Vector3(0, 100, 0) }, { "GUIStageSelection.buttonList[8]", new Vector3(250, 100, 0) },
@@ -229,6 +229,9 @@ namespace Host
 		public static readonly Dictionary<string, Vector3> Colliders = new Dictionary<string, Vector3>
 		{
 			{ "BtnSlide", new Vector3(600, 300, 1) },
+			// A stage page takes taps over the whole screen.
+			{ "GUIStageSelection.pageEasy", new Vector3(960, 640, 1) }, { "GUIStageSelection.pageNormal", new Vector3(960, 640, 1) },
+			{ "GUIStageSelection.pageHard", new Vector3(960, 640, 1) }, { "GUIStageSelection.pageInsane", new Vector3(960, 640, 1) },
 			{ "GameNeurasthenia.perfabCard", new Vector3(100, 140, 1) },
 			{ "GameFindDifferences.UITexturePicA", new Vector3(400, 400, 1) }, { "GameFindDifferences.UITexturePicB", new Vector3(400, 400, 1) },
 			{ "GameFindDifferences.prefabMark/Mark", new Vector3(80, 80, 1) },
@@ -252,7 +255,7 @@ namespace Host
 		/// Placeholders nested as in the scene: the path under the field's owner; the objects on the
 		/// way are made when missing, and fields with one path share its object.
 		/// </summary>
-		public static readonly Dictionary<string, string> Paths = new Dictionary<string, string>
+		public static readonly Dictionary<string, string> Paths = WithStagePages(new Dictionary<string, string>
 		{
 			// The leaderboard's stage list: a draggable list holding a grid of stage icons.
 			{ "GUIGlobalLeaderBoard.stageListSpringPanel", "StageList" }, { "GUIGlobalLeaderBoard.GUIGridStageUIGrid", "StageList/Grid" },
@@ -274,7 +277,14 @@ namespace Host
 			{ "GameFindDifferences.UITexturePicA", "GrpPicA/PicBG" }, { "GameFindDifferences.UITexturePicB", "GrpPicB/PicBG" },
 			// The arcade machine's bubble prefab, whose clones the exit trigger knows by name.
 			{ "GUIArcade.prefabBubble", "stage_bubble" },
-		};
+		});
+
+		// Stage button i stands on its page, Page1 to Page4, six a page.
+		static Dictionary<string, string> WithStagePages(Dictionary<string, string> paths)
+		{
+			for (int i = 0; i < 24; i++) paths["GUIStageSelection.buttonList[" + i + "]"] = "List/Grid/Page" + (i / 6 + 1) + "/buttonList" + i;
+			return paths;
+		}
 
 		/// <summary>
 		/// Children that each placeholder of a field carries, in order: "name:Type[+Type]", then
@@ -298,7 +308,7 @@ namespace Host
 		public static readonly Dictionary<string, string> Values = new Dictionary<string, string>
 		{
 			// A stage button's frame, which a tap must fall in.
-			{ "GUIStageSelection", "frameSize=200 160" },
+			{ "GUIStageSelection", "frameSize=200 160" }, { "GUIStageSelection.uiGridGUIGridMenu", "cellWidth=960" },
 			{ "GameDice.dice[1]", "dice_id=1" }, { "GameDice.dice[2]", "dice_id=2" },
 			// The ghost's moves end in the game's next step.
 			{ "GameGhostLeg.ImgGhost", "callWhenFinished=nextStep,eventReceiver=.." }, { "NU_card.tweenP", "callWhenFinished=flipFinish,eventReceiver=..,duration=0.5" },
@@ -353,6 +363,17 @@ namespace Host
 					belt.callWhenFinished = "destroy";
 					go.AddComponent<GameSushiDestroy>();
 				} },
+			// The stage pages scroll in a panel that shows only the page on the screen.
+			{ "GUIStageSelection.list", (go, i) => go.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640) },
+			// A die rests at its place (pos) beside the others, left to right by its id.
+			{ "DC_dice.pos", (go, i) =>
+				{
+					Transform die = go.transform.parent;
+					go.transform.SetParent(die.parent, false);
+					go.transform.localPosition = new Vector3(-200 + 200 * die.GetComponent<DC_dice>().dice_id, -50, 0);
+				} },
+			// An egg's clone slides from the middle to the place that the game gives its tween.
+			{ "GameEmoji.prefabEmoji", (go, i) => go.AddComponent<TweenPosition>() },
 			// The notes scroll down a panel that shows only what is on the screen.
 			{ "GameMusic_Tap.patternsList", (go, i) => go.transform.parent.gameObject.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 960, 640) },
 			// A word's sprite names it; the words follow the order of the game's colours.

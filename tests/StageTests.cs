@@ -13,7 +13,7 @@ namespace Tests
 			run.Do("mouse " + (int)(480 + p.x) + " " + (int)(320 + p.y), "click Page" + (i / 6 + 1) + " OnClick");
 		}
 
-		/// <summary>Drags the stage list by dx pixels (200 a page) and lets it settle.</summary>
+		/// <summary>Drags the stage list by dx pixels (960 a page, the screen's width) and lets it settle.</summary>
 		static void Swipe(Run run, int dx)
 		{
 			run.Do("mouse 600 320 down", "mouse " + (600 + dx) + " 320", "mouse " + (600 + dx) + " 320 up", "wait 1");
@@ -53,11 +53,11 @@ namespace Tests
 				Assert.False(Shown(run, "GUIStageName"));
 
 				// The swipe hint goes with the first swipe; the next page's goal bar rises for an Easy player.
-				Swipe(run, -200);
+				Swipe(run, -960);
 				Assert.False(Shown(run, "dragTur"));
 				Assert.Equal("dot_active", run.Find<UISprite>("dot1").spriteName);
 				Assert.Equal(39f, run.Find<Transform>("ImgGoalBar0").localPosition.y, 3);
-				Swipe(run, 200);
+				Swipe(run, 960);
 				Assert.Equal("dot_active", run.Find<UISprite>("dot0").spriteName);
 
 				Tap(run, 0);
@@ -127,7 +127,7 @@ namespace Tests
 				run.Do("wait 1");
 				for (int i = 0; i < 24; i++)
 				{
-					if (i > 0 && i % 6 == 0) Swipe(run, -200);
+					if (i > 0 && i % 6 == 0) Swipe(run, -960);
 					Tap(run, i);
 					Assert.Equal("Stage " + (i + 1), run.Find<UILabel>("lblStage").text);
 					Assert.Equal(GameUtil.GetInstance().gameList[i], (int)GameUtil.GetInstance().gameLevel);
@@ -146,8 +146,8 @@ namespace Tests
 			{
 				ShopUtil.GetInstance().AddCoins(coins);
 				run.Do("wait 1");
-				Swipe(run, -200);
-				Swipe(run, 200);
+				Swipe(run, -960);
+				Swipe(run, 960);
 				Tap(run, 1);
 				string title = coins < 200 ? "Dialog_not_enough_cheats_title" : "Dialog_stage_selection_unlock_title";
 				Assert.Equal(Localization.instance.Get(title), NativeDialogs.Instance.Pending.Title);
@@ -189,7 +189,7 @@ namespace Tests
 				Assert.True(Sprite(run, lastOfPage + 2, "unlock").enabled);
 				Assert.Equal(new[] { tier < PlayerLevel.Normal, tier < PlayerLevel.Hard, tier < PlayerLevel.Insane },
 					new[] { "img3s", "img10s", "imgInsaneS" }.Select(n => Shown(run, n)));
-				Swipe(run, -200 * (int)tier);
+				Swipe(run, -960 * (int)tier);
 				Assert.Equal(-39f, run.Find<Transform>("ImgGoalBar" + ((int)tier - 1)).localPosition.y, 3);
 			}
 		}
@@ -237,8 +237,8 @@ namespace Tests
 			using (Run run = new Run("UI_GameSelection"))
 			{
 				run.Do("wait 1");
-				Swipe(run, -200);
-				Swipe(run, 200);
+				Swipe(run, -960);
+				Swipe(run, 960);
 				Tap(run, 0);
 				run.Do("click GUIStageName BtnHomeClicked", "wait 3");
 				Assert.True(Shown(run, "GUIStageSelection"));
