@@ -198,6 +198,8 @@ namespace Host
 		/// <summary>Whether a method does something: more than return, or than call a method of its own that does nothing.</summary>
 		static bool Acts(MethodBase m)
 		{
+			// An abstract method's overrides may act.
+			if (m.GetMethodBody() == null) return true;
 			byte[] il = m.GetMethodBody().GetILAsByteArray();
 			for (int i = 0; i < il.Length; i++)
 			{
