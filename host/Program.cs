@@ -169,7 +169,8 @@ namespace Host
 			Renderer renderer = t.gameObject.GetComponents<Renderer>().FirstOrDefault();
 			// A model whose faces the scene lays out shows only the face turned to the viewer; another object its turn on the screen.
 			FaceLayout faces = t.gameObject.GetComponents<FaceLayout>().FirstOrDefault();
-			if (faces == null && Math.Round(t.localEulerAngles.z) % 360 != 0) sb.Append(" turn ").Append(Math.Round(t.localEulerAngles.z));
+			double turn = Math.Round(t.localEulerAngles.z);
+			if (faces == null && turn % 360 != 0) sb.Append(" turn ").Append(turn);
 			int facing = faces != null ? faces.Facing() : -1;
 			string[] materials = renderer == null ? new string[0] : renderer.materials.Where((m, k) => m != null && !string.IsNullOrEmpty(m.name) && (faces == null || k == facing)).Select(m => m.name).ToArray();
 			if (materials.Length > 0) sb.Append(" (").Append(string.Join(", ", materials)).Append(')');
@@ -198,9 +199,10 @@ namespace Host
 		/// <summary>Whether a method does something: more than return, or than call a method of its own that does nothing.</summary>
 		static bool Acts(MethodBase m)
 		{
+			MethodBody body = m.GetMethodBody();
 			// An abstract method's overrides may act.
-			if (m.GetMethodBody() == null) return true;
-			byte[] il = m.GetMethodBody().GetILAsByteArray();
+			if (body == null) return true;
+			byte[] il = body.GetILAsByteArray();
 			for (int i = 0; i < il.Length; i++)
 			{
 				byte op = il[i];

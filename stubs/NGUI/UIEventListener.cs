@@ -31,8 +31,9 @@ public class UIEventListener : MonoBehaviour
 
 	bool UnderMouse()
 	{
+		Camera cam = Camera.main;
 		RaycastHit hit;
-		return Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject == gameObject;
+		return cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject == gameObject;
 	}
 
 	public static UIEventListener Get(GameObject go)
