@@ -225,10 +225,15 @@ namespace Tests
 					Assert.True(Leaderboard(run));
 				}
 			});
-			using (Run run = new Run("GameWhackAMole"))
+			using (Run run = new Run())
 			{
+				// A failed game first, so the next interstitial is due; it waits while the sign-in is offered.
+				run.Do("wait 4");
+				Finish(Level.Nose, 11, Grade.F);
+				Assert.True(Until(run, () => Active(run, "objFailShadow")));
 				Finish(Level.WhackAMole, 20, Grade.E);
 				Assert.True(Leaderboard(run));
+				Assert.Equal(0, InterstitialAd.ShowCount);
 				Assert.Equal("Player r8-top", Text(run, "lblRank1Name"));
 				Assert.Equal("1000pts", Text(run, "lblRank1Score"));
 				Assert.Equal("20pts", Text(run, "lblMyScore"));

@@ -42,6 +42,9 @@ public class GUIResultLeaderboard : MonoBehaviour {
 	}
 
 	void Start () {
+		// Read before the login prompt below sets isShowedFacebookDialog, so the ad check matches
+		// the visit on which that prompt may open.
+		bool isLoginPromptVisit = !gameUtil.GetGameUtilIsPlayed(gameUtil.gameList[1]) && !gameUtil.isShowedFacebookDialog;
 		// load global top record
 		DisplayGlobalTopRecord ();
 		// display my score
@@ -108,7 +111,7 @@ public class GUIResultLeaderboard : MonoBehaviour {
 
         // The interstitial ad is skipped only on the visit where the login prompt condition holds,
         // so the ad and that prompt never stack.
-        if (!gameUtil.GetGameUtilIsPlayed(gameUtil.gameList[1]) && !gameUtil.isShowedFacebookDialog) 
+        if (isLoginPromptVisit) 
         { }
         else
         {
@@ -580,6 +583,7 @@ public class GUIResultLeaderboard : MonoBehaviour {
 
 		if (result.Error != null) {
 			Debug.Log (result.Error);
+			ShareSocreResult (false);
 		} else {
 			// RawResult is searched for the permission name as text; if it is absent, publish
 			// permission is requested before posting.
