@@ -129,7 +129,9 @@ namespace Tests
 				run.Do("click scrollBarMusic set_scrollValue 0.6");
 				Assert.Equal(0.6f, PrefsUtil.GetFloat("msv"), 3);
 				Assert.Equal(0.5f, audio.volume, 3);
-				run.Do("click GUISettings BtnMusicClicked", "click scrollBarMusic set_scrollValue 0.8", "click scrollBarSoundEffect set_scrollValue 0.3");
+				run.Do("click GUISettings BtnMusicClicked");
+				Assert.Equal(0.3f, audio.volume, 3);
+				run.Do("click scrollBarMusic set_scrollValue 0.8", "click scrollBarSoundEffect set_scrollValue 0.3");
 				Assert.Equal(1, PrefsUtil.GetInt("imo", 0));
 				Assert.True(audio.isPlaying);
 				Assert.Equal("txt_on", settings.imgMusicStatuc.spriteName);

@@ -55,7 +55,7 @@ public class GUISettings : MonoBehaviour {
         AudioSource bgAudio = GameObject.Find ("Audio").GetComponent<AudioSource> ();
         if (bgAudio != null && audioUtil.isMusicOn) {
             // Background music plays at half the slider value, for example a 0.8 slider gives 0.4.
-            // The volume is applied only while music is on.
+            // While music is off the volume is applied when it is turned back on.
             bgAudio.volume = 0.5f * audioUtil.musicVolume;
         }
         
@@ -122,6 +122,7 @@ public class GUISettings : MonoBehaviour {
                 // The clip is reassigned before playing, since the source may have held a
                 // different track.
                 bgAudio.clip = commonBGM;
+                bgAudio.volume = 0.5f * audioUtil.musicVolume;
                 bgAudio.Play();
 			} else {
 				imgMusicStatuc.spriteName = imgOffName;
