@@ -177,6 +177,8 @@ namespace Tests
 				Assert.Equal("ZH-HK", Localization.instance.currentLanguage);
 				Assert.NotEqual(english, GameDataUtil.GetInstance().gameDataList[0].description);
 				Assert.Equal("txt_facebook_login_ZH-HK", again.Find<GUIMainMenu>().imgFacebook.spriteName);
+				MainController controller = again.Find<MainController>();
+				Assert.Same(controller.fntChinese, controller.fntReference.replacement);
 			}
 		}
 

@@ -84,8 +84,8 @@ public class MainController : MonoBehaviour
 	
 	private void InitLanguage()
 	{
-		// The device language is read only on first run; once "lan" is saved it is not checked
-		// again. Anything other than "tc" or "sc" gives EN-US.
+		// The device language is read only on first run; once "lan" is saved, later launches only
+		// set the saved language's font. Anything other than "tc" or "sc" gives EN-US.
 		if(!PrefsUtil.HasKey("lan"))
 		{
 			string language = "EN-US";
@@ -113,6 +113,16 @@ public class MainController : MonoBehaviour
 			
 			Localization.instance.currentLanguage = language;            
 			PrefsUtil.SaveValue("lan", language);
+		}
+		else
+		{
+			// The font replacement is not kept between launches, so a saved Chinese language
+			// sets it again.
+			string language = PrefsUtil.GetString("lan");
+			if((language == "ZH-HK" || language == "ZH-CN") && fntReference != null && fntChinese != null)
+			{
+				fntReference.replacement = fntChinese;
+			}
 		}
 	}
 	
