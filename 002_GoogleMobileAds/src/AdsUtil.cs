@@ -101,10 +101,11 @@ public class AdsUtil {
 	public void CacheInterstitial() {
 		if (displayAds) {
 			if (interstitialAd != null) {
-				// Handlers are taken off the old ad before it is replaced so a discarded ad cannot
-				// fire callbacks.
+				// Handlers are taken off the old ad and it is destroyed before it is replaced, so a
+				// discarded ad cannot fire callbacks or keep its native resources.
 				interstitialAd.OnAdLoaded -= InterstitialLoaded;
 				interstitialAd.OnAdClosed -= InterstitialClosed;
+				interstitialAd.Destroy();
 			}
 			if (isTablet) {
 				interstitialAd = new GoogleMobileAds.Api.InterstitialAd("YOUR_TABLET_INTERSTITIAL_AD_UNIT_ID");
