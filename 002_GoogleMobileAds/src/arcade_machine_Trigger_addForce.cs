@@ -14,9 +14,10 @@ public class arcade_machine_Trigger_addForce : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider other){
-		// Any collider staying in the zone is pushed every physics step; one without a Rigidbody
-		// makes GetComponent return null here.
+		// Any collider with a Rigidbody staying in the zone is pushed every physics step.
 		Rigidbody rb = other.gameObject.GetComponent<Rigidbody> ();
-		rb.AddForce (force);
+		if (rb != null) {
+			rb.AddForce (force);
+		}
 	}
 }
