@@ -57,11 +57,12 @@ namespace Tests
 		}
 
 		// Red turns the picture until the light shows it upright, blue confirms; a pause before
-		// each confirm makes the time longer.
+		// each confirm makes the time longer. A second confirm in the next frame is not taken.
 		[Theory]
-		[InlineData(0f, Grade.S, 9f, 10f)]
-		[InlineData(0.5f, Grade.C, 16.5f, 17.5f)]
-		public void MonalisaTimesFifteenUprightPictures(float pause, Grade grade, float min, float max)
+		[InlineData(0f, 1, Grade.S, 9f, 10f)]
+		[InlineData(0.5f, 1, Grade.C, 16.5f, 17.5f)]
+		[InlineData(0f, 2, Grade.S, 9f, 10f)]
+		public void MonalisaTimesFifteenUprightPictures(float pause, int confirms, Grade grade, float min, float max)
 		{
 			using (Run run = new Run("GameMonalisa"))
 			{
@@ -73,7 +74,9 @@ namespace Tests
 						run.Do("click GameMonalisa BtnRedClicked");
 						Until(run, () => Shown("ImgLightOn"), pic == 0 ? 1.1f : 0.2f);
 					}
-					run.Do(Wait(pause), "click GameMonalisa BtnBlueClicked", "wait 0.25");
+					run.Do(Wait(pause));
+					for (int c = 0; c < confirms; c++) run.Do("click GameMonalisa BtnBlueClicked");
+					run.Do("wait 0.25");
 				}
 				Graded(run, Level.Monalisa, grade, min, max);
 			}

@@ -35,6 +35,7 @@ public class GameMonalisa : GameBase
 	private int[] graphicType;
 	private int currentPic;									
 	private int currentType;
+	private bool isChangingPic;
 	public float GraphicY = 0;
 
 	public GameObject ImgLightOn;
@@ -189,6 +190,7 @@ public class GameMonalisa : GameBase
 	{
 		// wave counts confirmed pictures. The tutorial hint reads it.
 		wave++;
+		isChangingPic = true;
 		AudioUtil.GetInstance().PlaySoundEffect(audioDone);
 		tweenR[currentPic].enabled = true;
 
@@ -238,6 +240,7 @@ public class GameMonalisa : GameBase
 			tweenP.duration = Mathf.Lerp(0.5f , 0.05f, t);
 			tweenP.enabled = true;
 			currentType = graphicType[currentPic];
+			isChangingPic = false;
 			tweenR[currentPic].duration = Mathf.Lerp(0.1f , 0.03f, t);
 			tweenS[currentPic].Reset();
 			tweenS[currentPic].enabled = true;
@@ -330,7 +333,12 @@ public class GameMonalisa : GameBase
 			case 1: //greenBtn
 				break;
 			case 2: //blueBtn
-				// Blue accepts only type 4 (upright). Any other type ends the round.
+				// Blue accepts only type 4 (upright). Any other type ends the round. A press while
+				// the confirmed picture still makes way for the next one is not taken.
+				if(isChangingPic)
+				{
+					break;
+				}
 				if(currentType == 4)
 				{
 					StartCoroutine(nextPic());
@@ -396,6 +404,7 @@ public class GameMonalisa : GameBase
 		isPlaying = false;
 		isCountingTime = false;
 		hasFailed = false;
+		isChangingPic = false;
 
 		waveTimeSpent = 0 * randomInt;
 		wave = 0;
