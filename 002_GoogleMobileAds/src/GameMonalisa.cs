@@ -80,8 +80,9 @@ public class GameMonalisa : GameBase
 				UpdateTimer(lblTimer1, lblTimer2, waveTimeSpent / randomInt);
 			}
 
-			// The light is on only while the current picture is within 5 degrees of upright.
-			if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 && tweenR[currentPic].gameObject.transform.eulerAngles.z > -5)
+			// The light is on only while the current picture is within 5 degrees of upright (angles
+			// read 0 to 360, so just below upright reads above 355).
+			if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 || tweenR[currentPic].gameObject.transform.eulerAngles.z > 355)
 			{
 				ImgLightOn.SetActive(true);
 			}
@@ -271,7 +272,7 @@ public class GameMonalisa : GameBase
 
 	private void turMove ()
 	{
-		if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 && tweenR[currentPic].gameObject.transform.eulerAngles.z > -5)
+		if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 || tweenR[currentPic].gameObject.transform.eulerAngles.z > 355)
 		{
 			ImgHandClick.transform.localPosition = new Vector3(tutorialPos[1].localPosition.x,tutorialPos[1].localPosition.y,tutorialPos[1].localPosition.z);
 		}
