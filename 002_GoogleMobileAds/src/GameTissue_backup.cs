@@ -53,10 +53,10 @@ public class GameTissue_backup: GameBase
 	{
 		if(isCountingTime)
 		{
-			// Stores plain seconds with no multiplier. The literal 8 ends the round regardless of
-			// maxTime, and maxTime only sets the countdown shown.
+			// Stores plain seconds with no multiplier. The round ends when the countdown from
+			// maxTime reaches zero.
 			waveTimeSpent += Time.deltaTime;
-			if(waveTimeSpent < 8)
+			if(waveTimeSpent < maxTime)
 			{
 				UpdateTimer(lblTimer1, lblTimer2, (maxTime-waveTimeSpent));
 				movingLine();
@@ -120,7 +120,7 @@ public class GameTissue_backup: GameBase
         {
             if (iPhoneInput.touchCount > 0)
             {
-                if (iPhoneInput.GetTouch(0).phase == iPhoneTouchPhase.Began )
+                if (iPhoneInput.GetTouch(0).phase == iPhoneTouchPhase.Moved )
                 {
                     // construct a ray from the current touch coordinates
                     ray = mainCamera.ScreenPointToRay(iPhoneInput.GetTouch(0).position);
@@ -219,6 +219,7 @@ public class GameTissue_backup: GameBase
 		base.RestartGame();
 		isPlaying = false;
 		isCountingTime = false;
+		isEndGame = false;
 		waveTimeSpent = 0.0f;
 		wave = 0;
 		UpdateTimer(lblTimer1, lblTimer2, maxTime);
