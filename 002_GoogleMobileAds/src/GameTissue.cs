@@ -299,6 +299,7 @@ public class GameTissue: GameBase
 		base.RestartGame();
 		isPlaying = false;
 		isCountingTime = false;
+		isEndGame = false;
 		
 		// The int overload of Random.Range excludes its max, so the multiplier is between 1 and
 		// 9998 and never 0. Nonzero matters because every time read divides by it.
