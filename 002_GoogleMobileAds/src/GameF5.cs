@@ -45,9 +45,8 @@ public class GameF5 : GameBase {
             // Time is kept scaled by randomInt; the display divides it back to seconds.
             waveTimeSpent += Time.deltaTime * randomInt;
 
-            // The cutoff is a fixed 8 s, not maxTime; if maxTime changes the countdown will no
-            // longer reach zero at the end.
-            if (waveTimeSpent < 8 * randomInt) {
+            // The round ends when the countdown from maxTime reaches zero.
+            if (waveTimeSpent < maxTime * randomInt) {
                 UpdateTimer3(lblTime1, lblTime2, maxTime - (waveTimeSpent / randomInt));
             } else {
                 UpdateTimer3(lblTime1, lblTime2, 0);
