@@ -46,7 +46,7 @@ public class GamePiano : GameBase {
 	void Update() {
 		
 		if (isCountingTime) {
-			
+			waveTimeSpent += Time.deltaTime * randomInt;
 		}
 		
 	}
