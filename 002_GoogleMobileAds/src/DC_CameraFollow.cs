@@ -10,7 +10,8 @@ public class DC_CameraFollow : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Keeps the camera 700 above the target and at z 1200; x is always 0.
-		transform.localPosition = new Vector3(0f, target.transform.localPosition.y + 700f, 1200f);
+		// While following, keeps the camera 700 above the target and at z 1200; x is always 0.
+		if (isFollowing)
+			transform.localPosition = new Vector3(0f, target.transform.localPosition.y + 700f, 1200f);
 	}
 }
