@@ -36,14 +36,14 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(false, 21, Grade.S)]
-		[InlineData(true, 11, Grade.B)]
+		[InlineData(false, 20, Grade.S)]
+		[InlineData(true, 10, Grade.B)]
 		public void SausageSticksWhenBothHandsHitInTheZone(bool sometimesOneHand, int sticks, Grade grade)
 		{
 			using (Run run = new Run("GameSausageStick_2"))
 			{
 				Transform sausage = Obj("SpriteSausage").transform;
-				for (int i = 0; i < 21; i++)
+				for (int i = 0; i < 20; i++)
 				{
 					Until(run, () => sausage.localPosition.y < 90 && sausage.localPosition.y > -90);
 					if (sometimesOneHand && i % 2 == 1) run.Do("click GameSausage_Stick BtnRedClicked");

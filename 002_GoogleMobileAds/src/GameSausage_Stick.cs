@@ -108,7 +108,7 @@ public class GameSausage_Stick : GameBase {
 		chef.material = chefFace[0];
 		// Each game runs sausageAmount (20) sausages. Travel time drops by 0.1 s per sausage from
 		// 2 s while it is above 0.5 s.
-		if (sausageLost > 0) {
+		if (sausageLost > 1) {
 			
 			if (movingSpeed > 0.5f) {
 				movingSpeed -= speedAcceleration;
@@ -380,7 +380,8 @@ public class GameSausage_Stick : GameBase {
 		
 		isPlayingLeftHandAnimation = false;
 		isPlayingRightHandAnimation = false;
-		// sausageLost counts down from sausageAmount, and the game ends when it reaches zero.
+		// sausageLost counts down from sausageAmount as each sausage finishes its run, and the
+		// game ends when the last one has run.
 		sausageLost = sausageAmount;
 		sausageScript.spriteName = "sausage";
 		SpriteSausage.transform.localScale = new Vector3(396f,130f,0f);
