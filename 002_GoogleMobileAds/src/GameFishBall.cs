@@ -161,7 +161,8 @@ public class GameFishBall : GameBase {
     /// <summary> Actual Fish Icon Generate </summary>
     private void AddColumn(int columnId) {
         float bottomY = shapeBottomY;
-        // Builds a stack of cols - 1 body pieces with a top piece (shape2) above them.
+        // Builds a stack of cols - 1 body pieces (shape1), each with its edge (shape3) along its
+        // bottom, and a top piece (shape2) above them.
         int cols = patterns[Wave[currentWave], columnId];       // the number of fish icon
         for (int i = 0; i < cols - 1; i++) {
             GameObject go = (GameObject)Instantiate(shape3Prefab);
@@ -172,11 +173,11 @@ public class GameFishBall : GameBase {
             obj.transform.localScale = new Vector3(shape1Prefab.transform.localScale.x, shape1Prefab.transform.localScale.y, shape1Prefab.transform.localScale.z);
             if (i == 0) {
                 bottomY = shapeBottomY;
-                go.transform.localPosition = new Vector3(positionXs[columnId], bottomY - shape1Prefab.transform.localScale.y * 0.5f, 0f);
             } else {
                 // Each piece overlaps the one below by one unit, so the pieces join without gaps.
                 bottomY = shapeBottomY + (shape1Prefab.transform.localScale.y - 1) * i;
             }
+            go.transform.localPosition = new Vector3(positionXs[columnId], bottomY - shape1Prefab.transform.localScale.y * 0.5f, 0f);
             obj.transform.localPosition = new Vector3(positionXs[columnId], bottomY, 0f);
             shapeObjs.Add(obj); shapeObjs.Add(go);
         }
