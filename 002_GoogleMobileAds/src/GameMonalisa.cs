@@ -35,6 +35,7 @@ public class GameMonalisa : GameBase
 	private int[] graphicType;
 	private int currentPic;									
 	private int currentType;
+	private bool isChangingPic;
 	public float GraphicY = 0;
 
 	public GameObject ImgLightOn;
@@ -79,8 +80,9 @@ public class GameMonalisa : GameBase
 				UpdateTimer(lblTimer1, lblTimer2, waveTimeSpent / randomInt);
 			}
 
-			// The light is on only while the current picture is within 5 degrees of upright.
-			if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 && tweenR[currentPic].gameObject.transform.eulerAngles.z > -5)
+			// The light is on only while the current picture is within 5 degrees of upright (angles
+			// read 0 to 360, so just below upright reads above 355).
+			if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 || tweenR[currentPic].gameObject.transform.eulerAngles.z > 355)
 			{
 				ImgLightOn.SetActive(true);
 			}
@@ -189,6 +191,7 @@ public class GameMonalisa : GameBase
 	{
 		// wave counts confirmed pictures. The tutorial hint reads it.
 		wave++;
+		isChangingPic = true;
 		AudioUtil.GetInstance().PlaySoundEffect(audioDone);
 		tweenR[currentPic].enabled = true;
 
@@ -238,6 +241,7 @@ public class GameMonalisa : GameBase
 			tweenP.duration = Mathf.Lerp(0.5f , 0.05f, t);
 			tweenP.enabled = true;
 			currentType = graphicType[currentPic];
+			isChangingPic = false;
 			tweenR[currentPic].duration = Mathf.Lerp(0.1f , 0.03f, t);
 			tweenS[currentPic].Reset();
 			tweenS[currentPic].enabled = true;
@@ -268,7 +272,7 @@ public class GameMonalisa : GameBase
 
 	private void turMove ()
 	{
-		if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 && tweenR[currentPic].gameObject.transform.eulerAngles.z > -5)
+		if( tweenR[currentPic].gameObject.transform.eulerAngles.z < 5 || tweenR[currentPic].gameObject.transform.eulerAngles.z > 355)
 		{
 			ImgHandClick.transform.localPosition = new Vector3(tutorialPos[1].localPosition.x,tutorialPos[1].localPosition.y,tutorialPos[1].localPosition.z);
 		}
@@ -330,7 +334,12 @@ public class GameMonalisa : GameBase
 			case 1: //greenBtn
 				break;
 			case 2: //blueBtn
-				// Blue accepts only type 4 (upright). Any other type ends the round.
+				// Blue accepts only type 4 (upright). Any other type ends the round. A press while
+				// the confirmed picture still makes way for the next one is not taken.
+				if(isChangingPic)
+				{
+					break;
+				}
 				if(currentType == 4)
 				{
 					StartCoroutine(nextPic());
@@ -396,6 +405,7 @@ public class GameMonalisa : GameBase
 		isPlaying = false;
 		isCountingTime = false;
 		hasFailed = false;
+		isChangingPic = false;
 
 		waveTimeSpent = 0 * randomInt;
 		wave = 0;
