@@ -12,7 +12,8 @@ public class TC_CameraFollow : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-        // Follows the target only on x, so height and depth stay where they were set.
-        gameObject.transform.position = new Vector3(target.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
+        // While following, follows the target only on x, so height and depth stay where they were set.
+        if (isFollowing)
+            gameObject.transform.position = new Vector3(target.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
 	}
 }
