@@ -323,6 +323,10 @@ namespace Tests
 					Assert.NotEqual("Leaderboard_my_bar", board.globalRows[0].spriteBarBG.spriteName);
 					Assert.Equal(new[] { "1 Player menu-fb-me 25pts", "2 Menu A 20pts" }, Rows(board.friendRows, 2));
 					Assert.False(board.btnFacebookLogin.activeSelf);
+					// Stage 2, where no friend has a score: the friend rows leave the list.
+					run.Do("mouse 480 320 down", "mouse 280 320", "mouse 280 320 up", "wait 1");
+					Assert.Equal(2, board.currentStage);
+					Assert.DoesNotContain(board.friendRows, b => b.transform.parent == board.GUIGridFriendUIGrid.transform);
 				}
 			});
 		}

@@ -314,7 +314,7 @@ public class APIUtil {
 				if (www.error == null) {
 					if (www.text != string.Empty) {
 						JSONNode jsonData = JSON.Parse(www.text);
-						if (jsonData != null && jsonData.Count > 0) {
+						if (jsonData != null) {
 							System.Collections.Generic.List<RankItem> rankItemList = new System.Collections.Generic.List<RankItem>();
 							string playerId = string.Empty;
 							string facebookId = string.Empty;
@@ -374,7 +374,7 @@ public class APIUtil {
 			if (www.error == null) {
 				if (www.text != string.Empty) {
 					JSONNode jsonData = JSON.Parse(www.text);
-					if (jsonData != null && jsonData.Count > 0) {
+					if (jsonData != null) {
 						System.Collections.Generic.List<RankItem> rankItemList = new System.Collections.Generic.List<RankItem>();
 						string playerId = string.Empty;
 						string facebookId = string.Empty;

@@ -143,7 +143,7 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 
 	public void DisplayGlobalRankList(List<RankItem> rankItemList)
 	{
-		if (rankItemList != null && rankItemList.Count > 0)
+		if (rankItemList != null)
 		{
 			string facebookID = string.Empty;
 			string imageURL = string.Empty;
@@ -232,7 +232,7 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 
 	public void DisplayFriendsRankList(List<RankItem> rankItemList)
 	{
-		if (rankItemList != null && rankItemList.Count > 0)
+		if (rankItemList != null)
 		{
 			GUIGLB_bar bar;
 			string facebookID = string.Empty;
