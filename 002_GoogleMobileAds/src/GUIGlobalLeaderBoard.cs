@@ -201,7 +201,11 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 						bar.spriteBarBG.spriteName = "Leaderboard_bar";
 				}
 				else
+				{
 					bar.ImgPhoto.mainTexture = imgPhoto;
+					if (bar.spriteBarBG.spriteName == "Leaderboard_my_bar")
+						bar.spriteBarBG.spriteName = "Leaderboard_bar";
+				}
 			}
 			if (howMany < globalRows.Length)
 			{
@@ -284,7 +288,11 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 						bar.spriteBarBG.spriteName = "Leaderboard_bar";
 				}
 				else
+				{
 					bar.ImgPhoto.mainTexture = imgPhoto;
+					if (bar.spriteBarBG.spriteName == "Leaderboard_my_bar")
+						bar.spriteBarBG.spriteName = "Leaderboard_bar";
+				}
 			}
 			if (howMany < friendRows.Length)
 			{
