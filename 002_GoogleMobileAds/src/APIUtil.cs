@@ -435,7 +435,7 @@ public class APIUtil {
 		string path = "https://graph.facebook.com/" + facebookId + "/picture";
 		WWW www = new WWW(path);
 		yield return www;  
-		if (www != null) {
+		if (www != null && www.error == null) {
 			if (www.texture != null) {
 				if (imgPicture != null) {
 					imgPicture.mainTexture = www.texture;
@@ -449,7 +449,7 @@ public class APIUtil {
 		if (imageUrl != null && imageUrl != string.Empty) {
 			WWW www = new WWW(imageUrl);
 			yield return www;  
-			if (www != null) {
+			if (www != null && www.error == null) {
 				if (www.texture != null) {
 					if (imgPicture != null) {
 						imgPicture.mainTexture = www.texture;
