@@ -809,6 +809,16 @@ public class GameUtil
                     {
                         GameUtilScoreAllUnit[i] = string.Empty;
                     }
+                    // As above, without saved played flags a game counts as played when its score is
+                    // above 0.
+                    if (isPlayed == null)
+                    {
+                        isPlayed = new bool[points.Length];
+                        for (int i = 0; i < points.Length; i++)
+                        {
+                            isPlayed[i] = points[i] > 0;
+                        }
+                    }
                     GameUtilIsPlayed = new bool[levelCount];
                     for (int i = 0; i < isPlayed.Length; i++)
                     {
