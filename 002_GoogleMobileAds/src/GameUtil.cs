@@ -835,7 +835,7 @@ public class GameUtil
                     }
                     for (int i = scores.Length; i < levelCount; i++)
                     {
-                        GameUtilisRoomLock[i] = 0;
+                        GameUtilisRoomLock[i] = 1;
                     }
 
                     //安裝後首次
