@@ -212,10 +212,10 @@ public class GameBase : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows whole seconds and hundredths, e.g. 3.457 gives "3.45"; only the whole part is clamped
-	/// at zero, so a negative time can still give a negative hundredths value.
+	/// Shows whole seconds and hundredths, e.g. 3.457 gives "3.45"; a time below zero shows "0.00".
 	/// </summary>
 	protected void RefreshTimer(UILabel lblTimer, float timeToPlay) {
+		if (timeToPlay < 0) timeToPlay = 0;
 		int minutes = Mathf.FloorToInt (timeToPlay);
 		int seconds = Mathf.FloorToInt (timeToPlay * 100 - minutes * 100);
 		if (minutes < 0) minutes = 0;
