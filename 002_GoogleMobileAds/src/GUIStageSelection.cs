@@ -230,6 +230,10 @@ public class GUIStageSelection : MonoBehaviour {
 			dot [3].spriteName = "dot_inactive";
 			break;
 		}
+		// Update acts only on a change of the centered page, so the stored page's goal bar and pass
+		// dialog are set here.
+		updateGoalBar ();
+		ShowPassRequestDialog ();
 
 		isDisplayingTutorial = false;
 		// The hint shows only for a fresh player: first stage never played, second stage still
