@@ -143,7 +143,7 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 
 	public void DisplayGlobalRankList(List<RankItem> rankItemList)
 	{
-		if (rankItemList != null && rankItemList.Count > 0)
+		if (rankItemList != null)
 		{
 			string facebookID = string.Empty;
 			string imageURL = string.Empty;
@@ -201,7 +201,11 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 						bar.spriteBarBG.spriteName = "Leaderboard_bar";
 				}
 				else
+				{
 					bar.ImgPhoto.mainTexture = imgPhoto;
+					if (bar.spriteBarBG.spriteName == "Leaderboard_my_bar")
+						bar.spriteBarBG.spriteName = "Leaderboard_bar";
+				}
 			}
 			if (howMany < globalRows.Length)
 			{
@@ -232,7 +236,7 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 
 	public void DisplayFriendsRankList(List<RankItem> rankItemList)
 	{
-		if (rankItemList != null && rankItemList.Count > 0)
+		if (rankItemList != null)
 		{
 			GUIGLB_bar bar;
 			string facebookID = string.Empty;
@@ -284,7 +288,11 @@ public class GUIGlobalLeaderBoard : MonoBehaviour
 						bar.spriteBarBG.spriteName = "Leaderboard_bar";
 				}
 				else
+				{
 					bar.ImgPhoto.mainTexture = imgPhoto;
+					if (bar.spriteBarBG.spriteName == "Leaderboard_my_bar")
+						bar.spriteBarBG.spriteName = "Leaderboard_bar";
+				}
 			}
 			if (howMany < friendRows.Length)
 			{

@@ -809,6 +809,16 @@ public class GameUtil
                     {
                         GameUtilScoreAllUnit[i] = string.Empty;
                     }
+                    // As above, without saved played flags a game counts as played when its score is
+                    // above 0.
+                    if (isPlayed == null)
+                    {
+                        isPlayed = new bool[points.Length];
+                        for (int i = 0; i < points.Length; i++)
+                        {
+                            isPlayed[i] = points[i] > 0;
+                        }
+                    }
                     GameUtilIsPlayed = new bool[levelCount];
                     for (int i = 0; i < isPlayed.Length; i++)
                     {
@@ -825,7 +835,7 @@ public class GameUtil
                     }
                     for (int i = scores.Length; i < levelCount; i++)
                     {
-                        GameUtilisRoomLock[i] = 0;
+                        GameUtilisRoomLock[i] = 1;
                     }
 
                     //安裝後首次
