@@ -56,14 +56,18 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(0f, false, 35f, Grade.S)]
-		[InlineData(2f, true, 1056f, Grade.C)]
+		[InlineData(0f, false, 26f, Grade.S)]
+		[InlineData(2f, true, 1048f, Grade.C)]
 		public void HopscotchRetracesThePathEachWave(float pause, bool slip, float score, Grade grade)
 		{
 			using (Run run = new Run("GameHopscotch"))
 			{
+				Func<int, string> step = i => Obj("Grid" + i).transform.childCount == 2 ? "BtnBlueClicked" : "BtnRedClicked";
 				// A press before Go is not taken.
 				run.Do("click GameHopscotch BtnRedClicked", "wait 2.2");
+				// The replay clears the path laid so far, single squares too.
+				run.Do("click GameHopscotch " + step(0), "wait 0.1", "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked", "wait 2.2");
+				Assert.Equal(1, Obj("Hopscotch").transform.childCount);
 				for (int w = 0; w < 6; w++)
 				{
 					if (slip && w == 3)
@@ -72,8 +76,9 @@ namespace Tests
 						run.Do("click GameHopscotch " + (Obj("Grid0").transform.childCount == 2 ? "BtnRedClicked" : "BtnBlueClicked"), "wait 0.2");
 						Assert.Equal(Vector3.zero, Obj("character").transform.localPosition);
 					}
+					// A press in the frame the path is done waits for the next square.
 					for (int i = 0; i <= w; i++)
-						run.Do("click GameHopscotch " + (Obj("Grid" + i).transform.childCount == 2 ? "BtnBlueClicked" : "BtnRedClicked"));
+						run.Do("click GameHopscotch " + step(i) + (i == w ? "+BtnRedClicked+BtnBlueClicked" : ""));
 					run.Do("wait " + pause);
 				}
 				AssertResult(run, Level.Hopscotch, score, grade);

@@ -100,8 +100,8 @@ public class GameHopscotch : GameBase
 		Quaternion rotation = Quaternion.identity;
 		rotation.eulerAngles = Vector3.zero;
 
-		// Single squares are children of Hopscotch directly. Double squares share a tagged parent
-		// so destroyClone can remove both halves at once.
+		// Single squares are children of Hopscotch directly. Double squares share a parent, which
+		// alone carries the "clone" tag so destroyClone removes both halves at once.
 		switch (hopscotchList[wave]) 
 		{
 		case 1:
@@ -119,6 +119,7 @@ public class GameHopscotch : GameBase
 
 			hopscotch.transform.localPosition = vt3;
 			hopscotch.name = "Grid" + wave;
+			hopscotch.tag = "clone";
 
 			StartCoroutine(flashColor(hopscotch, wave));
 			}
@@ -127,8 +128,7 @@ public class GameHopscotch : GameBase
 		//double 
 			{
 			GameObject parentObj = new GameObject();
-			// Only these double-square holders carry the "clone" tag. Single squares are not found
-			// by destroyClone.
+			// The holder carries the "clone" tag, as a single square does, so destroyClone finds it.
 			parentObj.tag = "clone";
 			
 			parentObj.transform.parent = Hopscotch.transform;
@@ -279,6 +279,8 @@ public class GameHopscotch : GameBase
 		{
 			if (wave < (maxWaveCount - 1))
 			{
+				// The clock and the buttons stop until NewWaveAfterShowingScore builds the next square.
+				isCountingTime = false;
 				StartCoroutine(NewWave(true));
 				isPlaying = false;
 			}
@@ -338,8 +340,8 @@ public class GameHopscotch : GameBase
 	void BtnClicked(int num)
 	{
 
-		// The bound check stops input between a finished wave and the next build, while
-		// currentGrid already equals the path length.
+		// isCountingTime is off between a finished wave and the next build, while currentGrid
+		// already equals the path length and the next square does not exist yet.
 		if (isCountingTime && !hasFailed && currentGrid < hopscotchList.Length)
 		{
 			checkbtn (num);
