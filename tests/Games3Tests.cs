@@ -259,16 +259,24 @@ namespace Tests
 			for (int n = Cans(); n > 0; n--) run.Do("click GameShootCan " + Btn[n % 3]);
 		}
 
-		// One shot a standing can, after a delay; twelve waves.
+		// One shot a standing can, after a delay; twelve waves, each wave's time rated as it ends.
 		[Theory]
-		[InlineData(0f, Grade.S, 90f, 120f)]
-		[InlineData(1.6f, Grade.C, 1650f, 1750f)]
-		public void ShootCanAveragesTheTimeToShootEveryCan(float delay, Grade grade, float min, float max)
+		[InlineData(0f, Grade.S, 90f, 120f, "txt_awesome")]
+		[InlineData(1.6f, Grade.C, 1650f, 1750f, "txt_great")]
+		public void ShootCanAveragesTheTimeToShootEveryCan(float delay, Grade grade, float min, float max, string rating)
 		{
 			using (Run run = new Run("GameShootCan"))
 			{
 				run.Do("wait 2.2");
-				for (int wave = 0; wave < 12; wave++) ShootCans(run, delay);
+				for (int wave = 0; wave < 12; wave++)
+				{
+					ShootCans(run, delay);
+					if (wave < 11)
+					{
+						Assert.True(Until(run, () => Shown("scoreObj"), 2f));
+						Assert.Equal(rating, run.Find<UISprite>("imgScore").spriteName);
+					}
+				}
 				Graded(run, Level.ShootCan, grade, min, max);
 			}
 		}

@@ -242,11 +242,11 @@ public class GameShootCan : GameBase
     protected override int CalculateWaveScore()
     {
         int adect = 0;
-        if (waveTimeSpent < 1200f*randomInt)
+        if (waveTimeSpent < 1.2f*randomInt)
         {
             adect = 1;
         }
-        else if (waveTimeSpent < 1800f*randomInt)
+        else if (waveTimeSpent < 1.8f*randomInt)
         {
             adect = 2;
         }
