@@ -11,12 +11,14 @@ public class SC_Can : MonoBehaviour
     public string breakSpriteName;
 
     Vector3 oriScale;
+    float oriPosZ;
     float scaleRange = 1f;
     float currentScaleRange = 1f;
 
     void Start()
     {
         this.oriScale = this.transform.localScale;
+        this.oriPosZ = this.transform.localPosition.z;
         this.gameObject.layer = 9;
     }
 
@@ -24,7 +26,7 @@ public class SC_Can : MonoBehaviour
     {
         // The scale falls from 1 at the starting z to 0.5 once the can is 700 units further along
         // z. Lerp clamps, so the scale never goes below half.
-        currentScaleRange = (transform.localPosition.z - this.oriScale.z) / 700f;
+        currentScaleRange = (transform.localPosition.z - this.oriPosZ) / 700f;
         this.scaleRange = Mathf.Lerp(1f, 0.5f, this.currentScaleRange);
         this.transform.localScale = new Vector3(this.oriScale.x * this.scaleRange, this.oriScale.y * this.scaleRange, this.transform.localScale.z);
     }
