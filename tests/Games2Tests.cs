@@ -140,6 +140,10 @@ namespace Tests
 			{
 				Slice(run, 1, 0, true);
 				AssertFailed(run, "GameVegetable", Text("lv_Vegetable_fail_1") + " 5 " + Text("lv_Vegetable_fail_2"));
+				// A replay whose middle waves first draw 30 and 27 cuts (5 + 30 + 27 = 62 of 63) still starts.
+				Random.InitState(96);
+				Assert.True(System.Threading.Tasks.Task.Run(() => run.Do("click dialogOut BtnReplayClicked")).Wait(5000));
+				Slice(run, 1, 0);
 			}
 		}
 

@@ -367,9 +367,9 @@ public class GameVegetable : GameBase {
 				targetScore [i] = Random.Range (1, 31);
 				w += targetScore [i];
 				
-				// Rerolls until the running sum is below 63, so the last wave gets at least one
-				// cut.
-				while (w >= sum) {
+				// Rerolls until the running sum leaves at least one cut for each later wave, the
+				// last one included.
+				while (w > sum - (targetScore.Length - 1 - i)) {
 					w -= targetScore[i];
 					targetScore[i] = Random.Range (1, 31);
 					w += targetScore [i];
