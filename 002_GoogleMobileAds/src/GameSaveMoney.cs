@@ -155,7 +155,9 @@ public class GameSaveMoney : GameBase
         scriptTweenT.from = moneyStartPos;
         scriptTweenT.to = moneyEndPos;
         scriptTweenT.duration = coinSpeedOfTime;
-        yield return new WaitForSeconds(drawCoinTime);
+        yield return new WaitForSeconds(coinSpeedOfTime - 0.1f);
+        AudioUtil.GetInstance().PlaySoundEffect(insertSound);
+        yield return new WaitForSeconds(drawCoinTime - coinSpeedOfTime + 0.1f);
 
         // Answers are accepted only from here on. Before the last coin has had its drawCoinTime,
         // BtnClicked ignores every press and the wave timer stays still.
@@ -168,8 +170,6 @@ public class GameSaveMoney : GameBase
             currentCoin++;
             StartCoroutine(drawCoin());
         }
-        yield return new WaitForSeconds(coinSpeedOfTime - drawCoinTime - 0.1f);
-        AudioUtil.GetInstance().PlaySoundEffect(insertSound);
     }
 
     /// <summary>
