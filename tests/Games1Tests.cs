@@ -55,6 +55,10 @@ namespace Tests
 				string[] buttons = { "BtnRedClicked", "BtnGreenClicked" };
 				if (pause > 0)
 				{
+					// A replay while a wrong press locks the buttons starts with them unlocked.
+					run.Do("click GameDaMo " + buttons[1 - BottomBrick(run).Colour], "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked");
+					Assert.False(Play.Active(run, "imgCross"));
+					run.Do("wait 2.2");
 					DM_Brick first = BottomBrick(run);
 					run.Do("click GameDaMo " + buttons[1 - first.Colour], "click GameDaMo " + buttons[first.Colour]);
 					Assert.Same(first, BottomBrick(run));

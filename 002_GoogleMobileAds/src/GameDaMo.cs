@@ -214,6 +214,10 @@ public class GameDaMo : GameBase {
 		
 		isCountingTime = false;
 		
+		// StopAllCoroutines above also stops CanHitLater, so its unlock is done here.
+		canHit = true;
+		imgCross.SetActive(false);
+		
 		// Resets only y; x and z keep their scene values.
 		bricksParent.transform.localPosition = new Vector3(bricksParent.transform.localPosition.x, 0f, bricksParent.transform.localPosition.z);
 		
