@@ -125,6 +125,8 @@ namespace Tests
 					int slot = Mathf.RoundToInt(cup.transform.localPosition.x / 250f) + 1;
 					run.Do("click GameCups " + buttons[wave < wins ? slot : (slot + 1) % 3]);
 					if (wave < wins) Assert.True(Play.Until(run, () => !lit()));
+					// The count shown takes in the wave just won.
+					if (wave < wins) Assert.True(Play.Until(run, () => Play.Text(run, "lblTimer1") == (wave + 1).ToString("D3"), 1f));
 				}
 				Assert.True(Play.Result(run));
 				Assert.Equal((int)grade, Play.Grade(Level.Cups));

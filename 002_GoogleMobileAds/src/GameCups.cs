@@ -856,7 +856,8 @@ public class GameCups : GameBase
 		yield return new WaitForSeconds(delayTime[wave]);
 		
 		// The score is stored multiplied by randomInt, so dividing recovers the count of won
-		// waves; e.g. randomInt 37 and totalScore 111 shows "003".
+		// waves, this one included; e.g. randomInt 37 and totalScore 111 shows "003".
+		totalScore += 1*randomInt;
 		lblTimer1.text= string.Format("{0:D3}",(int)totalScore/randomInt);
 		
 		// The last wave index is maxWaveCount-1, so clearing wave 49 ends the game as a win
@@ -1089,7 +1090,6 @@ public class GameCups : GameBase
 		// wave is raised before startCups runs, so startCups reads the previous wave's final slots
 		// through wave-1.
 		wave++;
-		totalScore += 1*randomInt;
 		isPlaying= true;
 		isCountingTime= false;
 		waveTimeSpent= 0;
