@@ -851,7 +851,7 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(delayTime[wave]);
 		
@@ -963,7 +963,7 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(delayTime[wave]);
 		
@@ -1036,7 +1036,7 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(0);		
 	}
