@@ -10,6 +10,15 @@ namespace Tests
 	{
 		static string N(float f) { return f.ToString(CultureInfo.InvariantCulture); }
 
+		/// <summary>GameFootball: moves the held keeper under the nearest uncaught ball, up to 120 catches.</summary>
+		static void Keep(Run run)
+		{
+			FB_Ball next = run.Find<FB_Ball>() == null ? null : Engine.All().SelectMany(g => g.GetComponents<FB_Ball>())
+				.Where(b => !b.IsCatch && b.transform.localPosition.y < 300 && b.transform.localPosition.y > -415)
+				.OrderByDescending(b => b.transform.localPosition.y).FirstOrDefault();
+			if (next != null && int.Parse(Play.Text(run, "lblTimer1")) < 120) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
+		}
+
 		// The keeper follows the nearest uncaught ball up to 120 catches (good) or stays put (poor); three misses end it.
 		[Theory]
 		[InlineData(true)]
@@ -22,12 +31,17 @@ namespace Tests
 				run.Do("wait 8");
 				Assert.True(Play.Active(run, "tutorial") && Play.Active(run, "imgLifes0") && Play.Active(run, "imgLifes2"));
 				run.Do("mouse 480 100 down");
+				Func<bool> third = () => Play.Text(run, "lblWaveSpeedMsg") == "Wave 3" && run.Find<Transform>("lblWaveSpeedMsg").localPosition.z == 0;
+				for (int game = 0; follow && game < 2; game++)
+				{
+					// A replay in the third wave starts again from waves of five and ten balls.
+					Assert.True(Play.Until(run, () => { Keep(run); return third(); }));
+					if (game == 0) run.Do("wait 0.6", "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked", "mouse 480 100 up", "mouse 480 100 down");
+					else Assert.Equal("015", Play.Text(run, "lblTimer1"));
+				}
 				Assert.True(Play.Until(run, () =>
 				{
-					FB_Ball next = run.Find<FB_Ball>() == null ? null : Engine.All().SelectMany(g => g.GetComponents<FB_Ball>())
-						.Where(b => !b.IsCatch && b.transform.localPosition.y < 300 && b.transform.localPosition.y > -415)
-						.OrderByDescending(b => b.transform.localPosition.y).FirstOrDefault();
-					if (follow && next != null && int.Parse(Play.Text(run, "lblTimer1")) < 120) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
+					if (follow) Keep(run);
 					return Engine.CurrentScene == "UI_GameResult";
 				}, 200f));
 				int catches = (int)GameUtil.GetInstance().gameScore;

@@ -119,6 +119,7 @@ public class GameFootball : GameBase {
 		lastBall = null;
 		currentWave = 0;
 		waveBallCount = 5;
+		waveAddBallCount = 5;
 		catchedCount = 0 * randomInt;
 		missedCount = 0 * randomInt;
 
