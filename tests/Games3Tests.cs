@@ -100,8 +100,8 @@ namespace Tests
 
 		// Once the eggs have arrived (the timer runs) the matching ones are pressed after a delay.
 		[Theory]
-		[InlineData(0.1f, Grade.S, 150f, 250f)]
-		[InlineData(0.55f, Grade.E, 640f, 680f)]
+		[InlineData(0.1f, Grade.S, 100f, 200f)]
+		[InlineData(0.55f, Grade.C, 565f, 605f)]
 		public void EmojiAveragesTheTimeToPressTheMatchingEggs(float delay, Grade grade, float min, float max)
 		{
 			using (Run run = new Run("GameEmoji"))

@@ -412,10 +412,10 @@ public class GameEmoji : GameBase {
 
     protected override void SetScore() {
         if (!hasFailed) {
-            // Average ms per scored wave: total time over sameWave, since only the two-of-three
-            // waves add time. A failed run scores the 9999 maximum.
-            gameUtil.gameScore = (int)((totalTimeSpent / randomInt) / sameWave);
-            gameUtil.checkScoreHackForTimer2ms((int)gameUtil.gameScore, totalTimeSpent, randomInt, sameWave);
+            // Average ms per scored wave: total time over sameWave + 1, since the two-of-three
+            // waves and the final all-same wave add time. A failed run scores the 9999 maximum.
+            gameUtil.gameScore = (int)((totalTimeSpent / randomInt) / (sameWave + 1));
+            gameUtil.checkScoreHackForTimer2ms((int)gameUtil.gameScore, totalTimeSpent, randomInt, sameWave + 1);
         } else {
             gameUtil.gameScore = 9999;
         }
