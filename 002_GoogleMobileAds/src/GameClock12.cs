@@ -151,15 +151,6 @@ public class GameClock12 : GameBase
 			float correctLayer1 = 360 - startAngles;
 			float correctLayer2 = 360 - endAngles;
 
-			if(ImgLongHand.transform.eulerAngles.z >= ans)
-			{
-				totalAngles += Mathf.Abs(ImgLongHand.transform.eulerAngles.z - ans);
-			}
-			else
-			{
-				totalAngles += Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z);
-			}
-
 			if(ImgLongHand.transform.eulerAngles.z >= correctLayer2 && ImgLongHand.transform.eulerAngles.z <= correctLayer1)
 			{
 				correct = true;
