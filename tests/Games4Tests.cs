@@ -241,6 +241,11 @@ namespace Tests
 				run.Do("wait 2.2");
 				if (missFirst)
 				{
+					// A replay while the cross shows starts without it.
+					Until(run, () => HandError() > 170);
+					run.Do("click GameClock12 BtnGreenClicked", "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked");
+					Assert.Null(GameObject.Find("ImgCross"));
+					run.Do("wait 2.2");
 					Until(run, () => HandError() > 170);
 					run.Do("click GameClock12 BtnGreenClicked");
 					Assert.True(Obj("ImgCross").activeSelf);

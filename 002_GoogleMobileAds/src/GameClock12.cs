@@ -277,6 +277,7 @@ public class GameClock12 : GameBase
 		isPlaying = false;
 		isCountingTime = false;
 		hasFailed = false;
+		ImgCross.SetActive(false);
 		canPress = false;
 		totalTimeSpent = 0;
 		waveTimeSpent = 0;
