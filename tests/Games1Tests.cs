@@ -10,6 +10,15 @@ namespace Tests
 	{
 		static string N(float f) { return f.ToString(CultureInfo.InvariantCulture); }
 
+		/// <summary>GameFootball: moves the held keeper under the nearest uncaught ball, up to 120 catches.</summary>
+		static void Keep(Run run)
+		{
+			FB_Ball next = run.Find<FB_Ball>() == null ? null : Engine.All().SelectMany(g => g.GetComponents<FB_Ball>())
+				.Where(b => !b.IsCatch && b.transform.localPosition.y < 300 && b.transform.localPosition.y > -415)
+				.OrderByDescending(b => b.transform.localPosition.y).FirstOrDefault();
+			if (next != null && int.Parse(Play.Text(run, "lblTimer1")) < 120) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
+		}
+
 		// The keeper follows the nearest uncaught ball up to 120 catches (good) or stays put (poor); three misses end it.
 		[Theory]
 		[InlineData(true)]
@@ -22,12 +31,17 @@ namespace Tests
 				run.Do("wait 8");
 				Assert.True(Play.Active(run, "tutorial") && Play.Active(run, "imgLifes0") && Play.Active(run, "imgLifes2"));
 				run.Do("mouse 480 100 down");
+				Func<bool> third = () => Play.Text(run, "lblWaveSpeedMsg") == "Wave 3" && run.Find<Transform>("lblWaveSpeedMsg").localPosition.z == 0;
+				for (int game = 0; follow && game < 2; game++)
+				{
+					// A replay in the third wave starts again from waves of five and ten balls.
+					Assert.True(Play.Until(run, () => { Keep(run); return third(); }));
+					if (game == 0) run.Do("wait 0.6", "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked", "mouse 480 100 up", "mouse 480 100 down");
+					else Assert.Equal("015", Play.Text(run, "lblTimer1"));
+				}
 				Assert.True(Play.Until(run, () =>
 				{
-					FB_Ball next = run.Find<FB_Ball>() == null ? null : Engine.All().SelectMany(g => g.GetComponents<FB_Ball>())
-						.Where(b => !b.IsCatch && b.transform.localPosition.y < 300 && b.transform.localPosition.y > -415)
-						.OrderByDescending(b => b.transform.localPosition.y).FirstOrDefault();
-					if (follow && next != null && int.Parse(Play.Text(run, "lblTimer1")) < 120) run.Do("mouse " + N(next.transform.localPosition.x + 480) + " 100");
+					if (follow) Keep(run);
 					return Engine.CurrentScene == "UI_GameResult";
 				}, 200f));
 				int catches = (int)GameUtil.GetInstance().gameScore;
@@ -55,6 +69,10 @@ namespace Tests
 				string[] buttons = { "BtnRedClicked", "BtnGreenClicked" };
 				if (pause > 0)
 				{
+					// A replay while a wrong press locks the buttons starts with them unlocked.
+					run.Do("click GameDaMo " + buttons[1 - BottomBrick(run).Colour], "click GameCommonController BtnPauseClicked", "click dialogPause BtnReplayClicked");
+					Assert.False(Play.Active(run, "imgCross"));
+					run.Do("wait 2.2");
 					DM_Brick first = BottomBrick(run);
 					run.Do("click GameDaMo " + buttons[1 - first.Colour], "click GameDaMo " + buttons[first.Colour]);
 					Assert.Same(first, BottomBrick(run));
@@ -121,6 +139,8 @@ namespace Tests
 					int slot = Mathf.RoundToInt(cup.transform.localPosition.x / 250f) + 1;
 					run.Do("click GameCups " + buttons[wave < wins ? slot : (slot + 1) % 3]);
 					if (wave < wins) Assert.True(Play.Until(run, () => !lit()));
+					// The count shown takes in the wave just won.
+					if (wave < wins) Assert.True(Play.Until(run, () => Play.Text(run, "lblTimer1") == (wave + 1).ToString("D3"), 1f));
 				}
 				Assert.True(Play.Result(run));
 				Assert.Equal((int)grade, Play.Grade(Level.Cups));

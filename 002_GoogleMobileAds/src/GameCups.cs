@@ -851,12 +851,13 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(delayTime[wave]);
 		
 		// The score is stored multiplied by randomInt, so dividing recovers the count of won
-		// waves; e.g. randomInt 37 and totalScore 111 shows "003".
+		// waves, this one included; e.g. randomInt 37 and totalScore 111 shows "003".
+		totalScore += 1*randomInt;
 		lblTimer1.text= string.Format("{0:D3}",(int)totalScore/randomInt);
 		
 		// The last wave index is maxWaveCount-1, so clearing wave 49 ends the game as a win
@@ -962,7 +963,7 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(delayTime[wave]);
 		
@@ -1035,7 +1036,7 @@ public class GameCups : GameBase
 		vt3.y+=100;
 		TweenPosition tween2= TweenPosition.Begin(SpriteCup[cupNum], movingSpeed[wave], vt3);
 		tween2.method= UITweener.Method.EaseInOut;
-		tween.ignoreTimeScale= false;
+		tween2.ignoreTimeScale= false;
 		
 		yield return new WaitForSeconds(0);		
 	}
@@ -1089,7 +1090,6 @@ public class GameCups : GameBase
 		// wave is raised before startCups runs, so startCups reads the previous wave's final slots
 		// through wave-1.
 		wave++;
-		totalScore += 1*randomInt;
 		isPlaying= true;
 		isCountingTime= false;
 		waveTimeSpent= 0;
