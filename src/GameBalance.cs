@@ -22,7 +22,7 @@ public class GameBalance : GameBase
 	float shiftZ = 0f;
 	Quaternion rotation = Quaternion.identity;
 
-	float currentNumber = 0f;
+	float driftFactor = 0f;
 
 	//ไว้เก็บทิศทางการหมุนของตัว dog
 	public int dogTurning = 1;
@@ -82,12 +82,12 @@ public class GameBalance : GameBase
 				rotateZ += ((speedOfAccZ + shiftZ) * Time.deltaTime * speedOfRotateZ) + (dogTurningZ * 1f * Time.deltaTime );
 
 				// After the first 4 s an extra drift pushes away from centre, rising from 1 to 15
-				// deg/s as currentNumber goes from 0 to 1.
+				// deg/s as driftFactor goes from 0 to 1.
 				if(waveTimeSpent > 4f * randomInt){
 					if(rotateZ > 0){
-						rotateZ += Mathf.Lerp (1f,autoMoveRange,currentNumber) * Time.deltaTime;
+						rotateZ += Mathf.Lerp (1f,autoMoveRange,driftFactor) * Time.deltaTime;
 					}else{
-						rotateZ -= Mathf.Lerp (1f,autoMoveRange,currentNumber) * Time.deltaTime;
+						rotateZ -= Mathf.Lerp (1f,autoMoveRange,driftFactor) * Time.deltaTime;
 					}
 				}
 
@@ -149,7 +149,7 @@ public class GameBalance : GameBase
 			yield return new WaitForSeconds(2f);
 			if(!hasFailed){
 				if(waveTimeSpent > 4f * randomInt){
-					currentNumber += 0.1f;
+					driftFactor += 0.1f;
 
 					// Random.Range with ints excludes the upper bound, so the result is 0, 1 or 2,
 					// matching the switch cases.
@@ -191,7 +191,7 @@ public class GameBalance : GameBase
 			TpIndicator[i].Reset();
 			TpIndicator[i].enabled = true;
 		}
-		yield return new WaitForSeconds((float) 23);
+		yield return new WaitForSeconds(23f);
 		StartCoroutine(moleTime());
 	}
 
@@ -288,7 +288,7 @@ public class GameBalance : GameBase
 
 		rotateZ = 0f;
 		shiftZ = 0f;
-		currentNumber = 0f;
+		driftFactor = 0f;
 
 		dogTurning = 1;
 		dogTurningZ = 0f;
