@@ -27,7 +27,7 @@ public class GameBattery : GameBase
 	public UILabel lblPercentage;
 
 	private float percentage = 0;
-	private float currentPercent = 0;
+	private float targetPercent = 0;
 
 	private Vector3 oldDir = Vector3.zero;
 	private Vector3 dir = Vector3.zero;
@@ -77,15 +77,15 @@ public class GameBattery : GameBase
 			// Compares the whole-number shown value with the target. Easing speeds up as time
 			// passes (5 × elapsed seconds per second) and snaps to the target once the integers
 			// match.
-			if((int)(percentage/randomInt) != currentPercent){
-				if(percentage/randomInt < currentPercent){
+			if((int)(percentage/randomInt) != targetPercent){
+				if(percentage/randomInt < targetPercent){
 					percentage += (Time.deltaTime * (5f * (waveTimeSpent/randomInt))) *randomInt;
 				}else{
 					percentage -= (Time.deltaTime * (5f * (waveTimeSpent/randomInt))) *randomInt;
 				}
 
 			}else{
-				percentage = currentPercent*randomInt;
+				percentage = targetPercent*randomInt;
 			}
 
 			// Maps 0–100 % onto y 0–522.
@@ -142,8 +142,8 @@ public class GameBattery : GameBase
 		{
 			// Target charge in percent is shakes per second × 100/45, so 45 shakes per second is
 			// full; e.g. 90 shakes in 4 s gives 50. The result is then floored to a whole percent.
-			currentPercent = Mathf.Clamp((shakeAmount/(waveTimeSpent/randomInt)) * 100/45,0,100);
-			currentPercent = currentPercent - currentPercent % 1;
+			targetPercent = Mathf.Clamp((shakeAmount/(waveTimeSpent/randomInt)) * 100/45,0,100);
+			targetPercent = targetPercent - targetPercent % 1;
 		}
 	}
 	
