@@ -11,7 +11,7 @@ public class GameWhackAMole : GameBase {
 	int wave;
 	
 	bool isCountingTime;
-	float totalTimeSpent;
+	float timeLimit;
 	float waveTimeSpent;
 	
 	public GameObject tutorial;
@@ -82,14 +82,14 @@ public class GameWhackAMole : GameBase {
 			waveTimeSpent += Time.deltaTime*randomInt;
 			
 			
-			// totalTimeSpent is the unscaled 10 s budget. Remaining time is the budget minus the
+			// timeLimit is the unscaled 10 s budget. Remaining time is the budget minus the
 			// descaled elapsed time.
-			if (totalTimeSpent - waveTimeSpent/randomInt > 0) {
-				UpdateTimer3(lblTime1, lblTime2, totalTimeSpent - waveTimeSpent/randomInt);
+			if (timeLimit - waveTimeSpent/randomInt > 0) {
+				UpdateTimer3(lblTime1, lblTime2, timeLimit - waveTimeSpent/randomInt);
 				
 				// With under 0.1 s left, the current mole is retracted. isEndGame makes sure this
 				// happens only once.
-				if (totalTimeSpent - waveTimeSpent/randomInt < 0.1f && !isEndGame) {
+				if (timeLimit - waveTimeSpent/randomInt < 0.1f && !isEndGame) {
 					StartCoroutine(runMole());
 					isEndGame = true;
 				}
@@ -97,8 +97,8 @@ public class GameWhackAMole : GameBase {
 			} else {
 				// Clamps elapsed time to the full 10 s so the display reads exactly zero at the
 				// end.
-				waveTimeSpent = 10f*randomInt;
-				UpdateTimer3(lblTime1, lblTime2, totalTimeSpent - waveTimeSpent/randomInt);
+				waveTimeSpent = timeLimit*randomInt;
+				UpdateTimer3(lblTime1, lblTime2, timeLimit - waveTimeSpent/randomInt);
 				
 				isCountingTime = false;
 				EndGame(true);
@@ -149,7 +149,7 @@ public class GameWhackAMole : GameBase {
 		}
 		
 		// No new mole is raised in the last 0.1 s, and at most maxMole (20) moles rise per game.
-		if (totalTimeSpent - waveTimeSpent/randomInt > 0.1f ) {
+		if (timeLimit - waveTimeSpent/randomInt > 0.1f ) {
 			if(amountMole<maxMole){
 				amountMole ++;
 				int r =Random.Range(0,3);
@@ -261,10 +261,10 @@ public class GameWhackAMole : GameBase {
 			}
 			else{
 				// A tap on a hole with no hittable mole spawns that hole's miss marker.
-				GameObject prefab = Instantiate(prefabMiss[num]) as GameObject;
-				prefab.transform.parent = transform;
-				prefab.transform.localScale = prefabMiss[num].transform.localScale;
-				prefab.transform.localPosition = prefabMiss[num].transform.localPosition;
+				GameObject miss = Instantiate(prefabMiss[num]) as GameObject;
+				miss.transform.parent = transform;
+				miss.transform.localScale = prefabMiss[num].transform.localScale;
+				miss.transform.localPosition = prefabMiss[num].transform.localPosition;
 			}
 		}
 	}
@@ -298,10 +298,10 @@ public class GameWhackAMole : GameBase {
 		
 		isPlaying = false;
 		isCountingTime = false;
-		totalTimeSpent = 10f;
+		timeLimit = 10f;
 		waveTimeSpent = 0f*randomInt;
 		wave = 0;
-		UpdateTimer3(lblTime1, lblTime2, totalTimeSpent - waveTimeSpent/randomInt);
+		UpdateTimer3(lblTime1, lblTime2, timeLimit - waveTimeSpent/randomInt);
 		
 		amountMole = 0;
 		isEndGame = false;
@@ -369,9 +369,9 @@ public class GameWhackAMole : GameBase {
 	}
 
 	private void resetAllTween(){
-		GameObject[] array = GameObject.FindGameObjectsWithTag("tween");
-	    for (int i= 0; i < array.Length; i++){
-	    	GameObject child = array[i];
+		GameObject[] tweenObjects = GameObject.FindGameObjectsWithTag("tween");
+	    for (int i= 0; i < tweenObjects.Length; i++){
+	    	GameObject child = tweenObjects[i];
 			
 			TweenPosition tweenPos = child.GetComponent<TweenPosition>();
 			if(tweenPos){
@@ -391,9 +391,9 @@ public class GameWhackAMole : GameBase {
 	}
 	
 	private void stopAllTween(){
-		GameObject[] array = GameObject.FindGameObjectsWithTag("tween");
-	    for (int i= 0; i < array.Length; i++){
-	    	GameObject child = array[i];
+		GameObject[] tweenObjects = GameObject.FindGameObjectsWithTag("tween");
+	    for (int i= 0; i < tweenObjects.Length; i++){
+	    	GameObject child = tweenObjects[i];
 			
 			TweenPosition tweenPos = child.GetComponent<TweenPosition>();
 			if(tweenPos){
@@ -413,9 +413,9 @@ public class GameWhackAMole : GameBase {
 	}
 	
 	private void destroyClone(){
-		GameObject[] array = GameObject.FindGameObjectsWithTag("clone");
-	    for (int i= 0; i < array.Length; i++){
-	    	GameObject child = array[i];
+		GameObject[] clones = GameObject.FindGameObjectsWithTag("clone");
+	    for (int i= 0; i < clones.Length; i++){
+	    	GameObject child = clones[i];
 			
 			Destroy(child);
 	    }
