@@ -150,10 +150,10 @@ public class AdsUtil {
 				lastDisplayTime = System.DateTime.Now.AddHours(-1);
 			} else {
 				TimeSpan diff = System.DateTime.Now - lastDisplayTime;
-				float minutesLeft = (float) diff.TotalMinutes;
+				float minutesPassed = (float) diff.TotalMinutes;
 				// At least three minutes must pass between interstitials; the time is reset even
 				// if no ad was loaded.
-				if (minutesLeft >= 3) {
+				if (minutesPassed >= 3) {
 					lastDisplayTime = System.DateTime.Now;
 					if (interstitialAd != null) {
 						if (interstitialAd.IsLoaded()) {
