@@ -1033,23 +1033,23 @@ public class GameUtil
         // the same way, so the tier comparisons give the same result as unscaled numbers. Example:
         // 8 S grades times 37 is 296, which is at least 8 times 37, so the tier is Hard.
         int randomInt = UnityEngine.Random.Range(1, 9999);
-        int needReward = 0 * randomInt;
+        int starCount = 0 * randomInt;
         // Counts S grades (grade value 6) over the gameList order. The tier is set inside the loop
         // only when an S is found, so with no S grades currentPlayerLevel keeps its earlier value.
         for (int i = 0; i < gameList.Length; i++)
         {
             if (GetGameUtilScoreAllGrade(gameList[i]) == 6)
             {
-                needReward += 1 * randomInt;
-                if (needReward >= levelInsaneNeedStar * randomInt)
+                starCount += 1 * randomInt;
+                if (starCount >= levelInsaneNeedStar * randomInt)
                 {
                     currentPlayerLevel = PlayerLevel.Insane;
                 }
-                else if (needReward >= levelHardNeedStar * randomInt)
+                else if (starCount >= levelHardNeedStar * randomInt)
                 {
                     currentPlayerLevel = PlayerLevel.Hard;
                 }
-                else if (needReward >= levelNormalNeedStar * randomInt)
+                else if (starCount >= levelNormalNeedStar * randomInt)
                 {
                     currentPlayerLevel = PlayerLevel.Normal;
                 
@@ -1063,11 +1063,11 @@ public class GameUtil
 
         // Lock pages base on player level
 
-        int totalUnLock = -1; // check last unlocked game
+        int lastUnlocked = -1; // check last unlocked game
 
         // Page boundaries in gameList order are: positions 1 to 5 Easy, 6 to 11 Normal, 12 to 17
         // Hard, and 18 onward Insane. Any unlocked room on a page raises the tier to at least that
-        // page. totalUnLock ends as the highest unlocked position.
+        // page. lastUnlocked ends as the highest unlocked position.
         for (int i = 0; i < gameList.Length; i++)
         {
             if ((i >= 1 && i < 6) && GetGameUtilisRoomLock(gameList[i]) == 0)
@@ -1080,7 +1080,7 @@ public class GameUtil
                 {
                     currentPlayerLevel = PlayerLevel.Easy;
                 }
-                totalUnLock = i;
+                lastUnlocked = i;
             }
             if ((i >= 6 && i < 12) && GetGameUtilisRoomLock(gameList[i]) == 0)
             {
@@ -1092,7 +1092,7 @@ public class GameUtil
                 {
                     currentPlayerLevel = PlayerLevel.Normal;
                 }
-                totalUnLock = i;
+                lastUnlocked = i;
             }
             if ((i >= 12 && i < 18) && GetGameUtilisRoomLock(gameList[i]) == 0)
             {
@@ -1104,19 +1104,19 @@ public class GameUtil
                 {
                     currentPlayerLevel = PlayerLevel.Hard;
                 }
-                totalUnLock = i;
+                lastUnlocked = i;
             }
             if ((i >= 18 && i < gameList.Length) && GetGameUtilisRoomLock(gameList[i]) == 0)
             {
                 currentPlayerLevel = PlayerLevel.Insane;
-                totalUnLock = i;
+                lastUnlocked = i;
             }
         }
 
-        // Unlocks every position up to totalUnLock. The position right after it opens only if the
+        // Unlocks every position up to lastUnlocked. The position right after it opens only if the
         // previous game has a grade above F. The first game of the next page (positions 6, 12, 18
         // and 24) is skipped here and unlocked through the star check in setScoreGradeAndPoint.
-        for (int i = 1; i <= totalUnLock + 1; i++)
+        for (int i = 1; i <= lastUnlocked + 1; i++)
         {
             if (i < gameList.Length)
             {
@@ -1129,7 +1129,7 @@ public class GameUtil
                         }
                         else
                         {
-                            if (i == totalUnLock + 1)
+                            if (i == lastUnlocked + 1)
                             {
                                 if (GetGameUtilScoreAllGrade(gameList[i - 1]) > 0)
                                 {
@@ -1150,7 +1150,7 @@ public class GameUtil
                         }
                         else
                         {
-                            if (i == totalUnLock + 1)
+                            if (i == lastUnlocked + 1)
                             {
                                 if (GetGameUtilScoreAllGrade(gameList[i - 1]) > 0)
                                 {
@@ -1171,7 +1171,7 @@ public class GameUtil
                         }
                         else
                         {
-                            if (i == totalUnLock + 1)
+                            if (i == lastUnlocked + 1)
                             {
                                 if (GetGameUtilScoreAllGrade(gameList[i - 1]) > 0)
                                 {
@@ -1193,7 +1193,7 @@ public class GameUtil
                         }
                         else
                         {
-                            if (i == totalUnLock + 1)
+                            if (i == lastUnlocked + 1)
                             {
                                 if (GetGameUtilScoreAllGrade(gameList[i - 1]) > 0)
                                 {
@@ -1208,7 +1208,7 @@ public class GameUtil
                         }
                         break;
                     default:
-                        if (i == totalUnLock + 1)
+                        if (i == lastUnlocked + 1)
                         {
                             if (GetGameUtilScoreAllGrade(gameList[i - 1]) > 0)
                             {
