@@ -33,22 +33,22 @@ public class DC_dice : MonoBehaviour {
 	/// </summary>
 	private int CalcSideUp() {
 		
-		float num = Vector3.Dot(transform.forward, Vector3.up);
-		if (num > 0.99f)
+		float dot = Vector3.Dot(transform.forward, Vector3.up);
+		if (dot > 0.99f)
 			return 5;
-		else if (num < -0.99f)
+		else if (dot < -0.99f)
 			return 2;
 		
-		num = Vector3.Dot(transform.right, Vector3.up);
-		if (num > 0.99f)
+		dot = Vector3.Dot(transform.right, Vector3.up);
+		if (dot > 0.99f)
 			return 4;
-		else if (num < -0.99f)
+		else if (dot < -0.99f)
 			return 3;
 		
-		num = Vector3.Dot(transform.up, Vector3.up);
-		if (num > 0.99f)
+		dot = Vector3.Dot(transform.up, Vector3.up);
+		if (dot > 0.99f)
 			return 6;
-		else if (num < -0.99f)
+		else if (dot < -0.99f)
 			return 1;
 		
 		return 0;
