@@ -17,7 +17,7 @@ public class GameGlimpseMan : GameBase
 	public UISprite[] imgButtons;
 
 	private GameObject currentUFO;
-	private int ufoIds;
+	private int ufoId;
 	private int[] btnIds;
 	private float speedTotalTimeForMove = 2f; 
 	private float speedTimeForMove;
@@ -59,22 +59,22 @@ public class GameGlimpseMan : GameBase
 
 	private void renewUfoId()
 	{
-		ufoIds = Random.Range(0, spriteUFO.Length);
-		currentUFO = spriteUFO[ufoIds] as GameObject;
+		ufoId = Random.Range(0, spriteUFO.Length);
+		currentUFO = spriteUFO[ufoId];
 	}
 
 	private void renewBtnImage()
 	{
-		btnIds[0] = ufoIds;
+		btnIds[0] = ufoId;
 		btnIds[1] = Random.Range(0, spriteUFO.Length);
 		btnIds[2] = Random.Range(0, spriteUFO.Length);
 
 		// The decoys are rerolled until they differ from the answer and from each other. This
 		// never ends unless spriteUFO holds at least three sprites.
-		while(btnIds[1] == ufoIds) {
+		while(btnIds[1] == ufoId) {
 			btnIds[1] = Random.Range(0, spriteUFO.Length);
 		}
-		while(btnIds[2] == ufoIds || btnIds[2] == btnIds[1]) {
+		while(btnIds[2] == ufoId || btnIds[2] == btnIds[1]) {
 			btnIds[2] = Random.Range(0, spriteUFO.Length);
 		}
 
@@ -154,7 +154,7 @@ public class GameGlimpseMan : GameBase
 		if (isCountingTime) {
 			isCountingTime = false;
 			totalTimeSpent += waveTimeSpent;
-			if (btnIds[num] == ufoIds) {
+			if (btnIds[num] == ufoId) {
 				// wave is zero-based, so a hit on index maxWaveCount - 1 ends the game.
 				if (wave < maxWaveCount - 1) {
 					StartCoroutine(NewWave(false,false));
