@@ -251,17 +251,17 @@ public class GameDaMo : GameBase {
 	protected override int CalculateWaveScore () {
 		int patternLength = patterns[currentWave].Length;
 		
-		int wave = 0;
+		int waveScore = 0;
 
 		// The thresholds scale with the pattern length. For 4 bricks: under 0.88 s gives 1, under
 		// 1.08 s gives 2, otherwise 0. The value returned is a star count.
 		if (waveTimeSpent < 0.22f * patternLength * randomInt) {
-			wave = 1;
+			waveScore = 1;
 		} else if (waveTimeSpent < 0.27f * patternLength * randomInt) {
-			wave = 2;
+			waveScore = 2;
 		}
 
-		return wave;
+		return waveScore;
 	}
 	
 	protected override void NewWaveAfterShowingScore () {
