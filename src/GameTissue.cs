@@ -154,8 +154,8 @@ public class GameTissue: GameBase
 			uvAnimationRate = new Vector2(0, realDist * 10 * -1 * speedOfSlide);
 			uvOffset += uvAnimationRate * Time.deltaTime;
 			
-			UITexture g = ImgTissueDragPart.GetComponent<UITexture>();
-			g.uvRect = new Rect(uvOffset.x,uvOffset.y, 1, 1);
+			UITexture texture = ImgTissueDragPart.GetComponent<UITexture>();
+			texture.uvRect = new Rect(uvOffset.x,uvOffset.y, 1, 1);
 			
 			dragAmount = uvOffset.y/ offsetYForFinish;
 			
@@ -331,9 +331,9 @@ public class GameTissue: GameBase
 		
 		uvAnimationRate = Vector2.zero;
         uvOffset = Vector2.zero;
-		UITexture g = ImgTissueDragPart.GetComponent<UITexture>();
+		UITexture texture = ImgTissueDragPart.GetComponent<UITexture>();
         // The offset is reset on the material, while movingLine writes uvRect.
-        g.material.SetTextureOffset("_MainTex", uvOffset);
+        texture.material.SetTextureOffset("_MainTex", uvOffset);
 	}
 
 	/// <summary>
@@ -342,17 +342,17 @@ public class GameTissue: GameBase
 	/// </summary>
 	protected override int CalculateWaveScore()
 	{
-		int magnitude = 0;
+		int waveScore = 0;
 		
 		if(waveTimeSpent < 8*randomInt)
 		{
-			magnitude = 1;
+			waveScore = 1;
 		}
 		else if(waveTimeSpent < 14*randomInt)
 		{
-			magnitude = 2;
+			waveScore = 2;
 		}
-		return magnitude;
+		return waveScore;
 	}
 	
 	protected override void NewWaveAfterShowingScore()
