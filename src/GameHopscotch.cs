@@ -45,7 +45,7 @@ public class GameHopscotch : GameBase
 	/// Running placement cursor. y only grows, so each new square sits one square-height above the
 	/// previous one. x is reset to 0 after each double square.
 	/// </summary>
-	private Vector3 vt3 = new Vector3 (0, 0, 0);
+	private Vector3 gridCursor = new Vector3 (0, 0, 0);
 
 	private float flashTime = 0.3f;
 
@@ -115,9 +115,9 @@ public class GameHopscotch : GameBase
 
 			// The cursor moves before the square is placed, so the first square sits one height
 			// above the character's start at the origin.
-			vt3.y += hopscotch.transform.localScale.y;
+			gridCursor.y += hopscotch.transform.localScale.y;
 
-			hopscotch.transform.localPosition = vt3;
+			hopscotch.transform.localPosition = gridCursor;
 			hopscotch.name = "Grid" + wave;
 			hopscotch.tag = "clone";
 
@@ -144,16 +144,16 @@ public class GameHopscotch : GameBase
 			hopscotch.transform.localRotation = rotation ;
 			hopscotch.transform.localScale = gridPrefabs[currentGridImage].transform.localScale;
 
-			vt3.y += hopscotch.transform.localScale.y ;
+			gridCursor.y += hopscotch.transform.localScale.y ;
 			// The parent takes the row centre, which gives checkbtn a single "Grid"+wave position
 			// to jump to for both feet.
-			parentObj.transform.localPosition = vt3;
+			parentObj.transform.localPosition = gridCursor;
 
 			// The left half sits half a width left of centre and the right half half a width right
 			// of it. For example, with width 72 the halves sit at x = -36 and x = +36.
-			vt3.x -=  hopscotch.transform.localScale.x  * 0.5f ;
+			gridCursor.x -=  hopscotch.transform.localScale.x  * 0.5f ;
 			
-			hopscotch.transform.localPosition = vt3;
+			hopscotch.transform.localPosition = gridCursor;
 			hopscotch.transform.parent = parentObj.transform;
 			// Each half of a double square takes the next prefab in the cycle, and the shared step
 			// below advances it again.
@@ -171,13 +171,13 @@ public class GameHopscotch : GameBase
 			hopscotch2.transform.localScale = gridPrefabs[currentGridImage].transform.localScale;
 
 
-			vt3.x += hopscotch2.transform.localScale.x ;
-			hopscotch2.transform.localPosition = vt3;
+			gridCursor.x += hopscotch2.transform.localScale.x ;
+			hopscotch2.transform.localPosition = gridCursor;
 			hopscotch2.transform.parent = parentObj.transform;
 			
 			StartCoroutine(flash2Color(hopscotch, hopscotch2, wave));
 
-			vt3.x = 0;
+			gridCursor.x = 0;
 			}
 			break;
 		}
@@ -400,7 +400,7 @@ public class GameHopscotch : GameBase
 
 		character.transform.localPosition = Vector3.zero;
 
-		vt3 = Vector3.zero;
+		gridCursor = Vector3.zero;
 
 
 
@@ -463,8 +463,8 @@ public class GameHopscotch : GameBase
 	{
 		// Truncates to hundredths, then scales. For example, 12.347 s becomes 12.34, which gives a
 		// score of 1234.
-		float someInt2 = (waveTimeSpent - (float)(waveTimeSpent%0.01));
-		gameUtil.gameScore = (someInt2 * 100);
+		float truncatedTime = (waveTimeSpent - (float)(waveTimeSpent%0.01));
+		gameUtil.gameScore = (truncatedTime * 100);
 	}
 
 
