@@ -110,8 +110,8 @@ public class GameCups : GameBase
 	
 	protected virtual IEnumerator startCups(int cupIdForCoin)
 	{
-		CUPS_Cup sprite=SpriteCup[cupIdForCoin].GetComponent<CUPS_Cup>();
-		sprite.hasCoin=true;
+		CUPS_Cup cup=SpriteCup[cupIdForCoin].GetComponent<CUPS_Cup>();
+		cup.hasCoin=true;
 		SpriteCoin.SetActive(true);
 		Quaternion rotation = Quaternion.identity;
 		//animate
@@ -782,8 +782,8 @@ public class GameCups : GameBase
 	{
 		if (cups0[wave][cups0[wave].Length-1] == num)
 		{
-			CUPS_Cup sprite=SpriteCup[0].GetComponent<CUPS_Cup>();				
-			if (sprite.hasCoin)
+			CUPS_Cup cup=SpriteCup[0].GetComponent<CUPS_Cup>();				
+			if (cup.hasCoin)
 			{
 				StartCoroutine(WaveEnd(0, num));
 			}
@@ -797,8 +797,8 @@ public class GameCups : GameBase
 		}
 		if (cups1[wave][cups1[wave].Length-1] == num)
 		{
-			CUPS_Cup sprite=SpriteCup[1].GetComponent<CUPS_Cup>();
-			if (sprite.hasCoin)
+			CUPS_Cup cup=SpriteCup[1].GetComponent<CUPS_Cup>();
+			if (cup.hasCoin)
 			{
 				StartCoroutine(WaveEnd(1, num));
 			}
@@ -812,8 +812,8 @@ public class GameCups : GameBase
 		}
 		if (cups2[wave][cups2[wave].Length-1] == num)
 		{
-			CUPS_Cup sprite=SpriteCup[2].GetComponent<CUPS_Cup>();
-			if (sprite.hasCoin)
+			CUPS_Cup cup=SpriteCup[2].GetComponent<CUPS_Cup>();
+			if (cup.hasCoin)
 			{
 				StartCoroutine(WaveEnd(2, num));
 			}
@@ -858,7 +858,7 @@ public class GameCups : GameBase
 		// The score is stored multiplied by randomInt, so dividing recovers the count of won
 		// waves, this one included; e.g. randomInt 37 and totalScore 111 shows "003".
 		totalScore += 1*randomInt;
-		lblTimer1.text= string.Format("{0:D3}",(int)totalScore/randomInt);
+		lblTimer1.text= string.Format("{0:D3}",totalScore/randomInt);
 		
 		// The last wave index is maxWaveCount-1, so clearing wave 49 ends the game as a win
 		// instead of indexing beyond the wave tables.
@@ -990,21 +990,21 @@ public class GameCups : GameBase
 		int cupNum=0;
 		int coinNum=0;
 		
-		CUPS_Cup sprite0=SpriteCup[0].GetComponent<CUPS_Cup>();
-		CUPS_Cup sprite1=SpriteCup[1].GetComponent<CUPS_Cup>();
-		CUPS_Cup sprite2=SpriteCup[2].GetComponent<CUPS_Cup>();
+		CUPS_Cup cup0=SpriteCup[0].GetComponent<CUPS_Cup>();
+		CUPS_Cup cup1=SpriteCup[1].GetComponent<CUPS_Cup>();
+		CUPS_Cup cup2=SpriteCup[2].GetComponent<CUPS_Cup>();
 		
-		if (sprite0.hasCoin)
+		if (cup0.hasCoin)
 		{
 			cupNum=0;
 		}
 		
-		if (sprite1.hasCoin)
+		if (cup1.hasCoin)
 		{
 			cupNum=1;
 		}
 		
-		if (sprite2.hasCoin)
+		if (cup2.hasCoin)
 		{
 			cupNum=2;
 		}
@@ -1063,14 +1063,14 @@ public class GameCups : GameBase
 
 		curStep= 0;
 		
-		lblTimer1.text= string.Format("{0:D3}",(int)totalScore/randomInt);
+		lblTimer1.text= string.Format("{0:D3}",totalScore/randomInt);
 
 		// The loop is inclusive of maxCups, which is 2, so it covers all three cups, indices 0 to
 		// 2.
 		for (int i=0; i<=maxCups; i++)
 		{
-			CUPS_Cup sprite=SpriteCup[i].GetComponent<CUPS_Cup>();
-			sprite.hasCoin=false;
+			CUPS_Cup cup=SpriteCup[i].GetComponent<CUPS_Cup>();
+			cup.hasCoin=false;
 		}
 		isCountingTime= false;
 		// Positions are reset before resetCupMove, so every game starts with cup i at slot i,
@@ -1104,7 +1104,7 @@ public class GameCups : GameBase
 	
 	protected override void SetScore()
 	{
-		gameUtil.gameScore=(int)totalScore/randomInt;
+		gameUtil.gameScore=totalScore/randomInt;
 		gameUtil.checkScoreHackForPoint((int)gameUtil.gameScore, totalScore, randomInt);
 	}
 	
