@@ -91,7 +91,7 @@ public class GameMath : GameBase
 					formulas[i,2] = formulas[i,0] * formulas[i,1];
 				break;
 			}
-			while(formulas[i,2] < 0 || formulas[i,2+0] > 99)
+			while(formulas[i,2] < 0 || formulas[i,2] > 99)
 			{
 				formulas[i,0] = Random.Range(0,40);
 				formulas[i,1] = Random.Range(0,40);
