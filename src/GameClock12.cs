@@ -295,26 +295,26 @@ public class GameClock12 : GameBase
 	{
 		float ans = 360 - targetAngles;
 
-		float ans2 = 0;
+		float angleError = 0;
 		
 		if(Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z) < 180)
 		{
-			ans2 = Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z);
+			angleError = Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z);
 		}
 		else
 		{
-			ans2 = 360 - Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z);
+			angleError = 360 - Mathf.Abs(ans - ImgLongHand.transform.eulerAngles.z);
 		}
 		
 		int stars = 0;
 
 		// Stars depend only on the final hit: under 5 degrees gives 1, under 15 gives 2, and
 		// anything else gives 0.
-		if(ans2 < 5)
+		if(angleError < 5)
 		{
 			stars = 1;
 		}
-		else if(ans2 < 15)
+		else if(angleError < 15)
 		{
 			stars = 2;
 		}
@@ -370,19 +370,19 @@ public class GameClock12 : GameBase
 		GameObject[] objArr = GameObject.FindGameObjectsWithTag("tween");
 		foreach(GameObject obj in objArr)
 		{
-			TweenPosition tweenPosition = obj.GetComponent<TweenPosition>() as TweenPosition;
+			TweenPosition tweenPosition = obj.GetComponent<TweenPosition>();
 			if(tweenPosition)
 			{
 				tweenPosition.Reset();
 			}
 			
-			TweenRotation tweenRotation = obj.GetComponent<TweenRotation>() as TweenRotation;
+			TweenRotation tweenRotation = obj.GetComponent<TweenRotation>();
 			if(tweenRotation)
 			{
 				tweenRotation.Reset();
 			}
 			
-			TweenTransform tweenTransform = obj.GetComponent<TweenTransform>() as TweenTransform;
+			TweenTransform tweenTransform = obj.GetComponent<TweenTransform>();
 			if(tweenTransform)
 			{
 				tweenTransform.Reset();
@@ -395,19 +395,19 @@ public class GameClock12 : GameBase
 		GameObject[] objArr = GameObject.FindGameObjectsWithTag("tween");
 		foreach(GameObject obj in objArr)
 		{
-			TweenPosition tweenPosition = obj.GetComponent<TweenPosition>() as TweenPosition;
+			TweenPosition tweenPosition = obj.GetComponent<TweenPosition>();
 			if(tweenPosition)
 			{
 				tweenPosition.enabled = false;
 			}
 			
-			TweenRotation tweenRotation = obj.GetComponent<TweenRotation>() as TweenRotation;
+			TweenRotation tweenRotation = obj.GetComponent<TweenRotation>();
 			if(tweenRotation)
 			{
 				tweenRotation.enabled = false;
 			}
 			
-			TweenTransform tweenTransform = obj.GetComponent<TweenTransform>() as TweenTransform;
+			TweenTransform tweenTransform = obj.GetComponent<TweenTransform>();
 			if(tweenTransform)
 			{
 				tweenTransform.enabled = false;
