@@ -73,9 +73,9 @@ public class GameMusic_Tap : GameBase
 	
 	private void drawPatterns()
 	{
-		GameObject obj1;
-		GameObject obj2;
-		GameObject obj3;
+		GameObject redNote;
+		GameObject greenNote;
+		GameObject blueNote;
 		var vt3r = posRed.localPosition;
 		var vt3g = posGreen.localPosition;
 		var vt3b = posBlue.localPosition;
@@ -89,66 +89,66 @@ public class GameMusic_Tap : GameBase
 			case 0: //nothing
 				break;
 			case 1: //draw red
-				obj1 = Instantiate(redPrefab);
-				obj1.transform.parent = patternsList.transform;
-				obj1.transform.localScale = scalePrefab;
-				obj1.transform.localPosition = vt3r;
+				redNote = Instantiate(redPrefab);
+				redNote.transform.parent = patternsList.transform;
+				redNote.transform.localScale = scalePrefab;
+				redNote.transform.localPosition = vt3r;
 				break;
 			case 2: //draw green	
-				obj2 = Instantiate(greenPrefab);
-				obj2.transform.parent = patternsList.transform;
-				obj2.transform.localScale = scalePrefab;
-				obj2.transform.localPosition = vt3g;
+				greenNote = Instantiate(greenPrefab);
+				greenNote.transform.parent = patternsList.transform;
+				greenNote.transform.localScale = scalePrefab;
+				greenNote.transform.localPosition = vt3g;
 				break;
 			case 3: //draw blue	
-				obj3 = Instantiate(bluePrefab);
-				obj3.transform.parent = patternsList.transform;
-				obj3.transform.localScale = scalePrefab;
-				obj3.transform.localPosition = vt3b;
+				blueNote = Instantiate(bluePrefab);
+				blueNote.transform.parent = patternsList.transform;
+				blueNote.transform.localScale = scalePrefab;
+				blueNote.transform.localPosition = vt3b;
 				break;
 			case 4: //draw red and green
-				obj1 = Instantiate(redPrefab);
-				obj1.transform.parent = patternsList.transform;
-				obj1.transform.localScale = scalePrefab;
-				obj1.transform.localPosition = vt3r;
-				obj2 = Instantiate(greenPrefab);
-				obj2.transform.parent = patternsList.transform;
-				obj2.transform.localScale = scalePrefab;
-				obj2.transform.localPosition = vt3g;
+				redNote = Instantiate(redPrefab);
+				redNote.transform.parent = patternsList.transform;
+				redNote.transform.localScale = scalePrefab;
+				redNote.transform.localPosition = vt3r;
+				greenNote = Instantiate(greenPrefab);
+				greenNote.transform.parent = patternsList.transform;
+				greenNote.transform.localScale = scalePrefab;
+				greenNote.transform.localPosition = vt3g;
 				break;
 			case 5: //draw green and blue
-				obj2 = Instantiate(greenPrefab);
-				obj2.transform.parent = patternsList.transform;
-				obj2.transform.localScale = scalePrefab;
-				obj2.transform.localPosition = vt3g;
-				obj3 = Instantiate(bluePrefab);
-				obj3.transform.parent = patternsList.transform;
-				obj3.transform.localScale = scalePrefab;
-				obj3.transform.localPosition = vt3b;
+				greenNote = Instantiate(greenPrefab);
+				greenNote.transform.parent = patternsList.transform;
+				greenNote.transform.localScale = scalePrefab;
+				greenNote.transform.localPosition = vt3g;
+				blueNote = Instantiate(bluePrefab);
+				blueNote.transform.parent = patternsList.transform;
+				blueNote.transform.localScale = scalePrefab;
+				blueNote.transform.localPosition = vt3b;
 				break;
 			case 6: //draw red and blue
-				obj1 = Instantiate(redPrefab);
-				obj1.transform.parent = patternsList.transform;
-				obj1.transform.localScale = scalePrefab;
-				obj1.transform.localPosition = vt3r;
-				obj3 = Instantiate(bluePrefab);
-				obj3.transform.parent = patternsList.transform;
-				obj3.transform.localScale = scalePrefab;
-				obj3.transform.localPosition = vt3b;	
+				redNote = Instantiate(redPrefab);
+				redNote.transform.parent = patternsList.transform;
+				redNote.transform.localScale = scalePrefab;
+				redNote.transform.localPosition = vt3r;
+				blueNote = Instantiate(bluePrefab);
+				blueNote.transform.parent = patternsList.transform;
+				blueNote.transform.localScale = scalePrefab;
+				blueNote.transform.localPosition = vt3b;	
 				break;
 			case 7: //draw red,green and blue
-				obj1 = Instantiate(redPrefab);
-				obj1.transform.parent = patternsList.transform;
-				obj1.transform.localScale = scalePrefab;
-				obj1.transform.localPosition = vt3r;
-				obj2 = Instantiate(greenPrefab);
-				obj2.transform.parent = patternsList.transform;
-				obj2.transform.localScale = scalePrefab;
-				obj2.transform.localPosition = vt3g;
-				obj3 = Instantiate(bluePrefab);
-				obj3.transform.parent = patternsList.transform;
-				obj3.transform.localScale = scalePrefab;
-				obj3.transform.localPosition = vt3b;
+				redNote = Instantiate(redPrefab);
+				redNote.transform.parent = patternsList.transform;
+				redNote.transform.localScale = scalePrefab;
+				redNote.transform.localPosition = vt3r;
+				greenNote = Instantiate(greenPrefab);
+				greenNote.transform.parent = patternsList.transform;
+				greenNote.transform.localScale = scalePrefab;
+				greenNote.transform.localPosition = vt3g;
+				blueNote = Instantiate(bluePrefab);
+				blueNote.transform.parent = patternsList.transform;
+				blueNote.transform.localScale = scalePrefab;
+				blueNote.transform.localPosition = vt3b;
 				break;
 			default:
 				break;
