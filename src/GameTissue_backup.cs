@@ -237,19 +237,19 @@ public class GameTissue_backup: GameBase
 
 	protected override int CalculateWaveScore()
 	{
-		int magnitude = 0;
+		int score = 0;
 		
 		// Thresholds are in plain seconds: under 1 s gives 1, under 3 s gives 2, and anything
 		// slower gives 0.
 		if(waveTimeSpent < 1)
 		{
-			magnitude = 1;
+			score = 1;
 		}
 		else if(waveTimeSpent < 3)
 		{
-			magnitude = 2;
+			score = 2;
 		}
-		return magnitude;
+		return score;
 	}
 	
 	protected override void NewWaveAfterShowingScore()
