@@ -17,8 +17,8 @@ public class FD_Mark : MonoBehaviour {
     /// </summary>
     public void click() {
         isClick = true;
-        UISprite obj = gameObject.GetComponent<UISprite>();
-        obj.enabled = true;
+        UISprite sprite = gameObject.GetComponent<UISprite>();
+        sprite.enabled = true;
         TweenScale tween = gameObject.GetComponent<TweenScale>();
         tween.enabled = true;
     }
