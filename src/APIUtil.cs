@@ -63,15 +63,15 @@ public class APIUtil {
 		// A forced update hides the close button and offers only "update", so the dialog cannot be
 		// dismissed without leaving the app.
 		bool showCloseDialogButton = !forceUpdate;
-		Localization e = Localization.instance;
-		string msg = e.Get("new_version_msg");
+		Localization loc = Localization.instance;
+		string msg = loc.Get("new_version_msg");
 		string[] buttonNames;
-		buttonNames = new string[2] { e.Get("update"), e.Get("no") };
+		buttonNames = new string[2] { loc.Get("update"), loc.Get("no") };
 		if (forceUpdate){
-			buttonNames = new string[1] { e.Get("update")};
-			msg = e.Get("new_version_force");
+			buttonNames = new string[1] { loc.Get("update")};
+			msg = loc.Get("new_version_force");
 		}
-		NativeDialogs.Instance.ShowMessageBox(e.Get("new_version_title"), msg, 
+		NativeDialogs.Instance.ShowMessageBox(loc.Get("new_version_title"), msg, 
 		                                      buttonNames, 
 		                                      showCloseDialogButton, delegate(string button) {
 			// Index 0 is "update" in both the one-button and the two-button layout, so this check
