@@ -84,7 +84,7 @@ public class GUIStageSelection : MonoBehaviour {
 					// Page GameObjects must be named "Page1" to "Page4"; any other name falls back
 					// to page 0 with the first dot lit, so renaming a page silently breaks page
 					// tracking and the goal bars.
-					switch (((string)lastPageName)) {
+					switch (lastPageName) {
 					case "Page1":
 						gameUtil.currentSelectionPage = 0;
 						dot [0].spriteName = "dot_active";
@@ -261,18 +261,18 @@ public class GUIStageSelection : MonoBehaviour {
 	/// Marks a stage as coming soon: it is locked in saved data, its score, star and unlock
 	/// overlays are hidden, and its cover shows the localized label instead of a sprite name.
 	/// </summary>
-	private void setStageComingSoon(int num) {
-		gameUtil.SetGameUtilisRoomLock (gameUtil.gameList [num], 1);
+	private void setStageComingSoon(int buttonIndex) {
+		gameUtil.SetGameUtilisRoomLock (gameUtil.gameList [buttonIndex], 1);
 
-		UISprite[] spriteCollections = buttonList[num].GetComponentsInChildren<UISprite> ();
-		spriteCollections[0].spriteName = gameUtil.GetLevelIconName((Level)gameUtil.gameList[num]);
+		UISprite[] spriteCollections = buttonList[buttonIndex].GetComponentsInChildren<UISprite> ();
+		spriteCollections[0].spriteName = gameUtil.GetLevelIconName((Level)gameUtil.gameList[buttonIndex]);
 		spriteCollections[3].enabled = false;
 		spriteCollections[4].enabled = false;
 		spriteCollections[5].enabled = false;
 		spriteCollections[6].enabled = false;
 		spriteCollections[1].spriteName = Localization.instance.Get("GUIStageSelection_stage_cover_coming");
 
-		isComingSoon [num] = true;
+		isComingSoon [buttonIndex] = true;
 	}
 
 	/// <summary>
@@ -798,16 +798,16 @@ public class GUIStageSelection : MonoBehaviour {
 
 	/// <summary>
 	/// level is the button index on entry; in production it maps through gameList to a Level value,
-	/// while tempLevel keeps the button index for isComingSoon and buttonList.
+	/// while buttonIndex keeps it for isComingSoon and buttonList.
 	/// </summary>
 	private void PlayClicked (int level) {
-		int tempLevel = level;
+		int buttonIndex = level;
 		//for player check the game is lock
 		bool isIndexOk = false;
 		if (isProductionList) {
 			if (level < gameUtil.gameList.Length) {
 				isIndexOk = true;
-				gameUtil.currentGameListIndex = tempLevel;
+				gameUtil.currentGameListIndex = buttonIndex;
 				level = gameUtil.gameList [level];
 			}
 		} else {
@@ -820,7 +820,7 @@ public class GUIStageSelection : MonoBehaviour {
 		}
 		// A stage starts only if the index is valid, it is unlocked in saved data and it is not
 		// marked coming soon.
-		if(isIndexOk && gameUtil.GetGameUtilisRoomLock (level) == 0 && !isComingSoon[tempLevel]) {
+		if(isIndexOk && gameUtil.GetGameUtilisRoomLock (level) == 0 && !isComingSoon[buttonIndex]) {
 			AudioUtil.GetInstance ().PlaySoundEffect (audioGameStart);
 			gameUtil.gameLevel = (Level)level;
 			gameUtil.isRetryGame = false;
@@ -833,7 +833,7 @@ public class GUIStageSelection : MonoBehaviour {
 
 		// The unlock dialog runs whether or not the stage started; it needs the badge (sprite 5),
 		// which InitButtons enables only on the first locked button.
-		UISprite[] spriteCollections = buttonList[tempLevel].GetComponentsInChildren<UISprite> ();
+		UISprite[] spriteCollections = buttonList[buttonIndex].GetComponentsInChildren<UISprite> ();
 		if (spriteCollections.Length >= 6 && spriteCollections [5].enabled) {
 			AudioUtil.GetInstance().PlayButtonClickedSound();
 			BtnUnlockClicked ();
