@@ -259,21 +259,21 @@ public class GameBase : MonoBehaviour {
 			
 			scoreObj.gameObject.SetActive(true);
 			string spriteName = "txt_okay";
-			string spriteName2 = "circle_okay";
+			string circleSpriteName = "circle_okay";
 			// 1 is awesome, 2 is great, and any other value shows okay.
 			if (score == 1) {
 				spriteName="txt_awesome";
-				spriteName2 = "circle_awesome";
+				circleSpriteName = "circle_awesome";
 				audioUtil.PlaySoundEffect(audioScoreAwesome);
 			} else if (score == 2) {
 				spriteName="txt_great";
-				spriteName2 = "circle_great";
+				circleSpriteName = "circle_great";
 				audioUtil.PlaySoundEffect(audioScoreGreat);
 			} else {
 				audioUtil.PlaySoundEffect(audioScoreOkay);
 			}
 			imgScore.spriteName = spriteName;
-			imgCircle.spriteName = spriteName2;
+			imgCircle.spriteName = circleSpriteName;
 			
 			// The popup shortens by 0.15 s per wave with a floor of 0.2 s: wave 1 shows it for
 			// 0.35 s, wave 2 and later for 0.2 s.
