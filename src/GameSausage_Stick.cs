@@ -47,7 +47,7 @@ public class GameSausage_Stick : GameBase {
 	
 	int sausageAmount;
 	int clickedAmount;
-	int sausageLost;
+	int sausagesLeft;
 
 	bool isCountingTime = false;
 	
@@ -108,7 +108,7 @@ public class GameSausage_Stick : GameBase {
 		chef.material = chefFace[0];
 		// Each game runs sausageAmount (20) sausages. Travel time drops by 0.1 s per sausage from
 		// 2 s while it is above 0.5 s.
-		if (sausageLost > 1) {
+		if (sausagesLeft > 1) {
 			
 			if (movingSpeed > 0.5f) {
 				movingSpeed -= speedAcceleration;
@@ -118,7 +118,7 @@ public class GameSausage_Stick : GameBase {
 			
 			delayTime = movingSpeed+0.5f;
 			
-			sausageLost--;
+			sausagesLeft--;
 			
 			StartCoroutine(movingSausage());
 		} else {
@@ -240,7 +240,7 @@ public class GameSausage_Stick : GameBase {
 				SpriteSausage.transform.localScale = vt3;
 				
 				clickedAmount++;
-				lblScore.text = (clickedAmount).ToString();
+				lblScore.text = clickedAmount.ToString();
 				sticked = true;
 				AudioUtil.GetInstance().PlaySoundEffect(HitSound);
 				
@@ -371,7 +371,7 @@ public class GameSausage_Stick : GameBase {
 		
 		sausageAmount = 20;
 		clickedAmount = 0;
-		lblScore.text = (clickedAmount).ToString();
+		lblScore.text = clickedAmount.ToString();
 		
 		canStick = false;
 		redClicked = false;
@@ -380,9 +380,9 @@ public class GameSausage_Stick : GameBase {
 		
 		isPlayingLeftHandAnimation = false;
 		isPlayingRightHandAnimation = false;
-		// sausageLost counts down from sausageAmount as each sausage finishes its run, and the
+		// sausagesLeft counts down from sausageAmount as each sausage finishes its run, and the
 		// game ends when the last one has run.
-		sausageLost = sausageAmount;
+		sausagesLeft = sausageAmount;
 		sausageScript.spriteName = "sausage";
 		SpriteSausage.transform.localScale = new Vector3(396f,130f,0f);
 	}
@@ -393,20 +393,20 @@ public class GameSausage_Stick : GameBase {
 	}
 	
 	void resetAllTween() {
-		GameObject[] go = GameObject.FindGameObjectsWithTag("tween");
+		GameObject[] objects = GameObject.FindGameObjectsWithTag("tween");
 		TweenPosition tweenP;
 		TweenRotation tweenR;
-		foreach (GameObject temp in go) {
+		foreach (GameObject ob in objects) {
 			
-			tweenP = temp.GetComponent<TweenPosition>();
+			tweenP = ob.GetComponent<TweenPosition>();
 			if (tweenP)
 				tweenP.Reset();
 			
-			tweenR = temp.GetComponent<TweenRotation>();
+			tweenR = ob.GetComponent<TweenRotation>();
 			if (tweenR)
 				tweenR.Reset();
 			
-			TweenTransform tweenT = temp.GetComponent<TweenTransform>();
+			TweenTransform tweenT = ob.GetComponent<TweenTransform>();
 			if(tweenT)
 			{
 				tweenT.Reset();
@@ -415,20 +415,20 @@ public class GameSausage_Stick : GameBase {
 	}
 	
 	void stopAllTween() {
-		GameObject[] go = GameObject.FindGameObjectsWithTag("tween");
+		GameObject[] objects = GameObject.FindGameObjectsWithTag("tween");
 		TweenPosition tweenP;
 		TweenRotation tweenR;
-		foreach (GameObject temp in go) {
+		foreach (GameObject ob in objects) {
 			
-			tweenP = temp.GetComponent<TweenPosition>();
+			tweenP = ob.GetComponent<TweenPosition>();
 			if (tweenP)
 				tweenP.enabled= false;
 			
-			tweenR = temp.GetComponent<TweenRotation>();
+			tweenR = ob.GetComponent<TweenRotation>();
 			if (tweenR)
 				tweenR.enabled= false;
 			
-			TweenTransform tweenT = temp.GetComponent<TweenTransform>();
+			TweenTransform tweenT = ob.GetComponent<TweenTransform>();
 			if(tweenT)
 			{
 				tweenT.enabled = false;
