@@ -158,30 +158,30 @@ public class GameFindDifferences : GameBase {
         UITexturePicA.mainTexture = picA[wavePic[wave]];
         UITexturePicB.mainTexture = picB[wavePic[wave]];
 
-        GameObject temp = Instantiate(prefabMark[wavePic[wave]]) as GameObject;
-        temp.transform.parent = GrpPicA.transform;
-        temp.transform.localScale = prefabMark[wavePic[wave]].transform.localScale;
-        temp.transform.localPosition = prefabMark[wavePic[wave]].transform.localPosition;
-        temp = Instantiate(prefabMark[wavePic[wave]]) as GameObject;
-        temp.transform.parent = GrpPicB.transform;
-        temp.transform.localScale = prefabMark[wavePic[wave]].transform.localScale;
-        temp.transform.localPosition = prefabMark[wavePic[wave]].transform.localPosition;
+        GameObject markCopy = Instantiate(prefabMark[wavePic[wave]]) as GameObject;
+        markCopy.transform.parent = GrpPicA.transform;
+        markCopy.transform.localScale = prefabMark[wavePic[wave]].transform.localScale;
+        markCopy.transform.localPosition = prefabMark[wavePic[wave]].transform.localPosition;
+        markCopy = Instantiate(prefabMark[wavePic[wave]]) as GameObject;
+        markCopy.transform.parent = GrpPicB.transform;
+        markCopy.transform.localScale = prefabMark[wavePic[wave]].transform.localScale;
+        markCopy.transform.localPosition = prefabMark[wavePic[wave]].transform.localPosition;
 
         // maxAns is read from the copy placed under picture B; both copies come from the same
         // prefab.
-        FD_TotalMark mark = temp.GetComponent<FD_TotalMark>();
+        FD_TotalMark mark = markCopy.GetComponent<FD_TotalMark>();
         maxAns = mark.totalMark;
     }
 
     /// <summary>
     /// Shows a cross at the wrong tap and blocks further taps for 0.6 s.
     /// </summary>
-    IEnumerator showWrong(Vector3 vt3) {
+    IEnumerator showWrong(Vector3 tapPosition) {
         AudioUtil.GetInstance().PlaySoundEffect(audioFail);
         hasFailed = true;
 
         ImgCross.SetActive(true);
-        Vector3 clickPosition = mainCamera.ScreenToWorldPoint(vt3);
+        Vector3 clickPosition = mainCamera.ScreenToWorldPoint(tapPosition);
         // Converts the tap from screen space into this object's local space; the cross keeps its
         // own z so it stays in its layer.
         clickPosition = transform.InverseTransformPoint(clickPosition);
