@@ -105,9 +105,7 @@ public class GameShotZombie : GameBase
     {
         if (isPlaying)
         {
-            float deltaTime = Time.deltaTime;
-
-            this.timeToPlay -= deltaTime*randomInt;
+            this.timeToPlay -= Time.deltaTime*randomInt;
 
             if (this.timeToPlay <= 0*randomInt)
             {
