@@ -64,17 +64,17 @@ public class GamePushup : GameBase {
 
 		// The button that will be accepted next is drawn at full colour and the other is greyed.
 		// Red is bright while isReadyPushup is true.
-		UISprite tempBtnSpriteR = btnRedBackground.GetComponent<UISprite>();
-		UISprite tempBtnSpriteB = btnBlueBackground.GetComponent<UISprite>();
+		UISprite redBtnSprite = btnRedBackground.GetComponent<UISprite>();
+		UISprite blueBtnSprite = btnBlueBackground.GetComponent<UISprite>();
 	
 		if(isReadyPushup)
 		{
-			tempBtnSpriteB.color = new Color(0.5f, 0.5f, 0.5f, 1);
-			tempBtnSpriteR.color = new Color(1f, 1f, 1f, 1);
+			blueBtnSprite.color = new Color(0.5f, 0.5f, 0.5f, 1);
+			redBtnSprite.color = new Color(1f, 1f, 1f, 1);
 		}else
 		{
-			tempBtnSpriteR.color = new Color(0.5f, 0.5f, 0.5f, 1);
-			tempBtnSpriteB.color = new Color(1f, 1f, 1f, 1);
+			redBtnSprite.color = new Color(0.5f, 0.5f, 0.5f, 1);
+			blueBtnSprite.color = new Color(1f, 1f, 1f, 1);
 		}
 		
 	}
@@ -94,7 +94,7 @@ public class GamePushup : GameBase {
 	void BtnClicked(int num) {
 		if (isCountingTime && !isEnd) {
 		
-			UISprite tempSpritePuhsup = spritePushup.GetComponent<UISprite>();
+			UISprite pushupSprite = spritePushup.GetComponent<UISprite>();
 
 			switch(num)
 			{
@@ -105,12 +105,12 @@ public class GamePushup : GameBase {
 				{
 					isReadyPushup = false;
 					
-					tempSpritePuhsup.spriteName = "pushup_pushup1";
+					pushupSprite.spriteName = "pushup_pushup1";
 					spritePushup.transform.localPosition = new Vector3(0, 20,0);
 					
 					numOfPushup += 1;
 					
-					lblScore.text = (numOfPushup).ToString();	
+					lblScore.text = numOfPushup.ToString();	
 					AudioUtil.GetInstance().PlaySoundEffect(audioUp);
 				}
 				break;
@@ -120,12 +120,12 @@ public class GamePushup : GameBase {
 				{
 					isReadyPushup = true;
 					
-					tempSpritePuhsup.spriteName = "pushup_pushup2";
+					pushupSprite.spriteName = "pushup_pushup2";
 					spritePushup.transform.localPosition = new Vector3(0, 0,0);
 					
 					numOfPushup += 1;
 					
-					lblScore.text = (numOfPushup).ToString();	
+					lblScore.text = numOfPushup.ToString();	
 				}
 				break;
 				
@@ -169,8 +169,7 @@ public class GamePushup : GameBase {
 		waveTimeSpent = 0;
 		
 		
-		UISprite textureSpriteP = spritePushup.GetComponent<UISprite>();
-		textureSpriteP.spriteName = "pushup_pushup1";
+		spritePushup.GetComponent<UISprite>().spriteName = "pushup_pushup1";
 		isReadyPushup = true;
 		
 		numOfPushup = 0;
