@@ -21,7 +21,7 @@ public class SZ_Zombie : MonoBehaviour {
 
 	public void SetType(int hitCount){
 		if(spZombie ==null){
-			spZombie = (UISprite)GetComponent<UISprite>();
+			spZombie = GetComponent<UISprite>();
 		}
 		//0, >30, >60, >90
 		type = Mathf.FloorToInt(hitCount/30);
