@@ -156,7 +156,7 @@ public class GUIResult : MonoBehaviour {
     public GameObject[] word;
     public float rotateZ = -90f;
     float[] scaleSize;
-    Vector3 vt3s;
+    Vector3 wordScale;
     TweenRotation tweenR;
     void playResult() {
         rotation.eulerAngles = new Vector3(0f, 0f, rotateZ);
@@ -170,8 +170,8 @@ public class GUIResult : MonoBehaviour {
             // rotateZ = -90 word 0 is (−90+270)/270 ≈ 0.67 and word 6 is 0; at rotateZ = 180 word
             // 0 is 1.33 and word 6 is 0.67.
             scaleSize[i] = (rotateZ + 270 - i * 30) / 270;
-            vt3s = new Vector3(540 * scaleSize[i], 592 * scaleSize[i], 1);
-            TweenScale.Begin(word[i], 0, vt3s);
+            wordScale = new Vector3(540 * scaleSize[i], 592 * scaleSize[i], 1);
+            TweenScale.Begin(word[i], 0, wordScale);
 
             UISprite spr = word[i].GetComponent<UISprite>();
             // Below 90% scale a word is drawn at half its scale as alpha, so words grow in and
@@ -198,8 +198,8 @@ public class GUIResult : MonoBehaviour {
         tmpAudioSources.Stop();
         audioUtil.PlaySoundEffect(audioDrum2);
 
-        UISprite script = word[(int)gameUtil.grade].GetComponent<UISprite>();
-        script.alpha = 1f;
+        UISprite gradeSprite = word[(int)gameUtil.grade].GetComponent<UISprite>();
+        gradeSprite.alpha = 1f;
 
         for (int i = 0; i < word.Length; i++) {
             if (i != (int)gameUtil.grade) {
@@ -661,8 +661,8 @@ public class GUIResult : MonoBehaviour {
             // is hidden, Retry is centred at x = 0.
             if (gameUtil.currentGameListIndex < gameUtil.gameList.Length - 1) {
                 int index = gameUtil.currentGameListIndex + 1;
-                int tmpInt = gameUtil.GetGameUtilisRoomLock(gameUtil.gameList[index]);
-                if (tmpInt == 1) {
+                int nextRoomLock = gameUtil.GetGameUtilisRoomLock(gameUtil.gameList[index]);
+                if (nextRoomLock == 1) {
                     BtnSkip.SetActive(true);
                 } else {
                     BtnSkip.SetActive(false);
