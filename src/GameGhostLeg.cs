@@ -57,7 +57,7 @@ public class GameGhostLeg : GameBase {
 	public GameObject startPosGrp;
 
 
-	float activeHeight;
+	float heightRatio;
 	float pixelHeight;
 	int randomInt;
 	/// <summary>
@@ -78,8 +78,8 @@ public class GameGhostLeg : GameBase {
 
 		// Measures how much taller the UI root is than the 960-unit design height. For example, an
 		// activeHeight of 1136 gives 176 extra units to spread over the layout.
-		activeHeight = root.activeHeight/960f;
-		pixelHeight = 960 * activeHeight - 960;
+		heightRatio = root.activeHeight/960f;
+		pixelHeight = 960 * heightRatio - 960;
 
 		resetPosition();
 		RestartGame();
@@ -295,39 +295,39 @@ public class GameGhostLeg : GameBase {
 	}
 	
 	void drawOneLine() {
-		// ran chooses the rung side: 0 places it at StepLeft (columns 0–1) and 1 at StepMid
-		// (columns 1–2). ran2 chooses the step.
-		int ran = Random.Range(0, 2);
-		int ran2 = Random.Range(0, Step.Length);
+		// side 0 places the rung at StepLeft (columns 0–1) and side 1 at StepMid
+		// (columns 1–2). stepIndex chooses the step.
+		int side = Random.Range(0, 2);
+		int stepIndex = Random.Range(0, Step.Length);
 		
 		// The retry loop only ends if at least one step has no rung yet. Each call uses up one
 		// step until RestartGame clears the flags.
-		while(usedLine[ran2]) {
-			ran2 = Random.Range(0, Step.Length);
+		while(usedLine[stepIndex]) {
+			stepIndex = Random.Range(0, Step.Length);
 		}
 		
-		usedLine[ran2] = true;
+		usedLine[stepIndex] = true;
 		
 		GameObject tempLine = (GameObject) Instantiate(prefabcommonLine);
 		
 		// The line is parented to its step so it moves with the step layout.
-		tempLine.transform.parent = Step[ran2].transform;
+		tempLine.transform.parent = Step[stepIndex].transform;
 		tempLine.transform.localScale = prefabcommonLine.transform.localScale;
 		TweenScale tween = tempLine.GetComponent<TweenScale> ();
 		tween.duration *= speedUp;
 		tween.enabled = true;
-		switch(ran) {
+		switch(side) {
 		case 0:
-				leftHLine[ran2] = true;
-				tempLine.transform.position = StepLeft[ran2].transform.position;
+				leftHLine[stepIndex] = true;
+				tempLine.transform.position = StepLeft[stepIndex].transform.position;
 				break;
 		case 1:
-				rightHLine[ran2] = true;
-				tempLine.transform.position = StepMid[ran2].transform.position;
+				rightHLine[stepIndex] = true;
+				tempLine.transform.position = StepMid[stepIndex].transform.position;
 				break;
 		default:
-				leftHLine[ran2] = true;
-				tempLine.transform.position = StepLeft[ran2].transform.position;
+				leftHLine[stepIndex] = true;
+				tempLine.transform.position = StepLeft[stepIndex].transform.position;
 				break;
 		}
 	}
@@ -337,8 +337,7 @@ public class GameGhostLeg : GameBase {
 		// final ghostPos is the column the ladder is traced from.
 		ImgGhost.transform.position = startPos[ghostPos].transform.position;
 		isMovingGhost = true;
-		int ran = Random.Range(0, 3);
-		ghostPos = ran;
+		ghostPos = Random.Range(0, 3);
 		
 		
 		ImgGhost.enabled = false;
@@ -500,8 +499,7 @@ public class GameGhostLeg : GameBase {
 		isDraw = false;
 		isMovingGhost = false;
 		
-		int ran = Random.Range(0, 2);
-		switch(ran) {
+		switch(Random.Range(0, 2)) {
 			case 0: StartCoroutine(buildLine());
 				break;
 			case 1: StartCoroutine(randomGhost());
