@@ -292,8 +292,7 @@ public class GameFootball : GameBase {
 			
 			// New balls take the keeper's current shrink factor, so both shrink together.
 			ball.transform.localScale = new Vector3(60 * currentScaleSize, 60 * currentScaleSize, 1);
-			int ran = Random.Range(-220, 220);
-			ball.transform.localPosition = new Vector3(ran, -415, 0);	
+			ball.transform.localPosition = new Vector3(Random.Range(-220, 220), -415, 0);	
 			balls.Add(ball);
 
 			// for NextWave considerations
