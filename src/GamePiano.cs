@@ -61,7 +61,7 @@ public class GamePiano : GameBase {
 		// score holds the wave count multiplied by randomInt, so dividing gives the shown value.
 		// For example, with randomInt 37 and 4 waves cleared, score is 148 and the label shows
 		// "004".
-		lblTimer1.text = string.Format("{0:D3}", (int)(score / randomInt));
+		lblTimer1.text = string.Format("{0:D3}", score / randomInt);
 		// Waves stop before maxWaveCount, which keeps currentStep inside pianoStep.
 		if (wave < maxWaveCount -1) {
 			StartCoroutine(NewWave(false,false));
@@ -215,7 +215,7 @@ public class GamePiano : GameBase {
 		waveTimeSpent = 0;
 		wave = 3;
 		score = 0 * randomInt;
-		lblTimer1.text = string.Format("{0:D3}", (int)score);
+		lblTimer1.text = string.Format("{0:D3}", score);
 		currentStep = 0;
 		// The melody is fixed for the whole game. Each wave replays a longer prefix of the same
 		// sequence.
@@ -229,17 +229,17 @@ public class GamePiano : GameBase {
 	}
 	
 	protected override int CalculateWaveScore () {
-		int temp = 0;
+		int rating = 0;
 	
 		// The time limits are scaled by randomInt like score, so they compare against scaled
 		// units.
 		if (waveTimeSpent < 1f * randomInt) {
-			temp = 1;
+			rating = 1;
 		} else if (waveTimeSpent < 3f * randomInt) {
-			temp = 2;
+			rating = 2;
 		}
 		
-		return temp;
+		return rating;
 	}
 	
 	protected override void NewWaveAfterShowingScore () {
