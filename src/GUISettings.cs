@@ -199,8 +199,8 @@ public class GUISettings : MonoBehaviour {
 		Localization l = Localization.instance;
         
 		string[] buttons = new string[] { l.Get ("ok") };
-        string creditLink = "Bluefield Games";
-		NativeDialogs.Instance.ShowMessageBox ("Credit", creditLink, buttons, true, delegate(string button) {
+        string creditText = "Bluefield Games";
+		NativeDialogs.Instance.ShowMessageBox ("Credit", creditText, buttons, true, delegate(string button) {
 		});
 	}
 
