@@ -36,7 +36,7 @@ public class NU_card : MonoBehaviour {
 				isUp = false;
 				HOTween.To(
 	        		gameObject.transform,
-			        (float)tweenP.duration,
+			        tweenP.duration,
 			        new TweenParms().
 			            Prop("localEulerAngles", new Vector3(0f, 180f, 90f)).
 			            Ease(EaseType.Linear)
@@ -47,7 +47,7 @@ public class NU_card : MonoBehaviour {
 				isUp = true;
 				HOTween.To(
 	        		gameObject.transform,
-			        (float)tweenP.duration,
+			        tweenP.duration,
 			        new TweenParms().
 			            Prop("localEulerAngles", new Vector3(0f, 360f, 90f)).
 			            Ease(EaseType.Linear)
