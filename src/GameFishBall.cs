@@ -161,34 +161,34 @@ public class GameFishBall : GameBase {
     /// <summary> Actual Fish Icon Generate </summary>
     private void AddColumn(int columnId) {
         float bottomY = shapeBottomY;
-        // Builds a stack of cols - 1 body pieces (shape1), each with its edge (shape3) along its
+        // Builds a stack of pieceCount - 1 body pieces (shape1), each with its edge (shape3) along its
         // bottom, and a top piece (shape2) above them.
-        int cols = patterns[Wave[currentWave], columnId];       // the number of fish icon
-        for (int i = 0; i < cols - 1; i++) {
-            GameObject go = (GameObject)Instantiate(shape3Prefab);
-            go.transform.parent = transform;
-            go.transform.localScale = new Vector3(shape3Prefab.transform.localScale.x, shape3Prefab.transform.localScale.y, shape3Prefab.transform.localScale.z);
-            GameObject obj = (GameObject)Instantiate(shape1Prefab);
-            obj.transform.parent = transform;
-            obj.transform.localScale = new Vector3(shape1Prefab.transform.localScale.x, shape1Prefab.transform.localScale.y, shape1Prefab.transform.localScale.z);
+        int pieceCount = patterns[Wave[currentWave], columnId];       // the number of fish icon
+        for (int i = 0; i < pieceCount - 1; i++) {
+            GameObject edge = (GameObject)Instantiate(shape3Prefab);
+            edge.transform.parent = transform;
+            edge.transform.localScale = new Vector3(shape3Prefab.transform.localScale.x, shape3Prefab.transform.localScale.y, shape3Prefab.transform.localScale.z);
+            GameObject body = (GameObject)Instantiate(shape1Prefab);
+            body.transform.parent = transform;
+            body.transform.localScale = new Vector3(shape1Prefab.transform.localScale.x, shape1Prefab.transform.localScale.y, shape1Prefab.transform.localScale.z);
             if (i == 0) {
                 bottomY = shapeBottomY;
             } else {
                 // Each piece overlaps the one below by one unit, so the pieces join without gaps.
                 bottomY = shapeBottomY + (shape1Prefab.transform.localScale.y - 1) * i;
             }
-            go.transform.localPosition = new Vector3(positionXs[columnId], bottomY - shape1Prefab.transform.localScale.y * 0.5f, 0f);
-            obj.transform.localPosition = new Vector3(positionXs[columnId], bottomY, 0f);
-            shapeObjs.Add(obj); shapeObjs.Add(go);
+            edge.transform.localPosition = new Vector3(positionXs[columnId], bottomY - shape1Prefab.transform.localScale.y * 0.5f, 0f);
+            body.transform.localPosition = new Vector3(positionXs[columnId], bottomY, 0f);
+            shapeObjs.Add(body); shapeObjs.Add(edge);
         }
-        GameObject go2 = (GameObject)Instantiate(shape2Prefab);
-        go2.transform.parent = transform;
-        go2.transform.localScale = new Vector3(shape2Prefab.transform.localScale.x, shape2Prefab.transform.localScale.y, shape2Prefab.transform.localScale.z);
+        GameObject top = (GameObject)Instantiate(shape2Prefab);
+        top.transform.parent = transform;
+        top.transform.localScale = new Vector3(shape2Prefab.transform.localScale.x, shape2Prefab.transform.localScale.y, shape2Prefab.transform.localScale.z);
         // With a single piece, the top piece goes at -(scaleY - 1) instead of stacking on body
         // pieces.
-        if (cols > 1) bottomY += shape1Prefab.transform.localScale.y - 1; else bottomY = -(shape1Prefab.transform.localScale.y - 1);
-        go2.transform.localPosition = new Vector3(positionXs[columnId], bottomY, 0f);
-        shapeObjs.Add(go2);
+        if (pieceCount > 1) bottomY += shape1Prefab.transform.localScale.y - 1; else bottomY = -(shape1Prefab.transform.localScale.y - 1);
+        top.transform.localPosition = new Vector3(positionXs[columnId], bottomY, 0f);
+        shapeObjs.Add(top);
     }
 
 
@@ -203,22 +203,22 @@ public class GameFishBall : GameBase {
             // Each column is capped at 10 blocks; further taps only play the sounds.
             if (iceCount[columnId] < 10) {
                 iceCount[columnId]++;
-                GameObject obj = (GameObject)Instantiate(icePrefab);
-                obj.transform.parent = transform;
-                obj.transform.localScale = new Vector3(icePrefab.transform.localScale.x, icePrefab.transform.localScale.y, icePrefab.transform.localScale.z);
-                obj.transform.localPosition = new Vector3(positionXs[columnId], Screen.height, 0f);
+                GameObject ice = (GameObject)Instantiate(icePrefab);
+                ice.transform.parent = transform;
+                ice.transform.localScale = new Vector3(icePrefab.transform.localScale.x, icePrefab.transform.localScale.y, icePrefab.transform.localScale.z);
+                ice.transform.localPosition = new Vector3(positionXs[columnId], Screen.height, 0f);
                 // Each new block gets a higher depth than every earlier one in the wave, so it
                 // draws on top.
                 iceDepth = iceDepth + 1;
-                UISprite sp = obj.GetComponent<UISprite>();
+                UISprite sp = ice.GetComponent<UISprite>();
                 sp.depth = iceDepth;
                 // the code above is to ensure the depth of the current ice is more than all previous ice to have a uniform
                 // stack of ice logo.
-                int num = iceCount[columnId];
-                // position height adjustment, the larger num is, the higher the ice will stack
-                float tmpY = iceBottomY + (num - 1) * 103;
+                int stackHeight = iceCount[columnId];
+                // position height adjustment, the larger stackHeight is, the higher the ice will stack
+                float targetY = iceBottomY + (stackHeight - 1) * 103;
                 
-                FB_Ice iceScript = obj.GetComponent<FB_Ice>();
+                FB_Ice iceScript = ice.GetComponent<FB_Ice>();
                 if (iceScript != null) {
                     lastColour = iceScript.SetColour(lastColour);
                     // Blocks beyond the column's target are marked so that Failed can flash them.
@@ -229,12 +229,12 @@ public class GameFishBall : GameBase {
                 }
                 // Drop time falls with stack height: 0.5 for the 1st block, 0.34 for the 2nd, 0.18
                 // for the 4th, and 0.15 from the 5th on.
-                if (num > 4) {
+                if (stackHeight > 4) {
                     dropTime = 0.15f;
-                } else if (num > 1) {
-                    dropTime -= 0.08f * num;
+                } else if (stackHeight > 1) {
+                    dropTime -= 0.08f * stackHeight;
                 }
-                TweenPosition t = TweenPosition.Begin(obj, dropTime, new Vector3(obj.transform.localPosition.x, tmpY, obj.transform.localPosition.z));
+                TweenPosition t = TweenPosition.Begin(ice, dropTime, new Vector3(ice.transform.localPosition.x, targetY, ice.transform.localPosition.z));
                 t.method = UITweener.Method.EaseInQuad;
                 t.ignoreTimeScale = false;
             }
