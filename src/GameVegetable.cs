@@ -357,25 +357,25 @@ public class GameVegetable : GameBase {
 		// The wave targets always add up to 63. Wave 0 is 5, the middle waves are 1 to 30, and the
 		// last takes the rest. For example, 5 + 20 + 10 + 15 = 50 leaves 13 for the last wave.
 		int sum = 63;
-		int w = 0;
+		int runningSum = 0;
 
 		for (int i = 0; i < targetScore.Length; i++) {
 			if (i == 0) {
 				targetScore [0] = 5;
-				w += targetScore [i];
+				runningSum += targetScore [i];
 			} else if (i != targetScore.Length - 1) {
 				targetScore [i] = Random.Range (1, 31);
-				w += targetScore [i];
+				runningSum += targetScore [i];
 				
 				// Rerolls until the running sum leaves at least one cut for each later wave, the
 				// last one included.
-				while (w > sum - (targetScore.Length - 1 - i)) {
-					w -= targetScore[i];
+				while (runningSum > sum - (targetScore.Length - 1 - i)) {
+					runningSum -= targetScore[i];
 					targetScore[i] = Random.Range (1, 31);
-					w += targetScore [i];
+					runningSum += targetScore [i];
 				}
 			} else {
-				targetScore [i] = sum - w;
+				targetScore [i] = sum - runningSum;
 			}
 		}
 
@@ -499,11 +499,11 @@ public class GameVegetable : GameBase {
 	
 	private void destroyClone(){
 		// Destroys every object in the scene tagged "clone", not only children of this one.
-		GameObject[] array = GameObject.FindGameObjectsWithTag("clone");
-	    for (int i= 0; i < array.Length; i++){
-	    	GameObject child = array[i];
+		GameObject[] clones = GameObject.FindGameObjectsWithTag("clone");
+	    for (int i= 0; i < clones.Length; i++){
+	    	GameObject clone = clones[i];
 			
-			Destroy(child);
+			Destroy(clone);
 	    }
 	}
 }
