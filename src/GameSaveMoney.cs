@@ -371,17 +371,17 @@ public class GameSaveMoney : GameBase
     /// </summary>
     protected override int CalculateWaveScore()
     {
-        int adect = 0;
+        int score = 0;
         if (waveTimeSpent < 1f)
         {
-            adect = 1;
+            score = 1;
         }
         else if (waveTimeSpent < 3f)
         {
-            adect = 2;
+            score = 2;
         }
 
-        return adect;
+        return score;
     }
 
     /// <summary>

@@ -179,8 +179,8 @@ public class GameShootCan : GameBase
                 img.transform.localScale = ImgHole.transform.localScale;
                 img.transform.localPosition = new Vector3(UnityEngine.Random.Range(-300.0f, 300.0f), UnityEngine.Random.Range(-200.0f, 200.0f), 1f);
 
-                SC_Hole scriptHind = img.GetComponent<SC_Hole>();
-                scriptHind.autoDestroy = false;
+                SC_Hole scriptHole = img.GetComponent<SC_Hole>();
+                scriptHole.autoDestroy = false;
                 
             }
 
@@ -241,17 +241,17 @@ public class GameShootCan : GameBase
 
     protected override int CalculateWaveScore()
     {
-        int adect = 0;
+        int score = 0;
         if (waveTimeSpent < 1.2f*randomInt)
         {
-            adect = 1;
+            score = 1;
         }
         else if (waveTimeSpent < 1.8f*randomInt)
         {
-            adect = 2;
+            score = 2;
         }
 
-        return adect;
+        return score;
     }
 
     protected override void NewWaveAfterShowingScore()
