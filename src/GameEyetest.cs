@@ -16,8 +16,7 @@ public class ET_EyeObj : MonoBehaviour {
     }
     
     void OnTriggerEnter(Collider other) {
-        UISprite obj = gameObject.GetComponent<UISprite>();
-        obj.spriteName = spriteName;
+        gameObject.GetComponent<UISprite>().spriteName = spriteName;
     }
 }
 
@@ -46,12 +45,12 @@ public class GameEyetest : GameBase {
     public GameObject pointer;
     Vector3 pointerPosOriginal;
 
-    float shitfScale = 0.9f;
+    float shiftScale = 0.9f;
     float movePosY = 300;
 
     Vector3 eyetestListOri = new Vector3();
     float rangeOfWord = 180;
-    float lblText = 1;
+    float degreeValue = 1;
     
     protected override void Start () {
         base.Start();
@@ -87,51 +86,51 @@ public class GameEyetest : GameBase {
     private void drawWave() {
         GameObject[] eyetestObj = new GameObject[patterns[wave].Length];
         GameObject[] degreeObj = new GameObject[patterns[wave].Length];
-        Vector3 tmp = new Vector3(0, 0, 0), tmp2 = new Vector3(0, 0, 0);
+        Vector3 pos = new Vector3(0, 0, 0), scale = new Vector3(0, 0, 0);
 
         for (int i = 0; i < patterns[wave].Length; i++) {
             eyetestObj[i] = Instantiate(eyetestPrefab[patterns[wave][i]]) as GameObject;
             eyetestObj[i].transform.parent = GameObject.Find("GOEyetestPos").transform;
-            tmp = eyetestObj[i].transform.parent.position;
-            tmp2 = eyetestScale[patterns[wave][i]];
+            pos = eyetestObj[i].transform.parent.position;
+            scale = eyetestScale[patterns[wave][i]];
 
             // Each row is 0.9 times the previous one: row i is 0.9^i of the base scale, e.g. row 3
             // is about 0.73.
             for (int j = 0; j < i; j++) {
-                tmp2.x *= shitfScale;
-                tmp2.y *= shitfScale;
+                scale.x *= shiftScale;
+                scale.y *= shiftScale;
             }
 
-            eyetestObj[i].transform.localScale = tmp2;
+            eyetestObj[i].transform.localScale = scale;
             // Row spacing shrinks with i: offset is 300*i - 9*i*i, so row 1 sits at 291 and row 10
             // at 2100.
-            tmp.y += shiftPosY * i - i * (rangeOfWord * ((20 - (20 - i)) / 20f));
+            pos.y += shiftPosY * i - i * (rangeOfWord * ((20 - (20 - i)) / 20f));
 
-            eyetestObj[i].transform.localPosition = tmp;
+            eyetestObj[i].transform.localPosition = pos;
 
             degreeObj[i] = Instantiate(degreePrefab) as GameObject;
             degreeObj[i].transform.parent = GameObject.Find("GOEyetestPos").transform;
             degreeObj[i].transform.localScale = degreePrefab.transform.localScale;
-            tmp = degreePrefab.transform.localPosition;
-            tmp.y += shiftPosY * i - i * (rangeOfWord * ((20 - (20 - i)) / 20f));
-            degreeObj[i].transform.localPosition = tmp;
+            pos = degreePrefab.transform.localPosition;
+            pos.y += shiftPosY * i - i * (rangeOfWord * ((20 - (20 - i)) / 20f));
+            degreeObj[i].transform.localPosition = pos;
 
             UILabel degreeLbl = degreeObj[i].GetComponent<UILabel>();
-            // Labels count up by 0.1 across all waves; lblText is reset only on restart, so wave 2
+            // Labels count up by 0.1 across all waves; degreeValue is reset only on restart, so wave 2
             // continues where wave 1 stopped.
-            degreeLbl.text = string.Format("{0:F1}", lblText);
-            lblText += 0.1f;
+            degreeLbl.text = string.Format("{0:F1}", degreeValue);
+            degreeValue += 0.1f;
         }
     }
 
     private void nextWord() {
-        GameObject tmp = GameObject.Find("GOEyetestPos");
+        GameObject chart = GameObject.Find("GOEyetestPos");
         Vector3 toPos = new Vector3(0, 0, 0);
-        toPos = tmp.transform.localPosition;
+        toPos = chart.transform.localPosition;
         // Scrolls the chart down by 300 - 18.25*curNumber, matching the shrinking row spacing, so
         // the current row stays at the pointer.
         toPos.y -= (movePosY - (365f * (20 - (20 - curNumber)) / 20f));
-        TweenPosition tween = TweenPosition.Begin(tmp, 0.1f, toPos);
+        TweenPosition tween = TweenPosition.Begin(chart, 0.1f, toPos);
         tween.ignoreTimeScale = false;
 
         movePointer();
@@ -236,7 +235,7 @@ public class GameEyetest : GameBase {
         wave = 0;
         curNumber = 0;
 
-        lblText = 1;
+        degreeValue = 1;
         GameObject.Find("GOEyetestPos").transform.localPosition = eyetestListOri;
 
         totalTimeSpent = 0;
