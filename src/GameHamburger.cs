@@ -61,8 +61,7 @@ public class GameHamburger : GameBase
 		{
 			burgerLayerInst[i] = (GameObject)Instantiate(
 				burgerLayerPrefab[patterns[wave][i]]);
-			UISprite ss = burgerLayerInst[i].GetComponent<UISprite>() as UISprite; 
-			ss.depth = i+10;
+			burgerLayerInst[i].GetComponent<UISprite>().depth = i+10;
 			burgerLayerInst[i].transform.parent = GameObject.Find("GOHbgSample").transform;
 			burgerLayerInst[i].transform.localScale = burgerLayerScale[patterns[wave][i]];
 			pos = burgerLayerInst[i].transform.parent.position;
@@ -83,8 +82,7 @@ public class GameHamburger : GameBase
 		GameObject burgerLayerInst = (GameObject)Instantiate(
 			burgerLayerPrefab[0]);
 		burgerLayerInst.transform.parent = GameObject.Find("GOHbgDefaultPos").transform;
-		UISprite ss = burgerLayerInst.GetComponent<UISprite>() as UISprite; 
-		ss.depth = defaultDepth;
+		burgerLayerInst.GetComponent<UISprite>().depth = defaultDepth;
 		burgerLayerInst.transform.localScale = burgerLayerScale[0];
 		burgerLayerInst.transform.localPosition = transform.parent.position;
 
@@ -97,8 +95,7 @@ public class GameHamburger : GameBase
 		GameObject burgerLayerInst = (GameObject)Instantiate(
 			burgerLayerPrefab[1]);
 		burgerLayerInst.transform.parent = GameObject.Find("GOHbgDefaultPos").transform;
-		UISprite ss = burgerLayerInst.GetComponent<UISprite>() as UISprite; 
-		ss.depth = defaultDepth + curBurgerLayer;
+		burgerLayerInst.GetComponent<UISprite>().depth = defaultDepth + curBurgerLayer;
 		burgerLayerInst.transform.localScale = burgerLayerScale[1];
 		Vector3 pos = new Vector3(0f, 0f, 0f);
 		pos = transform.parent.position;
@@ -116,8 +113,7 @@ public class GameHamburger : GameBase
 		GameObject burgerLayerInst = (GameObject)Instantiate(
 			burgerLayerPrefab[type]);
 		burgerLayerInst.transform.parent = GameObject.Find("GOHbgDefaultPos").transform;
-		UISprite ss = burgerLayerInst.GetComponent<UISprite>() as UISprite; 
-		ss.depth = defaultDepth + curBurgerLayer;
+		burgerLayerInst.GetComponent<UISprite>().depth = defaultDepth + curBurgerLayer;
 		burgerLayerInst.transform.localScale = burgerLayerScale[type];
 		Vector3 pos = new Vector3(0f, 0f, 0f);
 		pos = transform.parent.position;
