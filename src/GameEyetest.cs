@@ -116,8 +116,8 @@ public class GameEyetest : GameBase {
             degreeObj[i].transform.localPosition = pos;
 
             UILabel degreeLbl = degreeObj[i].GetComponent<UILabel>();
-            // Labels count up by 0.1 across all waves; degreeValue is reset only on restart, so wave 2
-            // continues where wave 1 stopped.
+            // Labels count up by 0.1 across all waves; degreeValue is reset only on restart, so
+            // wave 2 continues where wave 1 stopped.
             degreeLbl.text = string.Format("{0:F1}", degreeValue);
             degreeValue += 0.1f;
         }

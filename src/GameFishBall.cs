@@ -161,8 +161,8 @@ public class GameFishBall : GameBase {
     /// <summary> Actual Fish Icon Generate </summary>
     private void AddColumn(int columnId) {
         float bottomY = shapeBottomY;
-        // Builds a stack of pieceCount - 1 body pieces (shape1), each with its edge (shape3) along its
-        // bottom, and a top piece (shape2) above them.
+        // Builds a stack of pieceCount - 1 body pieces (shape1), each with its edge (shape3) along
+        // its bottom, and a top piece (shape2) above them.
         int pieceCount = patterns[Wave[currentWave], columnId];       // the number of fish icon
         for (int i = 0; i < pieceCount - 1; i++) {
             GameObject edge = (GameObject)Instantiate(shape3Prefab);
